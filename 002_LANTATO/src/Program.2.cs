@@ -1,0 +1,18 @@
+using Foundation;
+using UIKit;
+
+namespace LANTATO;
+
+/// <summary>
+/// Starts UIKit with AppDelegate as the application delegate.
+/// </summary>
+public class Program
+{
+	// This is the main entry point of the application.
+	static void Main(string[] args)
+	{
+		// if you want to use a different Application Delegate class from "AppDelegate"
+		// you can specify it here.
+		UIKit.UIApplication.Main(args, null, typeof(AppDelegate));
+	}
+}
