@@ -1,7 +1,3 @@
-using LANTATO.Services;
-using LANTATO.Views_Controls;
-using LANTATO.Views_Controls.Cells;
-using LANTATO.Views_Main.Tracing;
 using CommunityToolkit.Maui.Views;
 using System;
 using System.Collections.Generic;
@@ -559,7 +555,7 @@ public partial class AnbauAktionPage : ContentView
     {
         if (SelectedItemsCS.Count > 0)
         {
-            HinzuCode();
+            HinzuCode(null);
             TC.TabWechsel(1);
         }
         else { MainInstance.AnzeigeNachrichtKurz("Es wurde keine Pflanze ausgewählt"); }

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System;
-using Syncfusion.Maui.Core;
 using ZXing;
 using CommunityToolkit.Maui.Views;
 using System.ComponentModel.Design;

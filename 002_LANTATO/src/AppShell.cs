@@ -1,6 +1,5 @@
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
-using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Maui.Storage;
 using InTheHand.Net;
 using InTheHand.Net.Bluetooth;
@@ -21,7 +20,6 @@ using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Storage;
 using SkiaSharp;
-using SkiaSharp.Views.Maui.Controls;
 using Syncfusion.Maui.NavigationDrawer;
 using System;
 using System.Collections.Generic;
@@ -33,7 +31,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using UraniumUI.Material.Attachments;
 
 namespace LANTATO
 {
@@ -1800,10 +1797,7 @@ namespace LANTATO
                 Values = liste.Liste,
                 DataLabelsFormatter = point => point.Model?.Name ?? "",
                 YToolTipLabelFormatter = (point) => "Sorte: " + point.Model?.Name + Environment.NewLine + "Kosten: " + point.Model?.KostenWertSumme.ToString("N2") + " € " + (point.Model?.KostenEinzelAnzeigen == true ? (Environment.NewLine + "davon: " + Environment.NewLine + "= Materialkosten: " + point.Model?.KostenWertMat.ToString("N2") + " € " + Environment.NewLine + "+ Raumkosten: " + point.Model?.KostenWertRaum.ToString("N2") + " € ") : ""),
-                Mapping = (Statistik x, ChartPoint point) =>
-                {
-                    point.Coordinate = new Coordinate(point.Index, x.KostenWertSumme);
-                }
+                Mapping = (Statistik x, int index) => new Coordinate(index, x.KostenWertSumme)
             }.OnPointMeasured(point =>
             {
                 if (point.Visual != null)
@@ -1823,10 +1817,7 @@ namespace LANTATO
                 Values = liste,
                 DataLabelsFormatter = point => point.Model?.Code ?? "",
                 YToolTipLabelFormatter = (point) => "Code: " + point.Model?.Code + Environment.NewLine + "Kosten: " + point.Model?.KostenWertSumme.ToString("N2") + " € ",
-                Mapping = (Statistik x, ChartPoint point) =>
-                {
-                    point.Coordinate = new Coordinate(point.Index, x.KostenWertSumme);
-                }
+                Mapping = (Statistik x, int index) => new Coordinate(index, x.KostenWertSumme)
             }.OnPointMeasured(point =>
             {
                 if (point.Visual != null)
@@ -1858,10 +1849,7 @@ namespace LANTATO
                         ToolTipLabelFormatter = point => point.Model?.Tooltip ?? "",
                         DataLabelsPaint = new SolidColorPaint(SKColors.White),
                         DataLabelsSize = 20,
-                        Mapping = (KreisElement x, ChartPoint point) =>
-                        {
-                            point.Coordinate = new Coordinate(point.Index, x.Wert);
-                        }
+                        Mapping = (KreisElement x, int index) => new Coordinate(index, x.Wert)
                     }.OnPointMeasured(point =>
                     {
                         if (point.Visual != null)
@@ -2593,6 +2581,18 @@ namespace LANTATO
             Einstellungen,
             Berichte,
             Statistik,
+        }
+
+        public enum BerechtigungsArt
+        {
+            Berechtigung,
+            Lesen,
+            Schreiben,
+        }
+
+        public static class Parameter
+        {
+            public const string PersonID = "";
         }
 
         public enum Sounds

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Text;
 using UraniumUI.Material.Controls;
 using ZXing;
-using static AppShell;
+using static LANTATO.AppShell;
 using Colors = MigraDocCore.DocumentObjectModel.Colors;
 using Style = MigraDocCore.DocumentObjectModel.Style;
 

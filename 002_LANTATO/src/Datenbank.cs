@@ -1,4 +1,4 @@
-using LANTATO.WebServices;
+using WebServices;
 using LiveChartsCore.Defaults;
 using System.Collections.ObjectModel;
 using System.Linq;

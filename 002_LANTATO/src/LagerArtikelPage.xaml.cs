@@ -1,4 +1,3 @@
-using LANTATO.ViewModels;
 
 namespace LANTATO;
 

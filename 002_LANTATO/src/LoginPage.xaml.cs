@@ -1,4 +1,5 @@
 using ZXing.Net.Maui;
+using ZXing.Net.Maui.Controls;
 
 namespace LANTATO
 {
@@ -229,6 +230,22 @@ namespace LANTATO
             ImageLogo.Source = MainInstance.Logo;
         }
 
+        private void InitKamera()
+        {
+            if (Dispatcher.IsDispatchRequired)
+            {
+                Dispatcher.Dispatch(InitKamera);
+                return;
+            }
+
+
+            // Each call adds a new reader view. A view is removed from GridLizenz only after it has
+            // read a valid licence.
+            var cbc = new CameraBarcodeReaderView();
+            cbc.BarcodesDetected += CBRV_BarcodesDetected;
+            GridLizenz.Add(cbc);
+        }
+
         private bool LizenzPrüfung(out string lizenz, out string anmeldename, out string pw)
         {
             lizenz = "";
@@ -276,7 +293,7 @@ namespace LANTATO
                     return;
                 }
 
-                if (!MainInstance.KontrolleAlter(DateGeburt.Date, 18))
+                if (!MainInstance.KontrolleAlter(DateGeburt.Date.Value, 18))
                 {
                     MainInstance.AnzeigeNachrichtLang("Das Mitglied muss mind. 18 Jahre alt sein", false);
                     return;
@@ -291,7 +308,7 @@ namespace LANTATO
 
                 if (!GrundPerson)
                 {
-                    GrundPerson = DB.HinzuPersonErster(EntryVorname.Text, EntryNachname.Text, DateGeburt.Date, EntryAnmeldung.Text, md5pw, out int personID);
+                    GrundPerson = DB.HinzuPersonErster(EntryVorname.Text, EntryNachname.Text, DateGeburt.Date.Value, EntryAnmeldung.Text, md5pw, out int personID);
                     DB.PersonID = personID.ToString();
                 }
 

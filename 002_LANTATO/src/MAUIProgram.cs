@@ -1,8 +1,5 @@
 using CommunityToolkit.Maui;
-using InputKit.Handlers;
-using InputKit.Shared.Controls;
 using Syncfusion.Maui.Core.Hosting;
-using SkiaSharp.Views.Maui.Handlers;
 using SkiaSharp.Views.Maui.Controls.Hosting;
 using LANTATO;
 using UraniumUI;
@@ -20,6 +17,7 @@ namespace LANTATO
         /// </summary>
         public static MauiApp CreateMauiApp()
         {
+            PdfSharpCore.Fonts.GlobalFontSettings.FontResolver ??= new FileFontResolver();
             var builder = MauiApp.CreateBuilder();
             builder
                 .UseMauiApp<App>()

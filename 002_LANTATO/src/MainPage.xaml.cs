@@ -117,7 +117,7 @@ public partial class MainPage : ContentPage
                 {
                     // On Android and WinUI the timer starts only after login. When the login page
                     // is popped, Appearing fires again and starts it then.
-                    if (MainInstance.AktuellesBS == AppShell.BS.Android | MainInstance.AktuellesBS == AppShell.BS.WinUI)
+                    if (MainInstance.AktuellesBS == AppShell.BS.Android | MainInstance.AktuellesBS == AppShell.BS.Windows)
                     {
                         TimerMenü.Start();
                     }

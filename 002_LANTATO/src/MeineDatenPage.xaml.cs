@@ -62,7 +62,7 @@ public partial class MeineDatenPage : ContentView
         AV.AktuellesPW = Daten[DB.IndexPersonPasswort];
         AV.PersonID = DB.PersonID;
 
-        SwitchThema.IsToggled = MainInstance.AktuellesBS == DeviceDisplayTheme.Unspecified ? MainInstance.DarkModeWindowsSystem
+        SwitchThema.IsToggled = Application.Current.UserAppTheme == AppTheme.Unspecified ? MainInstance.DarkModeWindowsSystem
                                 : MainInstance.IstThemaDunkel(Daten[DB.IndexPersonThema]);
 
         AnzeigeStatus();
@@ -72,7 +72,7 @@ public partial class MeineDatenPage : ContentView
     //-----------------------------------------------------
     void AnzeigeStatus()
     {
-        MainInstance.HolePersonEinkaufDiagramm(DB.PersonID, DateGeburt.Date, true, out _, out _, out _, out _, out _, out _, out GaugeDiagramm Daten);
+        MainInstance.HolePersonEinkaufDiagramm(DB.PersonID, DateGeburt.Date.Value, true, out _, out _, out _, out _, out _, out _, out GaugeDiagramm Daten);
         KDV.SetzeWerte(Daten);
     }
 
@@ -80,7 +80,7 @@ public partial class MeineDatenPage : ContentView
     void AnzeigeVerkäufe()
     {
         Histo.Clear();
-        MainInstance.HoleVerkäufe(Histo, DatePickerStart.Date, DatePickerEnde.Date, DB.PersonID);
+        MainInstance.HoleVerkäufe(Histo, DatePickerStart.Date.Value, DatePickerEnde.Date.Value, DB.PersonID);
         SVX.StatistikListe = Histo;
     }
 

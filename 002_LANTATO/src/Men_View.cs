@@ -2,18 +2,6 @@ using System.Collections.ObjectModel;
 
 namespace LANTATO;
 
-public class BerechtigungBinding : BindableObject
-{
-    public bool Änderbar { get; set; }
-    public bool Sonderfall { get; set; }
-    public bool Historie { get; set; }
-}
-
-public class UraniumNodeModel : BindableObject
-{
-    public ObservableCollection<UraniumNode> Nodes { get; set; }
-}
-
 public class Hintergrundbild : BindableObject
 {
     public ImageSource Bild { get; set; }
@@ -28,5 +16,7 @@ public class Hintergrundbild : BindableObject
 
     public void LadeBild()
     {
+        Bild = Pfad.Length > 0 ? ImageSource.FromFile(Pfad) : null;
+        OnPropertyChanged(nameof(Bild));
     }
 }

@@ -1,5 +1,4 @@
 using CommunityToolkit.Maui.Core.Extensions;
-using CommunityToolkit.Maui.Extensions;
 
 namespace LANTATO;
 

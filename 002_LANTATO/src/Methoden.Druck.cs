@@ -112,7 +112,7 @@ public class DruckCode
 {
     Druck D;
     XImage XBild;
-    IImageSource IS;
+    MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes.ImageSource.IImageSource IS;
 
     /// <summary>
     /// DruckenCode indexes DesignAufbau directly, so only a value with a full entry there can be

@@ -168,7 +168,7 @@ public partial class NavDrawerView : ContentView
         });
         // The statistics group exists only on Windows and macOS. On other platforms its entries
         // and pages are never created.
-        if (MainInstance.AktuellesBS == AppShell.BS.WinUI || MainInstance.AktuellesBS == AppShell.BS.MacOS)
+        if (MainInstance.AktuellesBS == AppShell.BS.Windows || MainInstance.AktuellesBS == AppShell.BS.MacOS)
         {
             MenüAufbau(new List<MenüView> {
               new MenüView(AnzeigeSeite, ImageSource.FromFile("diagramm.png"), 0, "Statistik", Sichtbarkeit.NurButton),
@@ -470,7 +470,7 @@ public partial class NavDrawerView : ContentView
 
         // On Windows and macOS the user picks the interface. Cancelling either action sheet
         // returns without any message.
-        if (MainInstance.AktuellesBS == AppShell.BS.WinUI || MainInstance.AktuellesBS == AppShell.BS.MacOS)
+        if (MainInstance.AktuellesBS == AppShell.BS.Windows || MainInstance.AktuellesBS == AppShell.BS.MacOS)
         {
             string[] Schnittstellen = { "Bluetooth", "COM-Port" };
 

@@ -9,6 +9,8 @@ namespace LANTATO
 	{
 		private sealed partial class gs
 		{
+			object[] parentValues;
+
 			internal object LoadDataTemplate()
 			{
 				var grid = new Grid();

@@ -1,15 +1,7 @@
-using static LANTATO.Globals;
-using LANTATO.ViewModel;
-
 namespace LANTATO;
 
 public partial class PflanzenAuflistungView : ContentView
 {
-    public PflanzenAuflistungView()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds one plant card as ten rows in three columns. Rows 0–5 hold the caption/value pairs,
     /// row 6 holds the last action, rows 7–8 hold the harvest amounts, and row 9 holds the divider.

@@ -53,6 +53,8 @@ public partial class PflanzenAuflistungView : ContentView
     public PflanzenAuflistungView()
     {
         InitializeComponent();
+        CollectionViewListeVoll.ItemTemplate = CreatePflanzenTemplate();
+        CollectionViewListeReduziert.ItemTemplate = new DataTemplate(() => new gs().LoadDataTemplate());
         // Starts with the compact list, since VolleAnzeige defaults to false.
         CollectionViewListeVoll.IsVisible = VolleAnzeige;
         CollectionViewListeReduziert.IsVisible = !VolleAnzeige;        

@@ -1,4 +1,3 @@
-using LANTATO.Views_UserControls;
 using CommunityToolkit.Maui.Storage;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui;

@@ -1,4 +1,3 @@
-using LANTATO.Views_Main.Kalender;
 using System.Collections.Generic;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;

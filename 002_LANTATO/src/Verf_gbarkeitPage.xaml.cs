@@ -1,4 +1,3 @@
-using LANTATO.Statics;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using CommunityToolkit.Maui.Views;
-using InputKit.Shared.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

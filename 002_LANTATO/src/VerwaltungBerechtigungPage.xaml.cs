@@ -55,7 +55,7 @@ public partial class VerwaltungBerechtigungPage : ContentView
 
   private void Speichern(bool neu)
   {
-    if (MainInstance.KontrollePflichtfelder(new() { EntryName }))
+    if (MainInstance.KontrollePflichtfelder(new List<View> { EntryName }))
     {
       bool erfolgreich = false;
       if (neu)

@@ -61,7 +61,7 @@ public partial class VerwaltungClubPage : ContentView
 						  EntryEmail.Text,
 						  EntryTelefon.Text,
 						  EntryAnsprechpartner.Text,
-						  DateGründung.Date,
+						  DateGründung.Date.Value,
 						  PfadNeuesLogo.Length > 0 ? MainInstance.DateiToHex(PfadNeuesLogo) : null);
 			// Keep the shown logo as the app-wide logo, so a later cancel or reload displays the
 			// saved image instead of the previous one.

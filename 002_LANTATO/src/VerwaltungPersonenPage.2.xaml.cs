@@ -163,6 +163,7 @@ public partial class VerwaltungPersonenPage : ContentView
         Platziere(GridHaupt2, ButtonHinzu, 4, 2);
 
         CollectionViewListe = new CollectionView();
+        CollectionViewListe.ItemTemplate = new DataTemplate(() => new gd { root = this }.LoadDataTemplate());
         Platziere(GridHaupt2, CollectionViewListe, 5, 0, 3);
 
         LabelSelbstauskunft = new Label { Style = Stil("LabelLarge") };

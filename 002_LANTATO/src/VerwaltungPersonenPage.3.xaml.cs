@@ -1,5 +1,4 @@
 namespace LANTATO;
-using LANTATO.Models;
 using System.Collections.Generic;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui;
@@ -10,6 +9,8 @@ public partial class VerwaltungPersonenPage : ContentView
 {
     private sealed partial class gd
     {
+        internal VerwaltungPersonenPage root;
+
         internal object LoadDataTemplate()
         {
             var rootgrid = new Grid();

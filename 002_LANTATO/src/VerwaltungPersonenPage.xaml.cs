@@ -86,7 +86,7 @@ public partial class VerwaltungPersonenPage : ContentView
         if (MainInstance.KontrollePflichtfelder([EntryVorname, EntryNachname]))
         {
             // Alter über 18?
-            if (MainInstance.KontrolleAlter(DateGeburt.Date, 18))
+            if (MainInstance.KontrolleAlter(DateGeburt.Date.Value, 18))
             {
                 // Anmeldedaten?
                 if (GewählteArtID != "3")
@@ -130,10 +130,10 @@ public partial class VerwaltungPersonenPage : ContentView
             bool erstePhaseGespeichert;
             if (neu)
             {
-                erstePhaseGespeichert = DB.HinzuPerson(GewählteArtID, EntryVorname.Text, EntryNachname.Text, EntryStraße.Text, EntryPLZ.Text, EntryOrt.Text, EntryMail.Text, EntryTelefon.Text, DateGeburt.Date, out int IDNeuePerson);
+                erstePhaseGespeichert = DB.HinzuPerson(GewählteArtID, EntryVorname.Text, EntryNachname.Text, EntryStraße.Text, EntryPLZ.Text, EntryOrt.Text, EntryMail.Text, EntryTelefon.Text, DateGeburt.Date.Value, out int IDNeuePerson);
                 if (erstePhaseGespeichert) GewählteID = IDNeuePerson.ToString();
             }
-            else erstePhaseGespeichert = DB.ÄndernPerson(GewählteID, GewählteArtID, EntryVorname.Text, EntryNachname.Text, EntryStraße.Text, EntryPLZ.Text, EntryOrt.Text, EntryMail.Text, EntryTelefon.Text, DateGeburt.Date);
+            else erstePhaseGespeichert = DB.ÄndernPerson(GewählteID, GewählteArtID, EntryVorname.Text, EntryNachname.Text, EntryStraße.Text, EntryPLZ.Text, EntryOrt.Text, EntryMail.Text, EntryTelefon.Text, DateGeburt.Date.Value);
 
             // Anmeldedaten in Datenbank speichern
             if (erstePhaseGespeichert)

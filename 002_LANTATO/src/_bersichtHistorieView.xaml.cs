@@ -62,7 +62,7 @@ public partial class ÜbersichtHistorieView : ContentView
 
     void HistorieAnzeigenHelfer(string code)
     {
-        List<Historie> l2 = DB.HoleHistorieCannabis(code);
+        var l2 = DB.HoleHistorieCannabis(code);
 
         List<Historie> h = MainInstance.ErstelleHistorie(l2, false);
 

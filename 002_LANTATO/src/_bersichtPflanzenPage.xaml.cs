@@ -3,11 +3,7 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using CommunityToolkit.Maui.Alerts;
-using UraniumUI.Controls;
 using ZXing.Net.Maui;
-using InputKit.Shared.Controls;
-using Syncfusion.Maui.Core.Carousel;
-using UraniumUI.Extensions;
 using Microsoft.Maui.Platform;
 
 namespace LANTATO

@@ -87,7 +87,7 @@ namespace LANTATO
         {
             if (datenLaden)
             {
-                MainInstance.HoleCannabisStatusÜbersicht(DateVon.Date, DateBis.Date);
+                MainInstance.HoleCannabisStatusÜbersicht(DateVon.Date.Value, DateBis.Date.Value);
             }
 
             string artID = "";

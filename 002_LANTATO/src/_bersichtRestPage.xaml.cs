@@ -1,4 +1,3 @@
-using InputKit.Shared.Controls;
 using UraniumUI.Material.Controls;
 
 namespace LANTATO;
