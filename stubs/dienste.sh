@@ -42,7 +42,8 @@ log() { echo "dienste: $*" >&2; }
 fehler() { log "FEHLER: $*"; exit 1; }
 
 # ---------------------------------------------------------------------------------------------- helpers
-pid_lebt() { [ -f "$1" ] && kill -0 "$(cat "$1")" 2>/dev/null; }
+# pid_lebt FILE MARKER: the process of the pid file lives and is ours (its command line has MARKER).
+pid_lebt() { [ -f "$1" ] && grep -qa -- "$2" "/proc/$(cat "$1")/cmdline" 2>/dev/null; }
 
 mariadb_laeuft() { command -v mysqladmin >/dev/null && mysqladmin --protocol=socket ping >/dev/null 2>&1; }
 
@@ -70,11 +71,11 @@ warte() {   # warte SECONDS COMMAND...
     return 1
 }
 
-stoppe_pid() {   # only processes this script started, by their pid file
+stoppe_pid() {   # stoppe_pid NAME MARKER: only a process this script started, by its pid file
     local datei="$ZUSTAND/$1.pid"
-    if pid_lebt "$datei"; then
+    if pid_lebt "$datei" "$2"; then
         kill "$(cat "$datei")" 2>/dev/null || true
-        for _ in $(seq 20); do pid_lebt "$datei" || break; sleep 0.5; done
+        for _ in $(seq 20); do pid_lebt "$datei" "$2" || break; sleep 0.5; done
         log "$1 gestoppt"
     fi
     rm -f "$datei"
@@ -99,7 +100,7 @@ mariadb_starten() {
     log "starte MariaDB"
     # No systemd here: the SysV script, else mysqld_safe directly.
     if [ -x /etc/init.d/mariadb ]; then
-        /etc/init.d/mariadb start >>"$ZUSTAND/mariadb.log" 2>&1 9>&- || true
+        setsid /etc/init.d/mariadb start >>"$ZUSTAND/mariadb.log" 2>&1 9>&- || true
     fi
     if ! warte 5 mariadb_laeuft; then
         install -d -o mysql -g mysql /run/mysqld
@@ -128,7 +129,7 @@ SQL
 
 webservice_starten() {
     ws_antwortet && return 0
-    if ! pid_lebt "$ZUSTAND/webservice.pid"; then
+    if ! pid_lebt "$ZUSTAND/webservice.pid" LANTATO.WebService.dll; then
         log "baue und starte den Web-Service-Stand-in auf 127.0.0.1:$WS_PORT"
         dotnet build "$HIER/WebService/WebService.csproj" -c Release -nologo -v q >"$ZUSTAND/webservice-build.log" 2>&1 9>&- \
             || { tail -n 30 "$ZUSTAND/webservice-build.log" >&2; fehler "stubs/WebService baut nicht"; }
@@ -145,7 +146,7 @@ ftp_starten() {
         printf '%s' "${LANTATO_FTP_VERSION:-1.0.8}" >"$FTP_DIR/Version.txt"
     fi
     ftp_antwortet && return 0
-    if ! pid_lebt "$ZUSTAND/ftp.pid"; then
+    if ! pid_lebt "$ZUSTAND/ftp.pid" pyftpdlib; then
         log "starte den FTP-Stand-in auf 127.0.0.1:$FTP_PORT ($FTP_DIR)"
         # Debian's own python3: the pyftpdlib package lives there, not in another python3 on PATH.
         setsid /usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p "$FTP_PORT" -d "$FTP_DIR" -u "$FTP_USER" -P "$FTP_PW" \
@@ -176,8 +177,8 @@ case "$AKTION" in
         umgebung
         ;;
     stop)
-        stoppe_pid webservice
-        stoppe_pid ftp
+        stoppe_pid webservice LANTATO.WebService.dll
+        stoppe_pid ftp pyftpdlib
         if mariadb_laeuft; then mysqladmin --protocol=socket shutdown && log "MariaDB gestoppt"; fi
         ;;
     status)

@@ -1,10 +1,15 @@
-using LANTATO.DruckCode;
+using System.Collections.ObjectModel;
 
 namespace LANTATO;
 public partial class EinstellungenPage : ContentView
 {
+	AppShell MainInstance;
+	Datenbank DB;
+
 	public EinstellungenPage()
 	{
+		MainInstance = AppShell.Instance;
+		DB = MainInstance.DB;
 		InitializeComponent();
 
 		Loaded += ContentView_Loaded;
@@ -12,85 +17,93 @@ public partial class EinstellungenPage : ContentView
 
 	private void DatenAnzeigen()
 	{
-		EntryCannabisTag.Text = Helfer.Cannabis.Begrenzung.Tag.ToString();
-		EntryCannabisMonat18.Text = Helfer.Cannabis.Begrenzung.Monat18.ToString();
-		EntryCannabisMonat21.Text = Helfer.Cannabis.Begrenzung.Monat21.ToString();
-		// Always shows two decimals with a comma, e.g. 20 becomes "20,00".
-		EntryCannabisTHC.Text = Helfer.THCLimit.ToString("0.00").Replace('.', ',');
-		EntrySamen.Text = Helfer.Samen.ToString();
-		EntrySteckling.Text = Helfer.Steckling.ToString();
-		EntrySaSt.Text = Helfer.SaSt.ToString();
-		CheckBoxDruckenNie.IsChecked = Einstellung.FZVDruckNFA == Einstellung.DruckAuswahl.Nie;
-		CheckBoxDruckenJa.IsChecked = Einstellung.FZVDruckNFA == Einstellung.DruckAuswahl.Abfrage;
-		CheckBoxDruckenImmer.IsChecked = Einstellung.FZVDruckNFA == Einstellung.DruckAuswahl.Immer;
-		EntryMHD.Text = Helfer.MHD.ToString();
-		DatenAnzeigenHelfer(PickerDruckTrim, Einstellung.FZVDesignNFA);
-		DatenAnzeigenHelfer(PickerDruckBlüte, Einstellung.FZVDesignBlüte);
-		DatenAnzeigenHelfer(PickerDruckHasch, Einstellung.FZVDesignHasch);
-		DatenAnzeigenHelfer(PickerDruckCannabis, Einstellung.FZVDesignCannabis);
-		EntryStrompreis.Text = Einstellung.Aktueller_Strompreis?.ToString() ?? "";
-		EntryFilterÜbersicht.Text = Helfer.FilterÜbersicht.ToString();
+		Einstellungen einst = MainInstance.Einst;
+		EntryCannabisTag.Text = einst.MaxCannabisTag.ToString();
+		EntryCannabisMonat18.Text = einst.MaxCannabisMonat18.ToString();
+		EntryCannabisMonat21.Text = einst.MaxCannabisMonat21.ToString();
+		EntryCannabisTHC.Text = einst.MaxTHC18.ToString();
+		EntrySamen.Text = einst.MaxSamenMonat.ToString();
+		EntrySteckling.Text = einst.MaxStecklingMonat.ToString();
+		EntrySaSt.Text = einst.MaxSamenStecklingMonat.ToString();
+		// "3" (not pre-ticked at the hand-out) has no box, so then none is checked.
+		CheckBoxDruckenNie.IsChecked = einst.DruckBeipack == Datenbank.DruckBeipackNie;
+		CheckBoxDruckenJa.IsChecked = einst.DruckBeipack == Datenbank.DruckBeipackJa;
+		CheckBoxDruckenImmer.IsChecked = einst.DruckBeipack == Datenbank.DruckBeipackImmer;
+		EntryMHD.Text = einst.MHD.ToString();
+		// The picker index is the design; a design without an entry in DesignAufbau selects nothing.
+		PickerDruckTrim.SelectedIndex = (int)einst.DruckTrim;
+		PickerDruckBlüte.SelectedIndex = (int)einst.DruckBlüte;
+		PickerDruckHasch.SelectedIndex = (int)einst.DruckHasch;
+		PickerDruckCannabis.SelectedIndex = (int)einst.DruckCannabis;
+		EntryStrompreis.Text = einst.Strompreis.ToString();
+		EntryFilterÜbersicht.Text = einst.FilterMonat.ToString();
 	}
-	private void DatenAnzeigenHelfer(MyPicker picker, Design design)
+
+	private DruckCode.Design HoleDesign(MyPicker picker, string name)
 	{
-		// First throws when the stored design is not among the items, compared with ==. A null
-		// ItemsSource leaves the selection null.
-		picker.SelectedItem = picker.ItemsSource?.OfType<Design>().First(d => d == design);
+		if (picker.SelectedIndex < 0)
+			throw new Exception("Das Feld Designwahl " + name + " ist nicht ausgefüllt.");
+		return (DruckCode.Design)picker.SelectedIndex;
 	}
 
 	private void ButtonSpeichern_Clicked(object sender, EventArgs e)
 	{
 		try
 		{
-			// Nie is checked before Abfrage. Immer is the fallback when neither of the first two
-			// is checked.
-			Einstellung.FZVDruckNFA = CheckBoxDruckenNie.IsChecked ? Einstellung.DruckAuswahl.Nie :
-									CheckBoxDruckenJa.IsChecked ? Einstellung.DruckAuswahl.Abfrage : Einstellung.DruckAuswahl.Immer;
-			// If a design picker is empty, the print mode above is already changed in memory. All
-			// later settings and the database save are skipped.
-			Einstellung.FZVDesignNFA = PickerDruckTrim.SelectedItem as Design ?? throw new Exception("Das Feld Designwahl Trim ist nicht ausgefüllt.");
-			Einstellung.FZVDesignBlüte = PickerDruckBlüte.SelectedItem as Design ?? throw new Exception("Das Feld Designwahl Blüte ist nicht ausgefüllt.");
-			Einstellung.FZVDesignHasch = PickerDruckHasch.SelectedItem as Design ?? throw new Exception("Das Feld Designwahl Hasch ist nicht ausgefüllt.");
-			Einstellung.FZVDesignCannabis = PickerDruckCannabis.SelectedItem as Design ?? throw new Exception("Das Feld Designwahl Cannabis ist nicht ausgefüllt.");
+			Einstellungen einst = MainInstance.Einst;
+			// Nie is checked before Ja, then Immer. With none checked the stored value stays.
+			string druckBeipack = CheckBoxDruckenNie.IsChecked ? Datenbank.DruckBeipackNie :
+								CheckBoxDruckenJa.IsChecked ? Datenbank.DruckBeipackJa :
+								CheckBoxDruckenImmer.IsChecked ? Datenbank.DruckBeipackImmer : einst.DruckBeipack;
+			// If a design picker is empty, nothing is saved.
+			DruckCode.Design druckTrim = HoleDesign(PickerDruckTrim, "Trim");
+			DruckCode.Design druckBlüte = HoleDesign(PickerDruckBlüte, "Blüte");
+			DruckCode.Design druckHasch = HoleDesign(PickerDruckHasch, "Hasch");
+			DruckCode.Design druckCannabis = HoleDesign(PickerDruckCannabis, "Cannabis");
 
-			// Unparseable input falls back to defaults: 12 months, filter 10, THC 20,
-			// compensations 100. Parsing follows the current culture.
-			Einstellung.MHDMonat = int.TryParse(EntryMHD.Text, out var v) ? v : 12;
-			Einstellung.Aktueller_Strompreis = decimal.TryParse(EntryStrompreis.Text, out var _) ? decimal.Parse(EntryStrompreis.Text) : null;
-			Einstellung.FilterÜbersicht = int.TryParse(EntryFilterÜbersicht.Text, out v) ? v : 10;
-			// The Helfer copies are updated so DatenAnzeigen shows the new values.
-			Helfer.FilterÜbersicht = Einstellung.FilterÜbersicht;
-			Helfer.MHD = Einstellung.MHDMonat;
-			Einstellung.THCGrenze = decimal.TryParse(EntryCannabisTHC.Text, out var _) ? decimal.Parse(EntryCannabisTHC.Text) : 20;
-			Einstellung.SamenKompensation = int.TryParse(EntrySamen.Text, out v) ? v : 100;
-			Einstellung.StecklingKompensation = int.TryParse(EntrySteckling.Text, out v) ? v : 100;
-			Einstellung.SaStKompensation = int.TryParse(EntrySaSt.Text, out v) ? v : 100;
+			// Unparseable input falls back to defaults: 12 months, filter 10, THC 20, seeds and
+			// cuttings 100; the electricity price keeps its old value. Parsing follows the current
+			// culture.
+			int mhd = int.TryParse(EntryMHD.Text, out var v) ? v : 12;
+			double strompreis = double.TryParse(EntryStrompreis.Text, out var d) ? d : einst.Strompreis;
+			int filter = int.TryParse(EntryFilterÜbersicht.Text, out v) ? v : 10;
+			int thc = int.TryParse(EntryCannabisTHC.Text, out v) ? v : 20;
+			int samen = int.TryParse(EntrySamen.Text, out v) ? v : 100;
+			int steckling = int.TryParse(EntrySteckling.Text, out v) ? v : 100;
+			int saSt = int.TryParse(EntrySaSt.Text, out v) ? v : 100;
 
 			// The limits change only when all three fields contain a digit; otherwise the old
-			// value stays.
+			// values stay.
+			int tag = einst.MaxCannabisTag, monat18 = einst.MaxCannabisMonat18, monat21 = einst.MaxCannabisMonat21;
 			if (EntryCannabisTag.Text.Any(Char.IsDigit) &&
 				EntryCannabisMonat18.Text.Any(Char.IsDigit) &&
 				EntryCannabisMonat21.Text.Any(Char.IsDigit))
 			{
 				// Text like "25g" passes the digit check, but Convert then throws, and so does a
-				// day value outside 0–255. The result is stored as "day:18:21", e.g. "25:50:30".
-				var birds = Convert.ToByte(EntryCannabisTag.Text); var lift18 = Convert.ToInt16(EntryCannabisMonat18.Text); var lift21 = Convert.ToInt16(EntryCannabisMonat21.Text);
-				Einstellung.CannabisEinschränkungen = birds + ":" + lift18 + ":" + lift21;
+				// day value outside 0–255.
+				tag = Convert.ToByte(EntryCannabisTag.Text); monat18 = Convert.ToInt16(EntryCannabisMonat18.Text); monat21 = Convert.ToInt16(EntryCannabisMonat21.Text);
 			}
 
-			MySQL.Einstellungen_Aktualisieren(Einstellung.Daten);
+			if (DB.ÄndernEinstellungen(tag, monat18, monat21, thc, steckling, samen, saSt, druckBeipack, einst.InfoBeipack, strompreis, mhd, filter,
+				druckCannabis.ToString(), druckBlüte.ToString(), druckTrim.ToString(), druckHasch.ToString()))
+			{
+				// Reloads AppShell.Einst, which every page reads.
+				MainInstance.HoleEinstellungen();
 
-			DatenAnzeigen();
+				DatenAnzeigen();
 
-			this.ContentAktualisieren(PageView.Einstellung);
-
-			// The confirmation shows only when the Save button itself is the sender.
-			if (sender is Button button && button == ButtonSpeichern)
-				Shw.DisplayAlert("Aktualisierung", "Alle Einstellungen wurden gespeichert", "OK", "", this);
+				// The confirmation shows only when the Save button itself is the sender.
+				if (sender == ButtonSpeichern)
+					MainInstance.AnzeigeNachrichtLang("Alle Einstellungen wurden gespeichert", false);
+			}
+			else
+			{
+				MainInstance.AnzeigeNachrichtLang("Speichern ist fehlgeschlagen", false);
+			}
 		}
 		catch (Exception ex)
 		{
-			Shw.DisplayAlert(ErrorMessage: ex, @this: this);
+			MainInstance.AnzeigeNachrichtLang(ex.Message, false);
 		}
 	}
 
@@ -98,36 +111,42 @@ public partial class EinstellungenPage : ContentView
 	{
 		DatenAnzeigen();
 	}
+
 	private void ButtonAusdruck_Clicked(object sender, EventArgs e)
 	{
 		try
 		{
-			var design = PickerDruckTrim.SelectedItem as Design ?? throw new Exception("Das Feld Designwahl Trim ist nicht ausgefüllt.");
+			DruckCode.Design design = HoleDesign(PickerDruckTrim, "Trim");
 
-			// Preview with placeholder text in the Trim design, stamped with today's date.
-			Druck druck = new(
-					text: "hier steht später der Text",
-					druckname: design.Name,
-					design: design,
-					druckFZV: "Ausdruck: " + Datum.Heute(true));
-			druck.Vorschau();
+			// Sample label in the Trim design, stamped with today's date. "Kein Druck" prints
+			// nothing, as in DruckAbschluss.
+			if (design != DruckCode.Design.KeinDruck)
+				MainInstance.DruckenCode.DC.DruckenCode(design, new List<DruckInhalt>() { new DruckInhalt() {
+					Barcode = PickerDruckTrim.Text(),
+					ArtikelName = "hier steht später der Text",
+					ArtikelZusatz = "(Trim)",
+					Datumstext = "Ausdruck:",
+					Datum = DateTime.Today.ToString("dd.MM.yyyy") } });
 		}
 		catch (Exception ex)
 		{
-			Shw.DisplayAlert(ErrorMessage: ex, @this: this);
+			MainInstance.AnzeigeNachrichtLang(ex.Message, false);
 		}
 	}
 
 	private void ContentView_Loaded(object sender, EventArgs e)
 	{
-		// One shared array for all four pickers. It must be assigned before DatenAnzeigen so the
-		// stored designs can be selected.
-		var druckauswahl = MySQL.Design_Auslesen().OfType<Design>().ToArray();
+		// One shared list for all four pickers, in the order of DesignAufbau. It must be assigned
+		// before DatenAnzeigen so the stored designs can be selected.
+		var druckauswahl = new ObservableCollection<string>(MainInstance.DruckenCode.DC.DesignAufbau.Values.Select(x => x.Anzeigetext));
 
 		PickerDruckTrim.ItemsSource = druckauswahl;
 		PickerDruckBlüte.ItemsSource = druckauswahl;
 		PickerDruckHasch.ItemsSource = druckauswahl;
 		PickerDruckCannabis.ItemsSource = druckauswahl;
+
+		// Without the write right the settings can only be viewed.
+		ButtonSpeichern.IsEnabled = MainInstance.AktuelleBerechtigungen.TryGetValue(AppShell.BerechtigungArt.Einstellungen, out Berechtigung b) && b.W;
 
 		DatenAnzeigen();
 	}

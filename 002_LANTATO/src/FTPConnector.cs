@@ -17,7 +17,7 @@ namespace LANTATO
             {
                 var webClient = new WebClient();
                 webClient.Credentials = new NetworkCredential(FTP_USER, FTP_PW);
-                string versionOnServer = webClient.DownloadString($"ftp://{FTP_SERVER}/{VERSION_DATEI}");
+                string versionOnServer = webClient.DownloadString($"ftp://{Environment.GetEnvironmentVariable("FTP_SERVER") ?? FTP_SERVER}/{VERSION_DATEI}");
 
                 // Dots are removed and the digits compared as one integer, so "1.2.3" becomes 123.
                 // Non-numeric text throws and ends up as false.

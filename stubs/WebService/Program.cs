@@ -30,7 +30,7 @@ if (string.IsNullOrEmpty(builder.Configuration["urls"]))
     var port = builder.Configuration["port"] ?? builder.Configuration["LANTATO_WS_PORT"] ?? "5080";
     builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
 }
-builder.Logging.AddFilter("Microsoft", LogLevel.Warning);
+builder.Logging.AddFilter("Microsoft", LogLevel.Warning).AddFilter("Microsoft.Hosting.Lifetime", LogLevel.Information);
 builder.Services.Configure<FormOptions>(o => o.ValueLengthLimit = 64 * 1024 * 1024);
 
 var verbindung = new MySqlConnectionStringBuilder(Environment.GetEnvironmentVariable("LANTATO_DB")

@@ -76,7 +76,7 @@ namespace WebServices
             string erg = "";
             try
             {
-                var response = await client.PostAsync(WEB_SERVICE, content);
+                var response = await client.PostAsync(Environment.GetEnvironmentVariable("WEB_SERVICE") ?? WEB_SERVICE, content);
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     erg = await response.Content.ReadAsStringAsync();
