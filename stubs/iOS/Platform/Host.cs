@@ -40,7 +40,9 @@ internal static class Host
     static readonly List<OpenPopup> popups = new();
     static MauiContext windowContext;
 
-    public static bool DriverMode;
+    /// <summary>Where the user's commands come from (standard input unless set; null: only AppDriver.Send).</summary>
+    public static TextReader Input = Console.In;
+    public static TextWriter Output;
     public static int QuietMs = 300;
     public static int MaxWaitMs = 20000;
     public static readonly ManualResetEventSlim Ready = new();
@@ -89,8 +91,14 @@ internal static class Host
             throw;
         }
         Ready.Set();
-        if (!DriverMode)
-            new Thread(ReadStandardInput) { IsBackground = true, Name = "Input" }.Start();
+        var input = Input;
+        if (input != null)
+        {
+            if (Output == null)
+                Console.OutputEncoding = Encoding.UTF8;
+            var output = Output ?? Console.Out;
+            new Thread(() => ReadCommands(input, output)) { IsBackground = true, Name = "Input" }.Start();
+        }
         try
         {
             loop.Run();
@@ -254,7 +262,7 @@ internal static class Host
     public static void WaitIdle()
     {
         var loop = Loop;
-        if (loop == null)
+        if (loop == null || !loop.IsDispatchRequired)
             return;
         var watch = Stopwatch.StartNew();
         while (watch.ElapsedMilliseconds < MaxWaitMs && loop.IsRunning)
@@ -348,24 +356,24 @@ internal static class Host
         });
     }
 
-    static void ReadStandardInput()
+    static void ReadCommands(TextReader input, TextWriter output)
     {
         try
         {
-            Console.OutputEncoding = Encoding.UTF8;
             WaitIdle();
-            Console.Out.Write(RenderScreen() + "\n");
+            output.Write(RenderScreen() + "\n");
+            output.Flush();
             string line;
-            while ((line = Console.In.ReadLine()) != null && Loop.IsRunning)
+            while ((line = input.ReadLine()) != null && Loop.IsRunning)
             {
                 line = line.Trim();
                 if (line.Length == 0 || line.StartsWith('#'))
                     continue;
-                Console.Out.WriteLine("> " + line);
+                output.WriteLine("> " + line);
                 if (line == "quit")
                     break;
-                Console.Out.Write(Execute(line) + "\n");
-                Console.Out.Flush();
+                output.Write(Execute(line) + "\n");
+                output.Flush();
             }
         }
         catch (Exception ex)

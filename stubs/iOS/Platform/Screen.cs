@@ -49,7 +49,7 @@ internal sealed class Screen
         var window = Host.Window;
         if (popup != null)
         {
-            screen.Header = $"{popup.Popup.GetType().Name} (popup over {TopPage(window)?.GetType().Name})";
+            screen.Header = $"{popup.Popup.GetType().Name} (popup over {(popup.Owner ?? TopPage(window))?.GetType().Name})";
             screen.WalkRoot(popup.Popup, popup.Content());
         }
         else if (window == null)
@@ -262,6 +262,9 @@ internal sealed class Screen
                 kind = "ImageButton";
                 text = ((imageButton.Source as FileImageSource)?.File ?? "") + Disabled(imageButton);
                 return true;
+            case IScanCamera:
+                kind = "Camera";
+                return true;
             case ItemsView items:
                 kind = "CollectionView";
                 rows = Rows(items);
@@ -350,7 +353,7 @@ internal sealed class Screen
         if (template is DataTemplateSelector selector)
             template = selector.SelectTemplate(item, view);
         object content = template?.CreateContent();
-        var itemView = content as View ?? (content as ViewCell)?.View ?? new Label { Text = item.ToString() };
+        var itemView = content as View ?? new Label { Text = item.ToString() };
         itemView.BindingContext = item;
         view.AddLogicalChild(itemView);
         return itemView;
@@ -359,11 +362,11 @@ internal sealed class Screen
     static List<string> ItemParts(Element element, Dictionary<object, string> rowNames, ItemRow row)
     {
         var parts = new List<string>();
-        ItemWalk(element, parts, rowNames, row, true);
+        ItemWalk(element, parts, rowNames, row);
         return parts;
     }
 
-    static void ItemWalk(Element element, List<string> parts, Dictionary<object, string> rowNames, ItemRow row, bool top)
+    static void ItemWalk(Element element, List<string> parts, Dictionary<object, string> rowNames, ItemRow row)
     {
         if (element is VisualElement visual && !visual.IsVisible)
             return;
@@ -410,7 +413,7 @@ internal sealed class Screen
                 return;
         }
         foreach (var child in Children(element))
-            ItemWalk(child, parts, rowNames, row, false);
+            ItemWalk(child, parts, rowNames, row);
     }
 
     /// <summary>Duplicate names get #0, #1, ... in screen order.</summary>
@@ -434,7 +437,7 @@ internal sealed class Screen
         var found = Named.FirstOrDefault(n => n.Name == name).Element
             ?? Named.FirstOrDefault(n => n.Name.EndsWith("." + name, StringComparison.Ordinal)).Element
             ?? Named.FirstOrDefault(n => n.Name.StartsWith(name + "#", StringComparison.Ordinal)).Element
-            ?? Items.FirstOrDefault(s => s.Kind is "Button" or "ImageButton" && s.Text == name).Element;
+            ?? Items.FirstOrDefault(s => s.Element is Button button && button.Text == name)?.Element;
         return found != null && collapsed.TryGetValue(found, out var inner) ? inner : found;
     }
 
