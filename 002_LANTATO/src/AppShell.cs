@@ -304,6 +304,7 @@ namespace LANTATO
             AktionsArten.Add(new AktionsArt { AktionArt = AktionArt.Vernichtung, Reihenfolge = 99, Name = "Vernichten", BenötigteBerechtigung = BerechtigungArt.Vernichtung, ScanFunktion = true,
                 ErlaubtScanCannabis = true, ErlaubtScanSteckling = true, ErlaubtScanBlüte = true, ErlaubtScanTrim = true, ErlaubtScanHasch = true, Geerntet = 0, MinMenge1 = 0.01});
             AktionIcon.Add(AktionArt.Vernichtung.ToString(), ImageSource.FromFile("papierkorb.png"));
+            AktionIcon.Add(AktionArt.Transport.ToString(), ImageSource.FromFile("lieferung.png"));
             #endregion AktionIcon
             AktionsArten = AktionsArten.OrderBy(x => x.Reihenfolge).ToList();
 
@@ -2518,6 +2519,7 @@ namespace LANTATO
             /// </summary>
             Umwandlung,
             THC_CBD,
+            Transport,
         }
 
         public enum ArtikelArt
