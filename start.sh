@@ -5,5 +5,5 @@ set -euo pipefail
 cd "$(dirname "$0")"
 bash stubs/dienste.sh >&2
 source "${LANTATO_DIENSTE:-/tmp/lantato-dienste}/env"
-dotnet build 002_LANTATO/LANTATO.csproj -nologo -v q >&2
+dotnet build 002_LANTATO/LANTATO.csproj -nologo > /tmp/lantato-build.log || { cat /tmp/lantato-build.log >&2; exit 1; }
 exec dotnet 002_LANTATO/bin/Debug/net10.0/LANTATO.dll "$@"

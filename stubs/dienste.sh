@@ -21,6 +21,7 @@
 #   LANTATO_FTP_VERSION  written to Version.txt (default 1.0.8 when the file is missing)
 #   LANTATO_DB           MySqlConnector connection string for the web service (default user lantato on
 #                        127.0.0.1:3306, the one this script creates)
+#   LANTATO_DB_NAME      the database's name (default lantato), for a second set of stand-ins
 #   LANTATO_DB_NEU=1     same as `neu`
 set -euo pipefail
 
@@ -31,6 +32,8 @@ ZUSTAND=${LANTATO_DIENSTE:-/tmp/lantato-dienste}
 WS_PORT=${LANTATO_WS_PORT:-5080}
 FTP_PORT=${LANTATO_FTP_PORT:-2121}
 FTP_DIR=${LANTATO_FTP_DIR:-$ZUSTAND/ftp}
+DB_NAME=${LANTATO_DB_NAME:-lantato}
+export LANTATO_DB=${LANTATO_DB:-"Server=127.0.0.1;Port=3306;Database=$DB_NAME;User ID=lantato;Password=lantato"}
 AKTION=${1:-start}
 [ "${LANTATO_DB_NEU:-}" = 1 ] && [ "$AKTION" = start ] && AKTION=neu
 
@@ -110,20 +113,20 @@ mariadb_starten() {
 }
 
 datenbank() {   # datenbank neu|wenn-fehlt
-    if [ "$1" != neu ] && mysql -uroot -e 'USE lantato' 2>/dev/null; then return 0; fi
-    log "lege die Datenbank lantato neu an (aus 002_LANTATO/sql)"
-    mysql -uroot <<'SQL'
-DROP DATABASE IF EXISTS lantato;
-CREATE DATABASE lantato CHARACTER SET utf8mb4 COLLATE utf8mb4_general_ci;
+    if [ "$1" != neu ] && mysql -uroot -e "USE $DB_NAME" 2>/dev/null; then return 0; fi
+    log "lege die Datenbank $DB_NAME neu an (aus 002_LANTATO/sql)"
+    mysql -uroot <<SQL
+DROP DATABASE IF EXISTS $DB_NAME;
+CREATE DATABASE $DB_NAME CHARACTER SET utf8mb4 COLLATE utf8mb4_general_ci;
 CREATE USER IF NOT EXISTS 'lantato'@'localhost' IDENTIFIED BY 'lantato';
 CREATE USER IF NOT EXISTS 'lantato'@'127.0.0.1' IDENTIFIED BY 'lantato';
 ALTER USER 'lantato'@'localhost' IDENTIFIED BY 'lantato';
 ALTER USER 'lantato'@'127.0.0.1' IDENTIFIED BY 'lantato';
-GRANT ALL PRIVILEGES ON lantato.* TO 'lantato'@'localhost';
-GRANT ALL PRIVILEGES ON lantato.* TO 'lantato'@'127.0.0.1';
+GRANT ALL PRIVILEGES ON $DB_NAME.* TO 'lantato'@'localhost';
+GRANT ALL PRIVILEGES ON $DB_NAME.* TO 'lantato'@'127.0.0.1';
 SQL
     for f in schema.sql seed.sql; do
-        mysql -uroot --default-character-set=utf8mb4 lantato <"$SQL_DIR/$f" || fehler "$f lädt nicht"
+        mysql -uroot --default-character-set=utf8mb4 "$DB_NAME" <"$SQL_DIR/$f" || fehler "$f lädt nicht"
     done
 }
 

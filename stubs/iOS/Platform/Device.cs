@@ -24,6 +24,7 @@ internal static class DeviceSetup
         SetInternal(typeof(Browser), "SetDefault", new StandInBrowser());
         SetInternal(typeof(FilePicker), "SetDefault", new StandInFilePicker());
         SetInternal(typeof(Preferences), "SetDefault", new StandInPreferences());
+        DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new StandInFontNamedSize());
     }
 
     /// <summary>Hooks MainThread (Essentials) to the main loop; MAUI sets the same hook when the app is built.</summary>
@@ -172,4 +173,18 @@ internal sealed class StandInPreferences : IPreferences
     {
         lock (values) return values.TryGetValue(Key(key, sharedName), out var v) && v is T t ? t : defaultValue;
     }
+}
+
+/// <summary>The platform's sizes for named font sizes ("Medium", "Large", ...).</summary>
+internal sealed class StandInFontNamedSize : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+{
+    public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+    {
+        NamedSize.Micro => 10,
+        NamedSize.Small or NamedSize.Caption => 12,
+        NamedSize.Medium or NamedSize.Body => 16,
+        NamedSize.Large or NamedSize.Subtitle => 20,
+        NamedSize.Title => 24,
+        _ => 14,
+    };
 }

@@ -1,0 +1,43 @@
+using System.Reflection;
+using UIKit;
+
+namespace LANTATO.Tests;
+
+/// <summary>
+/// The program, started once per test class through Program.Main on the platform stand-in, on an
+/// empty club database and a fresh app data folder. Tests drive it as a user does.
+/// </summary>
+public class Programm : IDisposable
+{
+    public readonly string Daten = Path.Combine(Path.GetTempPath(), "lantato-test-" + Guid.NewGuid().ToString("N"));
+
+    public Programm()
+    {
+        Dienste.NeueDatenbank();
+        Environment.SetEnvironmentVariable("LANTATO_DATEN", Daten);
+        AppDriver.Start(() => typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, [Array.Empty<string>()]));
+    }
+
+    public string Send(string befehl) => AppDriver.Send(befehl);
+
+    public string WaitFor(string text) => AppDriver.WaitFor(text);
+
+    /// <summary>
+    /// Goes on from LoginPage.Start as a passed licence check would (the stand-in holds no licence).
+    /// </summary>
+    public string HinterLizenz()
+    {
+        AppDriver.OnMainThread(() =>
+        {
+            typeof(LoginPage).GetField("LizenzOK", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(LoginPage.Instance, true);
+            typeof(LoginPage).GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(LoginPage.Instance, null);
+        });
+        return AppDriver.Screen();
+    }
+
+    public void Dispose()
+    {
+        AppDriver.Quit();
+        Environment.SetEnvironmentVariable("LANTATO_DATEN", null);
+    }
+}
