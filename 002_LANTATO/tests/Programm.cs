@@ -35,6 +35,26 @@ public class Programm : IDisposable
         return AppDriver.Screen();
     }
 
+    /// <summary>
+    /// First run on the empty club database (club, staff member "anna" with all rights, breeder,
+    /// strain), which logs the new staff member in; returns the start page.
+    /// </summary>
+    public string Angemeldet()
+    {
+        HinterLizenz();
+        Send("type EntryVerein Grüner Daumen e.V.");
+        Send("type EntryVorname Anna");
+        Send("type EntryNachname Admin");
+        Send("date DateGeburt 1990-01-02");
+        Send("type EntryAnmeldung anna");
+        Send("type EntryNeu1 geheim");
+        Send("type EntryNeu2 geheim");
+        Send("type EntryZüchter Züchter Eins");
+        Send("type EntrySorte Sorte Eins");
+        Send("tap Speichern");
+        return WaitFor("NDV.labelTitel: Startseite");
+    }
+
     public void Dispose()
     {
         AppDriver.Quit();
