@@ -394,7 +394,7 @@ public partial class AnbauAktionPage : ContentView
 
     private int AbschlussVernichtung(AktionsArt aa)
     {
-        if (Kontrolle(aa, true, true))
+        if (Kontrolle(aa, false, true))
         {
 			//Nach Anfangsbuchstaben sortieren
 			return DB.Vernichtung(ALScan.Liste.OrderBy(x => x.Code.Substring(0, 1)).ToList(), false, true) ? 1 : 0;

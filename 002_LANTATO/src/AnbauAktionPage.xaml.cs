@@ -68,6 +68,12 @@ public partial class AnbauAktionPage : ContentView
         TcTexte.Add(AppShell.AktionArt.Raumwechsel, new() { "Pflanzen im anderen Raum", "Gescannte/Gewählte Codes" });
         TcViews.Add(AppShell.AktionArt.Raumwechsel, new() { GridPAV, MVXScan });
 
+        TcTexte.Add(AppShell.AktionArt.Ernte, new() { "Pflanzen im Raum", "Gescannte/Gewählte Codes" });
+        TcViews.Add(AppShell.AktionArt.Ernte, new() { GridPAV, MVXScan });
+
+        TcTexte.Add(AppShell.AktionArt.Trocknung, new() { "Pflanzen im Raum", "Gescannte/Gewählte Codes" });
+        TcViews.Add(AppShell.AktionArt.Trocknung, new() { GridPAV, MVXScan });
+
         TcTexte.Add(AppShell.AktionArt.StecklingErzeugen, new() { "Pflanzen im Raum", "Gescannte/Gewählte Codes" });
         TcViews.Add(AppShell.AktionArt.StecklingErzeugen, new() { GridPAV, MVXScan });
 

@@ -554,7 +554,7 @@ namespace LANTATO
             IndexHistorieFreitext = Zeilen.IndexOf("freitext");
             IndexHistorieAnzahl = Zeilen.IndexOf("anz");
 
-            SqlÜbersichtPflanzen = "SELECT artikel.id AS aID, sorte, zuechter.name AS z, code, pflanzdatum, erntedatum, vernichtet, CASE WHEN art LIKE '-' THEN (CASE WHEN (SELECT cannabis_code FROM tagebuch, tagebuch_has_cannabis WHERE cannabis_code LIKE code AND tagebuch.datum LIKE tagebuch_datum AND tagebuch.person_id = tagebuch_person_id AND aktion LIKE '" + AppShell.AktionArt.Umwandlung.ToString() + "' ) IS NULL THEN 1 ELSE 0 END) ELSE 0 END AS steck, CASE WHEN (SELECT raum_id FROM cannabis_has_raum WHERE cannabis_code LIKE code) IS NULL THEN '-' ELSE (SELECT name FROM cannabis_has_raum, raum WHERE cannabis_code LIKE code AND raum.id = raum_id) END AS raum,CASE WHEN (SELECT bluete_code FROM cannabis_has_bluete WHERE cannabis_code LIKE code) IS NULL THEN 0.0 ELSE (SELECT erntegewicht FROM cannabis_has_bluete WHERE cannabis_code LIKE code) END AS bluete, CASE WHEN (SELECT trim_code FROM cannabis_has_trim WHERE cannabis_code LIKE code) IS NULL THEN 0.0 ELSE (SELECT erntegewicht FROM cannabis_has_trim WHERE cannabis_code LIKE code) END AS trims, (SELECT CONCAT(aktion,'|', datum,'|', person.vorname, ' ', person.nachname, '|',raum.name, '|') FROM tagebuch, tagebuch_has_cannabis, raum, person WHERE cannabis_code LIKE code AND tagebuch.anzeigen = 1 AND datum = tagebuch_datum AND person_id = tagebuch_person_id AND raum.id = raum_id AND person.id = person_id ORDER BY datum DESC LIMIT 1) AS letztes FROM cannabis, artikel, zuechter WHERE artikel.id = artikel_id AND zuechter.id = zuechter_id " + REPLACE1 + " ORDER BY letzte DESC ";
+            SqlÜbersichtPflanzen = "SELECT artikel.id AS aID, sorte, zuechter.name AS z, code, pflanzdatum, erntedatum, vernichtet, CASE WHEN art LIKE '-' THEN (CASE WHEN (SELECT cannabis_code FROM tagebuch, tagebuch_has_cannabis WHERE cannabis_code LIKE code AND tagebuch.datum LIKE tagebuch_datum AND tagebuch.person_id = tagebuch_person_id AND aktion LIKE '" + AppShell.AktionArt.Umwandlung.ToString() + "' LIMIT 1) IS NULL THEN 1 ELSE 0 END) ELSE 0 END AS steck, CASE WHEN (SELECT raum_id FROM cannabis_has_raum WHERE cannabis_code LIKE code) IS NULL THEN '-' ELSE (SELECT name FROM cannabis_has_raum, raum WHERE cannabis_code LIKE code AND raum.id = raum_id) END AS raum,CASE WHEN (SELECT bluete_code FROM cannabis_has_bluete WHERE cannabis_code LIKE code) IS NULL THEN 0.0 ELSE (SELECT erntegewicht FROM cannabis_has_bluete WHERE cannabis_code LIKE code) END AS bluete, CASE WHEN (SELECT trim_code FROM cannabis_has_trim WHERE cannabis_code LIKE code) IS NULL THEN 0.0 ELSE (SELECT erntegewicht FROM cannabis_has_trim WHERE cannabis_code LIKE code) END AS trims, (SELECT CONCAT(aktion,'|', datum,'|', person.vorname, ' ', person.nachname, '|',raum.name, '|') FROM tagebuch, tagebuch_has_cannabis, raum, person WHERE cannabis_code LIKE code AND tagebuch.anzeigen = 1 AND datum = tagebuch_datum AND person_id = tagebuch_person_id AND raum.id = raum_id AND person.id = person_id ORDER BY datum DESC LIMIT 1) AS letztes FROM cannabis, artikel, zuechter WHERE artikel.id = artikel_id AND zuechter.id = zuechter_id " + REPLACE1 + " ORDER BY letzte DESC ";
             Zeilen = DBC.SqlToList(SqlÜbersichtPflanzen);
             IndexÜbersichtPflanzenCode = Zeilen.IndexOf("code");
             IndexÜbersichtPflanzenArtikelID = Zeilen.IndexOf("aID");
@@ -1201,11 +1201,11 @@ namespace LANTATO
                 {
                     Art = SamenArtFeminin;
                 }
-                else if (i < anzSamenR)
+                else if (i < anzSamenF + anzSamenR)
                 {
                     Art = SamenArtRegulär;
                 }
-                else if (i < anzSamenA)
+                else if (i < anzSamenF + anzSamenR + anzSamenA)
                 {
                     Art = SamenArtAuto;
                 }
@@ -1726,7 +1726,7 @@ namespace LANTATO
                     wo += "code LIKE '" + SqlText(p) + "' OR ";
                 }
                 wo = wo.Substring(0, wo.Length - 4);
-                DBC.Abfrage("UPDATE cannabis SET vernichtet = 2 WHERE " + wo);
+                if (anzeigenTagebuch) DBC.Abfrage("UPDATE cannabis SET vernichtet = 2 WHERE " + wo);
                 HinzuTagebuch(AppShell.AktionArt.Vernichtung.ToString(), "1", Pflanzen, null, "", null, anzeigenTagebuch);
             }
 

@@ -179,6 +179,48 @@ public class DruckCode
                 VorgängerText = new(6, 50 + 5, 5 + 26),
                 VorgängerCode = new(6, 50 + 5, 5 + 33)
             }
+        },
+        {
+            Design.Barcode_50_80,
+            new()
+            {
+                Anzeigetext = "50x80 mm mit Barcode",
+                DokumentBreite = 50,
+                DokumentHöhe = 80,
+                BildBreite = 280,
+                BildHöhe = 280 / 3,
+                Barcode = true,
+                CodeBreite = 280,
+                CodeMargin = 0,
+                Hash = new(10, 5, 140),
+                ArtikelName = new(16, 5, 140 + 25),
+                ArtikelZusatz = new(10, 5, 140 + 35),
+                ZüchterName = new(12, 5, 140 + 60),
+                VorgängerText = new(10, 5, 140 + 50),
+                VorgängerCode = new(10, 5, 140 + 60),
+                Datum = new(12, 5, 140 + 80)
+            }
+        },
+        {
+            Design.Barcode_50_25,
+            new()
+            {
+                Anzeigetext = "50x25 mm mit Barcode",
+                DokumentBreite = 50,
+                DokumentHöhe = 25,
+                BildBreite = 280,
+                BildHöhe = 40,
+                Barcode = true,
+                CodeBreite = 280,
+                CodeMargin = 0,
+                Hash = new(6, 5, 20 + 7),
+                ArtikelName = new(9, 5, 20 + 17),
+                ArtikelZusatz = new(6, 5, 20 + 24),
+                ZüchterName = new(6, 5, 20 + 32),
+                VorgängerText = new(6, 5, 20 + 32),
+                VorgängerCode = new(6, 45, 20 + 32),
+                Datum = new(6, 5, 20 + 40)
+            }
         }
     };
 
@@ -234,12 +276,12 @@ public class DruckCode
     }
 
     /// <summary>
-    /// Renders the code into an opaque 8-bit grey bitmap on a white background and encodes it once
+    /// Renders the code into an opaque RGB bitmap on a white background and encodes it once
     /// as a JPEG at quality 100; XBild reads its image from these encoded bytes.
     /// </summary>
     void ErstelleBild(DesignDetails dd, string barcode)
     {
-        SKBitmap b = new SKBitmap(dd.BildBreite, dd.BildHöhe, SKColorType.Gray8, SKAlphaType.Opaque);
+        SKBitmap b = new SKBitmap(dd.BildBreite, dd.BildHöhe, SKColorType.Rgba8888, SKAlphaType.Opaque);
         XBild = null;
 
         using (SKCanvas canvas = new SKCanvas(b))
@@ -316,7 +358,11 @@ public class DruckCode
         XGraphics gfx = XGraphics.FromPdfPage(pdfPage);
         gfx.MUH = PdfFontEncoding.Unicode;
 
-        gfx.DrawImage(XBild, 0, 0);
+        // A Code 128 is wider than the label at the image's 96 dpi, so it is drawn to the label's width.
+        if (dd.Barcode)
+            gfx.DrawImage(XBild, 0, 0, pdfPage.Width.Point, pdfPage.Width.Point * dd.BildHöhe / dd.BildBreite);
+        else
+            gfx.DrawImage(XBild, 0, 0);
 
         HinzuText(gfx, dd.Hash, barcode);
         HinzuText(gfx, dd.ArtikelName, artikelname);
