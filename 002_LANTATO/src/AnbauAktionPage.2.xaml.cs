@@ -498,7 +498,7 @@ public partial class AnbauAktionPage : ContentView
         }
         AktionsArt aa = HoleAktionsArt();
 
-        if (aa.AktionArt == AppShell.AktionArt.Raumwechsel)  //Tagebuch Anzeigen im Raum, wo es herkommt
+        if (aa?.AktionArt == AppShell.AktionArt.Raumwechsel)  //Tagebuch Anzeigen im Raum, wo es herkommt
         {
             // The diary of the origin room loads on a worker thread, and the indicator is started
             // on the main thread.
