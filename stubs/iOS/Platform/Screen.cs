@@ -175,9 +175,9 @@ internal sealed class Screen
             Walk(child);
         if (name != null && element is ContentView && IsComponent(element))
         {
-            var controls = Items.Skip(start).Where(s => IsControl(s.Kind) && s.NameOwner == s.Element
-                && (!names.TryGetValue(s.Element, out var inner) || inner.StartsWith(name + ".", StringComparison.Ordinal))).ToList();
-            if (controls.Count == 1)
+            var controls = Items.Skip(start).Where(s => IsControl(s.Kind)).ToList();
+            if (controls.Count == 1 && controls[0].NameOwner == controls[0].Element
+                && (!names.TryGetValue(controls[0].Element, out var inner) || inner.StartsWith(name + ".", StringComparison.Ordinal)))
             {
                 controls[0].NameOwner = element;
                 collapsed[element] = controls[0].Element;
