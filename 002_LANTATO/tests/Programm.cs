@@ -55,6 +55,16 @@ public class Programm : IDisposable
         return WaitFor("NDV.labelTitel: Startseite");
     }
 
+    /// <summary>
+    /// The program's next start: quits it and starts it again on the same database and app data
+    /// folder; returns the first screen.
+    /// </summary>
+    public string Neustart()
+    {
+        AppDriver.Quit();
+        return AppDriver.Start(() => typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, [Array.Empty<string>()]));
+    }
+
     public void Dispose()
     {
         AppDriver.Quit();
