@@ -1,0 +1,70 @@
+namespace LANTATO.Tests;
+
+/// <summary>
+/// The update check after the login (FTPConnector against the FTP stand-in of stubs/dienste.sh,
+/// which serves Version.txt from its folder). It runs once a program run, so each case starts the
+/// program again and logs in.
+/// </summary>
+public class UpdateTests : IClassFixture<Programm>
+{
+    static readonly string VersionTxt = Path.Combine(Environment.GetEnvironmentVariable("LANTATO_FTP_DIR")
+        ?? Path.Combine(Environment.GetEnvironmentVariable("LANTATO_DIENSTE") ?? "/tmp/lantato-dienste", "ftp"), "Version.txt");
+
+    readonly Programm P;
+
+    public UpdateTests(Programm p)
+    {
+        P = p;
+        File.WriteAllText(VersionTxt, "1.0.8");
+        if (P.Send("show").Contains("Entry EntryLizenzschlüssel"))
+            P.Angemeldet();
+    }
+
+    string NächsterStartMitAnmeldung()
+    {
+        P.Neustart();
+        P.HinterLizenz();
+        P.Send("type EntryBenutzer anna");
+        P.Send("type EntryPasswort geheim");
+        return P.Send("tap Anmelden");
+    }
+
+    [Fact]
+    public void NeuereVersionZeigtDasUpdateMitLinkUndSpäterGehtWeiter()
+    {
+        try
+        {
+            File.WriteAllText(VersionTxt, "1.0.9");
+            string update = NächsterStartMitAnmeldung();
+            Assert.Contains("Label: Eine neue Version ist verfügbar.", update);
+
+            Assert.Contains("Browser: https://vereinsportal.example/", P.Send("tap \"Webseite öffnen\""));
+            Assert.Contains("Label LabelMenü#0: Anbau", P.Send("tap später"));
+        }
+        finally
+        {
+            File.WriteAllText(VersionTxt, "1.0.8");
+        }
+    }
+
+    [Fact]
+    public void OhneServerOderMitÄltererVersionGehtEsGleichWeiter()
+    {
+        string server = Environment.GetEnvironmentVariable("FTP_SERVER");
+        try
+        {
+            File.WriteAllText(VersionTxt, "1.0.9");
+            Environment.SetEnvironmentVariable("FTP_SERVER", "127.0.0.1:1");
+            Assert.Contains("Label NDV.labelTitel: Startseite", NächsterStartMitAnmeldung());
+
+            Environment.SetEnvironmentVariable("FTP_SERVER", server);
+            File.WriteAllText(VersionTxt, "1.0.7");
+            Assert.Contains("Label NDV.labelTitel: Startseite", NächsterStartMitAnmeldung());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("FTP_SERVER", server);
+            File.WriteAllText(VersionTxt, "1.0.8");
+        }
+    }
+}
