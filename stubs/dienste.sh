@@ -87,7 +87,7 @@ stoppe_pid() {   # stoppe_pid NAME MARKER: only a process this script started, b
 # ---------------------------------------------------------------------------------------------- steps
 pakete() {
     local fehlt=()
-    for p in mariadb-server python3-pyftpdlib; do
+    for p in mariadb-server python3-pyftpdlib socat; do
         dpkg-query -W -f='${Status}' "$p" 2>/dev/null | grep -q "install ok installed" || fehlt+=("$p")
     done
     [ ${#fehlt[@]} -eq 0 ] && return 0

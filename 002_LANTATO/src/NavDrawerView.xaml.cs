@@ -467,6 +467,8 @@ public partial class NavDrawerView : ContentView
     public async void ScannerVerbinden()
     {
         bool verbunden = false;
+        // As AnzeigeSeite does for pages, so the drawer entry can be picked again.
+        CollectionViewMenü.SelectedItem = null;
 
         // On Windows and macOS the user picks the interface. Cancelling either action sheet
         // returns without any message.
