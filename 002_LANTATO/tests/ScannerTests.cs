@@ -67,6 +67,8 @@ public class ScannerTests : IClassFixture<Programm>
             if (!Socat.HasExited)
                 Socat.Kill();
             Socat.WaitForExit();
+            File.Delete(Port + ".1");
+            File.Delete(Port + ".2");
         }
 
         public void Dispose()
