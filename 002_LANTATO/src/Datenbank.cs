@@ -1610,7 +1610,7 @@ namespace LANTATO
         {
             var Erfolg = true;
             var Pflanzen = new List<string>();
-            if (details.Where(x => x.IstMaterial == false && x.Menge1 > 0).Count() > 0)
+            if (details.Where(x => x.IstMaterial == false && x.Menge1 + x.Menge2 + x.Menge3 + x.Menge4 > 0).Count() > 0)
             {
                 var Zeit = DBC.DateTimeToDBDateTime(DateTime.Now, true);
 
@@ -1622,7 +1622,7 @@ namespace LANTATO
                     var tabelle = "";
                     var n = "";
                     var pos = 0;
-                    foreach (var v in details.Where(x => x.IstMaterial == false && x.Menge1 > 0))
+                    foreach (var v in details.Where(x => x.IstMaterial == false && x.Menge1 + x.Menge2 + x.Menge3 + x.Menge4 > 0))
                     {
                         var Neu = v.Code.Length > 0 ? v.Code.Substring(0, 1) : "Artikel";
                         if (altFeldPreffix != Neu)
