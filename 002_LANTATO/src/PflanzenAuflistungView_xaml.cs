@@ -17,7 +17,7 @@ public partial class PflanzenAuflistungView : ContentView
     public List<object> SelectedItems
     {
         get => (List<object>)GetValue(SelectedItemsProperty);
-        set => SetValue(SelectedItemsProperty, value);
+        set { SetValue(SelectedItemsProperty, value); CollectionViewListeVoll.SelectedItems = CollectionViewListeReduziert.SelectedItems = value; }
     }
 
     public static readonly BindableProperty VolleAnzeigeProperty = BindableProperty.Create(nameof(VolleAnzeige), typeof(bool), typeof(PflanzenAuflistungView), false);
