@@ -118,6 +118,8 @@ public partial class TransportPage : ContentView
     private void PickerRaum_SelectedIndexChanged(object sender, EventArgs e)
     {
         // Every code in the list must come from the room that is written with the transport.
+        if (!UserInteraktion)
+            return;
         AL.Liste.Clear();
         GewählteCodes.Clear();
         AktuelleRaumID = PickerRaum.SelectedIndex >= 0 ? MainInstance.RäumeIDs[PickerRaum.SelectedIndex] : "";
