@@ -536,12 +536,9 @@ namespace LANTATO
                 {
                     nachr += "Die Abgabe der Stecklingsmenge würde das Monatsmaximum überschreitet (" + stecklingM + " von " + Einst.MaxStecklingMonat + ")\n";
                 }
-                else if (samenM > 0 && stecklingM > 0)
+                else if (samenM > 0 && stecklingM > 0 && samenM + stecklingM > Einst.MaxSamenStecklingMonat)
                 {
-                    if (samenM + stecklingM > Einst.MaxSamenStecklingMonat)
-                    {
-                        nachr += "Die Abgabe der Stecklings- & Samenmenge würde das Gesamtmonatsmaximum überschreitet (" + (samenM + stecklingM) + " von " + Einst.MaxSamenStecklingMonat + ")\n";
-                    }
+                    nachr += "Die Abgabe der Stecklings- & Samenmenge würde das Gesamtmonatsmaximum überschreitet (" + (samenM + stecklingM) + " von " + Einst.MaxSamenStecklingMonat + ")\n";
                 }
                 else if (mengenNull)
                 {
