@@ -81,6 +81,20 @@ public class LagerProgramm : Programm
         throw new Xunit.Sdk.XunitException($"\"{text}\" steht nicht in {liste}:\n{bildschirm}");
     }
 
+    /// <summary>The index of the picker item that shows the text.</summary>
+    public static int Eintrag(string bildschirm, string picker, string text)
+    {
+        string zeile = Regex.Match(bildschirm, @"^Picker \S*" + Regex.Escape(picker) + ": (.*)$", RegexOptions.Multiline).Groups[1].Value;
+        var m = Regex.Match(zeile, @"\[(\d+)\] " + Regex.Escape(text));
+        return m.Success ? int.Parse(m.Groups[1].Value) : throw new Xunit.Sdk.XunitException($"\"{text}\" steht nicht in {picker}:\n{bildschirm}");
+    }
+
+    public string Wähle(string picker, string text) => Send("pick " + picker + " " + Eintrag(Send("show"), picker, text));
+
+    /// <summary>Types the amount into the field of the list item that shows the text.</summary>
+    public string Menge(string liste, string text, string menge, string feld = "Entry1") =>
+        Send("type " + feld + " " + Zeile(Send("show"), liste, text) + " " + menge);
+
     public List<List<string>> Abfrage(string sql) => DB.DBC.AbfrageListe(sql);
 
     public string Wert(string sql) => DB.DBC.AbfrageListe(sql)[0][0];
