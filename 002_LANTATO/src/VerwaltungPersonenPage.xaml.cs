@@ -8,7 +8,7 @@ public partial class VerwaltungPersonenPage : ContentView
     AppShell MainInstance;
     Datenbank DB;
     private string GewählteID = "";
-    private string GewählteArtID = "";
+    private string GewählteArtID = "1";
     private GruppenListe GL { get; set; } = new GruppenListe();
     private string SelbstauskunftHex = "";
     private string Dateityp = "";

@@ -33,7 +33,7 @@ public partial class VerwaltungRäumePage : ContentView
         string GewählteArtID = MainInstance.RaumArtIDs[PickerArt.SelectedIndex];
 
         //Kontrolle, ob Art geändert wird und wenn ja ob für die originale Raumart-ID noch Retierungen vorhanden sind
-        if (OriginalRaumArtID != GewählteArtID && !DB.KontrolleRaumArt(OriginalRaumArtID, GewählteID))
+        if (!neu && OriginalRaumArtID != GewählteArtID && !DB.KontrolleRaumArt(OriginalRaumArtID, GewählteID))
         {
             MainInstance.AnzeigeNachrichtLang("Speichern nicht möglich." + Environment.NewLine + "Jede Raumart benötigt mindestens einen Raum.", false);
             return;
