@@ -2308,9 +2308,9 @@ namespace LANTATO
         public async Task<Datei?> SelbstauskunftLaden()
         {
             List<string> suffixe = new List<string>();
-            suffixe.AddRange(FilePickerFileType.Jpeg.Value);
-            suffixe.AddRange(FilePickerFileType.Png.Value);
-            suffixe.AddRange(FilePickerFileType.Pdf.Value);
+            suffixe.AddRange(new[] { ".jpg", ".jpeg" });
+            suffixe.AddRange(new[] { ".png" });
+            suffixe.AddRange(new[] { ".pdf" });
             return await DateiLaden(suffixe, true, false);
         }
 

@@ -277,7 +277,7 @@ public partial class VerwaltungPersonenPage : ContentView
     private async void ButtonSelbstauskunftUpload_Clicked(object sender, EventArgs e)
     {
         Datei datei = await MainInstance.SelbstauskunftLaden();
-        if (datei is not null)
+        if (datei?.PfadDatei.Length > 0)
         {
             string pfad = datei.PfadDatei;
             string[] aufteilungDateiname = pfad.Split('.');
