@@ -7,6 +7,7 @@
 // a dialog waiting) and prints the screen. While a dialog waits, only answer, back, show and quit work.
 //   show                  print the screen again
 //   type NAME TEXT        Entry/Editor: Text = TEXT (TextChanged), then Completed; "TEXT" may be quoted
+//   type NAME INDEX TEXT  the same for NAME inside CollectionView item INDEX (NAME#k: its k-th NAME there)
 //   tap NAME [INDEX]      Button/ImageButton: Pressed, Released, Clicked + Command; CheckBox, Switch,
 //                         RadioButton: as check; any other view: its (or a parent's) TapGestureRecognizer.
 //                         NAME may also be a button's text. With INDEX: NAME inside CollectionView item

@@ -72,7 +72,7 @@ internal static class Commands
             case "type":
             {
                 string name = command.Next();
-                Type(Find(screen, name, null), name, command.Text());
+                Type(FindTyped(screen, name, command), name, command.Text());
                 return null;
             }
             case "tap":
@@ -124,6 +124,19 @@ internal static class Commands
             return screen.FindInItem(name, i).Element ?? screen.Find($"{name}#{i}")
                 ?? throw new CommandException($"no element \"{name}\" in item {i} on the screen");
         return screen.Find(name) ?? throw new CommandException($"no element \"{name}\" on the screen");
+    }
+
+    /// <summary>type NAME INDEX TEXT: NAME inside CollectionView item INDEX, when there is one; else type NAME TEXT.</summary>
+    static Element FindTyped(Screen screen, string name, Command command)
+    {
+        string[] words = command.Rest.Split(' ', 2);
+        if (words.Length == 2 && int.TryParse(words[0], NumberStyles.None, CultureInfo.InvariantCulture, out int i)
+            && screen.FindInItem(name, i).Element is Element inItem)
+        {
+            command.Rest = words[1].Trim();
+            return inItem;
+        }
+        return Find(screen, name, null);
     }
 
     static void Enabled(Element element, string name)

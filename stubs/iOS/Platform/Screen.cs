@@ -448,6 +448,8 @@ internal sealed class Screen
             var row = shown.Rows[index];
             var element = row.Named.FirstOrDefault(n => n.Name == name).Element
                 ?? row.Named.FirstOrDefault(n => n.Name.EndsWith("." + name, StringComparison.Ordinal)).Element
+                ?? (name.LastIndexOf('#') is int hash and > 0 && int.TryParse(name[(hash + 1)..], out int k)
+                    ? row.Named.Where(n => n.Name == name[..hash]).Select(n => n.Element).ElementAtOrDefault(k) : null)
                 ?? FindButtonByText(row.View, name);
             if (element != null)
                 return (shown, row, element);
