@@ -90,8 +90,8 @@ CREATE TABLE club (
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_general_ci;
 
 -- Single row, MUST exist before the first start (HoleEinstellungen reads row [0]; the licence
--- check "SELECT max_cannabis_tag FROM einstellungen" must not answer "0").  There is no working
--- settings screen (EinstellungenPage is foreign code): the values are the row in seed.sql.
+-- check "SELECT max_cannabis_tag FROM einstellungen" must not answer "0").  The first values are
+-- the row in seed.sql; EinstellungenPage changes them.
 CREATE TABLE einstellungen (
   id                    TINYINT NOT NULL DEFAULT 1,
   max_cannabis_tag      INT NOT NULL,   -- g per day (members)

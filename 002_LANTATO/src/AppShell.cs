@@ -239,6 +239,7 @@ namespace LANTATO
         public BerechtigungBinding BindingVerwaltungPersonen { get; private set; } = new BerechtigungBinding();
         public BerechtigungBinding BindingVerwaltungBerechtigung { get; private set; } = new BerechtigungBinding();
         public BerechtigungBinding BindingÜbersicht { get; private set; } = new BerechtigungBinding();
+        public BerechtigungBinding BindingEinstellungen { get; private set; } = new BerechtigungBinding();
         public MenüViewListe MenüpunkteNavDrawer { get; set; } = new MenüViewListe();
         public List<MenüView> MenüpunkteButtons { get; set; } = new List<MenüView>();
         #endregion MenüsDynamisch
@@ -629,6 +630,7 @@ namespace LANTATO
             InitHelfer(BindingVerwaltungClub, BerechtigungArt.Verw_Club);
             InitHelfer(BindingVerwaltungPersonen, BerechtigungArt.Verw_Personen);
 			InitHelfer(BindingVerwaltungBerechtigung, BerechtigungArt.Verw_Berechtigung);
+			InitHelfer(BindingEinstellungen, BerechtigungArt.Einstellungen);
 			InitHelfer(BindingÜbersicht, new List<BerechtigungArt>() { BerechtigungArt.Übersicht, BerechtigungArt.Historie }, MenüpunkteButtons.Where(x => x.Seite != null && x.Seite.GetType() == typeof(ÜbersichtPflanzenPage)).First().IsEnabled);
             #endregion Bindings erstellen (für die einzelnen Sichten)
             #endregion Init MenüDynamisch & Binding
@@ -1351,7 +1353,7 @@ namespace LANTATO
                 double thc = TextToDouble(d[DB.IndexBestandHaschTHC]);
                 double cbd = TextToDouble(d[DB.IndexBestandHaschCBD]);
                 BHL.Liste.Add(new BestandHasch() { Titel = sorte, Datum = erntedatum, Menge = menge.ToString() + " g", THC_Text = thc.ToString() + "%", CBD_Text = cbd.ToString() + "%" });
-                this.BL.Liste.Add(new Bestand() { Art = BestandArt.Hasch, Icon = BestandArtIcon[BestandArt.Hasch], Code = d[DB.IndexBestandHaschCode], Name = sorte, Züchter = "", LabelTitel = "Hasch: ", Titel = sorte, Datum = DB.DBC.DBDateToDate(erntedatum, out bool ok), LabelDatum = "Prod.:", Datumstext = erntedatum, MHD = mhd, Menge = menge, Mengentext = menge.ToString("N2") + " g", THC = thc, THC_Text = thc.ToString("N2") + "%", CBD = cbd, CBD_Text = cbd.ToString("N2") + "%" });
+                this.BL.Liste.Add(new Bestand() { Art = BestandArt.Hasch, Icon = BestandArtIcon[BestandArt.Hasch], Code = d[DB.IndexBestandHaschCode], Name = sorte, Züchter = "", LabelTitel = "Hasch: ", Titel = sorte, Datum = DB.DBC.DBDateToDate(d[DB.IndexBestandHaschDatum], out bool ok), LabelDatum = "Prod.:", Datumstext = erntedatum, MHD = mhd, Menge = menge, Mengentext = menge.ToString("N2") + " g", THC = thc, THC_Text = thc.ToString("N2") + "%", CBD = cbd, CBD_Text = cbd.ToString("N2") + "%" });
             }
             foreach (List<string> d in blüte)
             {
@@ -1362,7 +1364,7 @@ namespace LANTATO
                 double menge = TextToDouble(d[DB.IndexBestandBlüteGewicht]);
                 double thc = TextToDouble(d[DB.IndexBestandBlüteTHC]);
                 double cbd = TextToDouble(d[DB.IndexBestandBlüteCBD]);
-                this.BL.Liste.Add(new Bestand() { Art = BestandArt.Blüte, Icon = BestandArtIcon[BestandArt.Blüte], Code = d[DB.IndexBestandBlüteCode], Name = sorte, Züchter = züchter, VorgängerCode = d[DB.IndexBestandBlüteVorgänger], LabelTitel = "Blüte: ", Titel = sorte + " (" + züchter+ ")", Datum = DB.DBC.DBDateToDate(erntedatum, out bool ok), LabelDatum = "Ernte:", Datumstext = erntedatum, MHD = mhd, Menge = menge, Mengentext = menge.ToString("N2") + " g", THC = thc, THC_Text = thc.ToString("N2") + "%", CBD = cbd, CBD_Text = cbd.ToString("N2") + "%" });
+                this.BL.Liste.Add(new Bestand() { Art = BestandArt.Blüte, Icon = BestandArtIcon[BestandArt.Blüte], Code = d[DB.IndexBestandBlüteCode], Name = sorte, Züchter = züchter, VorgängerCode = d[DB.IndexBestandBlüteVorgänger], LabelTitel = "Blüte: ", Titel = sorte + " (" + züchter+ ")", Datum = DB.DBC.DBDateToDate(d[DB.IndexBestandBlüteDatum], out bool ok), LabelDatum = "Ernte:", Datumstext = erntedatum, MHD = mhd, Menge = menge, Mengentext = menge.ToString("N2") + " g", THC = thc, THC_Text = thc.ToString("N2") + "%", CBD = cbd, CBD_Text = cbd.ToString("N2") + "%" });
             }
             foreach (List<string> d in trim)
             {
@@ -2296,8 +2298,8 @@ namespace LANTATO
         public async Task<Datei?> BildLaden(bool maxBeachten)
         {
             List<string> suffixe = new List<string>();
-            suffixe.AddRange(FilePickerFileType.Jpeg.Value);
-            suffixe.AddRange(FilePickerFileType.Png.Value);
+            suffixe.AddRange(new[] { ".jpg", ".jpeg" });
+            suffixe.AddRange(new[] { ".png" });
             return await DateiLaden(suffixe, maxBeachten, true);
         }
 

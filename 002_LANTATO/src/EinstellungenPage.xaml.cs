@@ -12,6 +12,7 @@ public partial class EinstellungenPage : ContentView
 		DB = MainInstance.DB;
 		InitializeComponent();
 
+		ButtonSpeichern.BindingContext = MainInstance.BindingEinstellungen;
 		Loaded += ContentView_Loaded;
 	}
 
@@ -144,9 +145,6 @@ public partial class EinstellungenPage : ContentView
 		PickerDruckBlüte.ItemsSource = druckauswahl;
 		PickerDruckHasch.ItemsSource = druckauswahl;
 		PickerDruckCannabis.ItemsSource = druckauswahl;
-
-		// Without the write right the settings can only be viewed.
-		ButtonSpeichern.IsEnabled = MainInstance.AktuelleBerechtigungen.TryGetValue(AppShell.BerechtigungArt.Einstellungen, out Berechtigung b) && b.W;
 
 		DatenAnzeigen();
 	}

@@ -45,6 +45,7 @@ public partial class VerwaltungBerechtigungPage : ContentView
 
   private void Zurücksetzen()
   {
+    GewählteID = "";
     AktivierungSpeichern(false);
     foreach (BerechtigungsAnzeige ba in BAL.Liste)
     {
@@ -76,6 +77,7 @@ public partial class VerwaltungBerechtigungPage : ContentView
         if (DB.HinzuGruppeBerechtigung(GewählteID, BAL.Liste))
         {
           MainInstance.AnzeigeNachrichtKurz("Gespeichert");
+          MainInstance.AktualisiereVerwaltung(true);
           if (PickerGruppe.SelectedIndex > 0)
           {
             PickerGruppe.Zurücksetzen();

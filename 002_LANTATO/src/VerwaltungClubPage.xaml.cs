@@ -63,6 +63,7 @@ public partial class VerwaltungClubPage : ContentView
 						  EntryAnsprechpartner.Text,
 						  DateGründung.Date.Value,
 						  PfadNeuesLogo.Length > 0 ? MainInstance.DateiToHex(PfadNeuesLogo) : null);
+			MainInstance.AktualisiereVerwaltung(true);
 			// Keep the shown logo as the app-wide logo, so a later cancel or reload displays the
 			// saved image instead of the previous one.
 			MainInstance.Logo	= ImageLogo.Source;

@@ -9,8 +9,8 @@
 //   type NAME TEXT        Entry/Editor: Text = TEXT (TextChanged), then Completed; "TEXT" may be quoted
 //   tap NAME [INDEX]      Button/ImageButton: Pressed, Released, Clicked + Command; CheckBox, Switch,
 //                         RadioButton: as check; any other view: its (or a parent's) TapGestureRecognizer.
-//                         NAME may also be a button's text. With INDEX: NAME inside CollectionView item
-//                         INDEX, else the duplicate NAME#INDEX
+//                         NAME may also be a button's text (in an item also a check box's). With INDEX:
+//                         NAME inside CollectionView item INDEX, else the duplicate NAME#INDEX
 //   check NAME [INDEX]    CheckBox/Switch: toggle; RadioButton: on; any view with bool IsChecked and
 //                         string Text (UraniumUI): toggle, on for a radio button
 //   pick NAME INDEX       Picker.SelectedIndex = INDEX

@@ -459,6 +459,8 @@ internal sealed class Screen
     {
         if (element is Button button)
             return button.Text == text ? button : null;
+        if (IsCheckLike(element, out _, out var caption))
+            return (string)caption.GetValue(element) == text ? element : null;
         return Children(element).Select(c => FindButtonByText(c, text)).FirstOrDefault(e => e != null);
     }
 
