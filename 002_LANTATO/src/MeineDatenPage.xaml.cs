@@ -125,6 +125,8 @@ public partial class MeineDatenPage : ContentView
         {
             string PwNeu = AV.PW1.Length > 0 ? MainInstance.CreateMD5(AV.PW1) : AV.AktuellesPW;
             BStatus = DB.ÄndernPerson(AV.Anmeldung, PwNeu);
+            AV.AktuellesPW = PwNeu;
+            MainInstance.AktualisiereVerwaltung(true);
             AV.PW1 = "";
             AV.PW2 = "";
             AV.PWAlt = "";

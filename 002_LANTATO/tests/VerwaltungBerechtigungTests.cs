@@ -1,5 +1,3 @@
-using System.Text.RegularExpressions;
-
 namespace LANTATO.Tests;
 
 public class VerwaltungBerechtigungTests : IClassFixture<Programm>
@@ -10,34 +8,15 @@ public class VerwaltungBerechtigungTests : IClassFixture<Programm>
     public VerwaltungBerechtigungTests(Programm p)
     {
         P = p;
-        if (P.Send("show").Contains("EntryLizenzschlüssel"))
-            P.Angemeldet();
-    }
-
-    string Öffne(string eintrag) => Wähle(P.Send("tap NDV.ButtonHamburger"), eintrag);
-
-    string Wähle(string menü, string eintrag)
-    {
-        var m = Regex.Match(menü, @"CollectionViewMenü \[(\d+)\]: " + Regex.Escape(eintrag) + @"( \*)?\n");
-        Assert.True(m.Success, menü);
-        return P.Send("select NDV.CollectionViewMenü " + m.Groups[1].Value);
+        P.Bereit();
     }
 
     /// <summary>The page keeps its state between tests: choosing a group and then none clears it.</summary>
     string ÖffneBerechtigung()
     {
-        Öffne("Verwaltung Berechtigung");
+        P.Öffne("Verwaltung Berechtigung");
         P.Send("pick PickerGruppe 1");
         return P.Send("pick PickerGruppe 0");
-    }
-
-    string Anmelden(string benutzer, string passwort)
-    {
-        Öffne("Startseite");
-        P.Send("tap ButtonMenü 12");
-        P.Send("type EntryBenutzer " + benutzer);
-        P.Send("type EntryPasswort " + passwort);
-        return P.Send("tap Anmelden");
     }
 
     [Fact]
@@ -60,17 +39,17 @@ public class VerwaltungBerechtigungTests : IClassFixture<Programm>
         Assert.True(DB.HinzuPerson("2", "Bert", "Lager", "", "", "", "", "", new DateTime(1985, 5, 5), out int bertID));
         Assert.True(DB.ÄndernPerson(bertID.ToString(), true, "bert", AppShell.Instance.CreateMD5("pw")));
         Assert.True(DB.HinzuGruppePerson(bertID.ToString(), [gruppeID]));
-        Anmelden("bert", "pw");
+        Assert.Contains("ButtonSpeichern: Speichern\n", P.Öffne("Einstellungen"));
+        P.Anmelden("bert", "pw");
         P.WaitFor("Button ButtonMenü#0:  [disabled]");
         string menü = P.Send("tap NDV.ButtonHamburger");
-        Assert.Equal(["Startseite", "Verwaltung Material", "Verfügbarkeit", "Mein Club", "Meine Daten", "Einstellungen", "Scanner verbinden"],
-            Regex.Matches(menü, @"CollectionViewMenü \[\d+\]: (.*)\n").Select(m => m.Groups[1].Value));
-        Assert.Contains("ButtonSpeichern: Speichern [disabled]", Wähle(menü, "Einstellungen"));
-        bildschirm = Öffne("Mein Club");
+        Assert.Equal(["Startseite", "Verwaltung Material", "Verfügbarkeit", "Mein Club", "Meine Daten", "Einstellungen", "Scanner verbinden"], Menü.Einträge(menü));
+        Assert.Contains("ButtonSpeichern: Speichern [disabled]", P.Wähle(menü, "Einstellungen"));
+        bildschirm = P.Öffne("Mein Club");
         Assert.Contains("EntryName: \"Grüner Daumen e.V.\" [disabled]", bildschirm);
         Assert.DoesNotContain("ButtonLogo", bildschirm);
 
-        Anmelden("anna", "geheim");
+        P.Anmelden("anna", "geheim");
         P.WaitFor("NDV.labelTitel: Startseite");
     }
 
