@@ -8,7 +8,7 @@ public partial class VerwaltungPersonenPage : ContentView
     AppShell MainInstance;
     Datenbank DB;
     private string GewählteID = "";
-    private string GewählteArtID = "";
+    private string GewählteArtID = "1";
     private GruppenListe GL { get; set; } = new GruppenListe();
     private string SelbstauskunftHex = "";
     private string Dateityp = "";
@@ -277,7 +277,7 @@ public partial class VerwaltungPersonenPage : ContentView
     private async void ButtonSelbstauskunftUpload_Clicked(object sender, EventArgs e)
     {
         Datei datei = await MainInstance.SelbstauskunftLaden();
-        if (datei is not null)
+        if (datei?.PfadDatei.Length > 0)
         {
             string pfad = datei.PfadDatei;
             string[] aufteilungDateiname = pfad.Split('.');

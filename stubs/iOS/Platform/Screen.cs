@@ -175,9 +175,9 @@ internal sealed class Screen
             Walk(child);
         if (name != null && element is ContentView && IsComponent(element))
         {
-            var controls = Items.Skip(start).Where(s => IsControl(s.Kind) && s.NameOwner == s.Element
-                && (!names.TryGetValue(s.Element, out var inner) || inner.StartsWith(name + ".", StringComparison.Ordinal))).ToList();
-            if (controls.Count == 1)
+            var controls = Items.Skip(start).Where(s => IsControl(s.Kind)).ToList();
+            if (controls.Count == 1 && controls[0].NameOwner == controls[0].Element
+                && (!names.TryGetValue(controls[0].Element, out var inner) || inner.StartsWith(name + ".", StringComparison.Ordinal)))
             {
                 controls[0].NameOwner = element;
                 collapsed[element] = controls[0].Element;
@@ -461,6 +461,8 @@ internal sealed class Screen
     {
         if (element is Button button)
             return button.Text == text ? button : null;
+        if (IsCheckLike(element, out _, out var caption))
+            return (string)caption.GetValue(element) == text ? element : null;
         return Children(element).Select(c => FindButtonByText(c, text)).FirstOrDefault(e => e != null);
     }
 
