@@ -136,8 +136,7 @@ public class AnbauAktionPageTests : IClassFixture<Programm>
         Assert.Equal("5.00", Anbau.Abfrage($"SELECT gewicht FROM warenausgang_has_artikel WHERE cannabis_code = '{codes[0]}'")[0][0]);
         Assert.Equal(["Ernte|2", "Raumwechsel|3"], Anbau.Abfrage($"SELECT DISTINCT aktion, raum_id FROM tagebuch, tagebuch_has_cannabis WHERE datum = tagebuch_datum AND aktion IN ('Ernte', 'Raumwechsel') AND cannabis_code = '{codes[1]}' ORDER BY aktion").Select(z => string.Join("|", z)));
         Assert.Contains(codes[0], Anbau.Seite(P, 3, 2));
-        P.Send("tap ButtonHamburger");
-        P.Send("select CollectionViewMenü 0");
+        P.Öffne("Startseite");
         Assert.DoesNotContain("Exception", P.Send("tap ButtonMenü 13"));
     }
 
@@ -283,8 +282,7 @@ static class Anbau
     /// <summary>Anbau Pflanzen from the menu, a room and an action (picker positions).</summary>
     public static string Seite(Programm p, int raum, int aktion)
     {
-        p.Send("tap ButtonHamburger");
-        p.Send("select CollectionViewMenü 1");
+        p.Öffne("Anbau Pflanzen");
         p.Send("pick PickerRaum " + raum);
         return p.Send("pick PickerAktion " + aktion);
     }

@@ -34,8 +34,7 @@ public class AnbauBlüteHashPageTests : IClassFixture<Programm>
 
     string Seite(int aktion, params string[] codes)
     {
-        P.Send("tap ButtonHamburger");
-        P.Send("select CollectionViewMenü 2");
+        P.Öffne("Verarbeitung");
         P.Send("pick PickerAktion " + aktion);
         P.Send("tap ButtonTab#0");
         Anbau.Wähle(P, "BVX", codes);
@@ -68,8 +67,7 @@ public class AnbauBlüteHashPageTests : IClassFixture<Programm>
     public void HaschHerstellungPrüftCodesBestandMengeUndName()
     {
         var (b, _, _) = Vorrat();
-        P.Send("tap ButtonHamburger");
-        P.Send("select CollectionViewMenü 2");
+        P.Öffne("Verarbeitung");
         P.Send("pick PickerAktion 1");
         Assert.Contains("Alert: Hinweis | Es wurde keine Codes gescannt", P.Send("tap ButtonAktion"));
         P.Send("answer Okay");

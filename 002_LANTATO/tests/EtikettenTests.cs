@@ -20,8 +20,7 @@ public class EtikettenTests : IClassFixture<Programm>
     {
         P.Angemeldet();
         Anbau.Bestand();
-        P.Send("tap ButtonHamburger");
-        Assert.Contains("PickerDruckTrim: [0] Kein Druck, [1] 50x80 mm mit QR-Code *, [2] 50x25 mm mit QR-Code, [3] 50x80 mm mit Barcode, [4] 50x25 mm mit Barcode", P.Send("select CollectionViewMenü 24"));
+        Assert.Contains("PickerDruckTrim: [0] Kein Druck, [1] 50x80 mm mit QR-Code *, [2] 50x25 mm mit QR-Code, [3] 50x80 mm mit Barcode, [4] 50x25 mm mit Barcode", P.Öffne("Einstellungen"));
         P.Send("pick PickerDruckTrim 4");
         Assert.Contains("Drucker:", P.Send("tap ButtonAusdruck"));
         Assert.Equal([("CODE_128", "50x25 mm mit Barcode", 3)], Etikett.Codes(AppDriver.PrintedFiles[^1]));
