@@ -56,11 +56,11 @@ namespace LANTATO
 
         public void Init()
         {
-            // The date is set before UserInteraktion turns true, so this change does not start a
-            // load. A FilterMonat of 3 gives today minus three months.
-            DateVon.Date = DateTime.Today.AddMonths(MainInstance.Einst.FilterMonat * -1);
-
             UserInteraktion = true;
+
+            // The date change loads the plants again, now with the user's rights. A FilterMonat of
+            // 3 gives today minus three months.
+            DateVon.Date = DateTime.Today.AddMonths(MainInstance.Einst.FilterMonat * -1);
         }
 
         public void ButtonAktualisieren()
