@@ -56,7 +56,7 @@ public class ProgrammMitBetriebsdaten : Programm
     /// Index of the list item that shows text (the first), or -1.
     /// </summary>
     public static int Eintrag(string bildschirm, string liste, string text) =>
-        bildschirm.Split('\n').Where(z => z.StartsWith("CollectionView " + liste + " [")).ToList().FindIndex(z => z.Contains(text));
+        bildschirm.Split('\n').Where(z => z.StartsWith(("CollectionView " + liste).Trim() + " [")).ToList().FindIndex(z => z.Contains(text));
 
     /// <summary>
     /// Logs out and in again as another user through the login page.
