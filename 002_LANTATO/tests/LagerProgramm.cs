@@ -1,6 +1,4 @@
-using System.Reflection;
 using System.Text.RegularExpressions;
-using UIKit;
 
 namespace LANTATO.Tests;
 
@@ -44,8 +42,7 @@ public class LagerProgramm : Programm
         Nina = Person("3", "Nina", "Nichtmitglied", new DateTime(1985, 3, 3), null);
         VorDemNeustart();
 
-        AppDriver.Quit();
-        AppDriver.Start(() => typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, [Array.Empty<string>()]));
+        Neustart();
         HinterLizenz();
         Send("type EntryBenutzer anna");
         Send("type EntryPasswort geheim");

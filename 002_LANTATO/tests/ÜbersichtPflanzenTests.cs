@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Reflection;
 using UIKit;
 
 namespace LANTATO.Tests;
@@ -12,8 +11,7 @@ public class ProgrammNeuGestartet : ProgrammMitBetriebsdaten
 {
     public ProgrammNeuGestartet()
     {
-        AppDriver.Quit();
-        AppDriver.Start(() => typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, [Array.Empty<string>()]));
+        Neustart();
         HinterLizenz();
         Send("type EntryBenutzer anna");
         Send("type EntryPasswort geheim");
