@@ -153,7 +153,7 @@ namespace LANTATO
             MVXScan = new MengeneingabeView();
             Platziere(GridHaupt, MVXScan, 7, 0, spalten: 2);
 
-            EditorX = new Editor { Style = Stil("EditorLarge") };
+            EditorX = new Editor { Style = Stil("EditorLarge"), Text = "" };
             Platziere(GridHaupt, EditorX, 7, 0, spalten: 2);
 
             CheckBoxBlüteZusammen = new UraniumUI.Material.Controls.CheckBox

@@ -1139,6 +1139,7 @@ namespace LANTATO
         }
         public bool RaumMaterialHinzu(string raumID, ObservableCollection<Elektrogerät> geräte)
         {
+            if (geräte.Count == 0) return true;
             var Werte = "";
             foreach (var Gerät in geräte)
             {
@@ -1422,6 +1423,8 @@ namespace LANTATO
             return DBC.Abfrage("UPDATE hasch SET thc =" + DBC.DoubleToDBDecimal(thc) + ", cbd =" + DBC.DoubleToDBDecimal(cbd) + " WHERE code LIKE '" + SqlText(codeHasch) + "'");
         }
 
+        private static DateTime LetzteTagebuchZeit;
+
         /// <summary>
         /// Hinzufügen eines Eintrag zur Tagebuch-Tabelle
         /// </summary>
@@ -1434,7 +1437,10 @@ namespace LANTATO
         public bool HinzuTagebuch(string aktion, string raumID, List<string> cannabisCodes, ObservableCollection<AktionDetails>? materialIDs = null
             , string freitext = "", List<int>? anzahl = null, bool anzeigenTagebuch = true)
         {
-            var Zeit = DBC.DateTimeToDBDateTime(DateTime.Now, true);
+            var Jetzt = DateTime.Now;
+            Jetzt = Jetzt.AddTicks(-(Jetzt.Ticks % TimeSpan.TicksPerSecond));
+            LetzteTagebuchZeit = Jetzt > LetzteTagebuchZeit ? Jetzt : LetzteTagebuchZeit.AddSeconds(1);
+            var Zeit = DBC.DateTimeToDBDateTime(LetzteTagebuchZeit, true);
 
             var Erfolg = DBC.Abfrage("INSERT INTO tagebuch (datum, person_id, raum_id, aktion, freitext, anzeigen) VALUES ('" + Zeit + "', " + PersonID + "," + raumID + ",'" + SqlText(aktion) + "','" + SqlText(freitext) + "'," + (anzeigenTagebuch ? 1 : 0) + ")");
 
@@ -1727,6 +1733,7 @@ namespace LANTATO
                 }
                 wo = wo.Substring(0, wo.Length - 4);
                 if (anzeigenTagebuch) DBC.Abfrage("UPDATE cannabis SET vernichtet = 2 WHERE " + wo);
+                if (anzeigenTagebuch) Pflanzen.ForEach(p => EntferneRaumCannabis(p));
                 HinzuTagebuch(AppShell.AktionArt.Vernichtung.ToString(), "1", Pflanzen, null, "", null, anzeigenTagebuch);
             }
 

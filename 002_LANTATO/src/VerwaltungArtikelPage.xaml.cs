@@ -29,6 +29,7 @@ public partial class VerwaltungArtikelPage : ContentView
 		// Clearing the ID makes "save current" refuse until a variety is picked again.
 		GewählteID = "";
 		EntryName.Text = "";
+		CollectionViewFarben.SelectedItem = null;
 		PickerZüchter.Zurücksetzen(false);
     }
 
@@ -107,6 +108,7 @@ public partial class VerwaltungArtikelPage : ContentView
             // picker without a selection.
             PickerZüchter.SelectedIndex = MainInstance.ZüchterIDs.IndexOf(Daten[DB.IndexArtikelZID]);
             CheckBoxAktiv.IsChecked = Daten[DB.IndexArtikelAktiv] == "1";
+            CollectionViewFarben.SelectedItem = null;
 
             string XFarbe = Daten[DB.IndexArtikelFarbe];
             foreach (var item in MainInstance.FarbenDiagramm.Where(x => x.Gewählt = true))

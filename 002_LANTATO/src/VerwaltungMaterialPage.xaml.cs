@@ -85,6 +85,7 @@ public partial class VerwaltungMaterialPage : ContentView
 		EntryKosten.Text = "";
 		EntryStrom.Text = "";
 		EntryNummer.Text = "";
+		CheckBoxBestand.IsChecked = true;
 
 		PickerArt.Zurücksetzen(false);
 		PickerArbeit.Zurücksetzen(false);
@@ -198,6 +199,7 @@ public partial class VerwaltungMaterialPage : ContentView
 
 			EntryName.Text = liste[DB.IndexMaterialName];
 			CheckBoxAktiv.IsChecked = liste[DB.IndexMaterialAktiv] == "1";
+			CheckBoxBestand.IsChecked = liste[DB.IndexMaterialBestandVerwaltung] == "1";
 
 			EntryBestand.Text = liste[DB.IndexMaterialBestand];
 			EntryKosten.Text = liste[DB.IndexMaterialKosten];

@@ -17,7 +17,7 @@ public partial class VerwaltungZüchterPage : ContentView
 
         InitializeComponent();
         PickerZüchter.ItemsSource = MainInstance.ZüchterNamen;
-        GridHaupt.BindingContext = MainInstance.BindingVerwaltungRäume;
+        GridHaupt.BindingContext = MainInstance.BindingVerwaltungZüchter;
     }
 
     private void Speichern(bool neu)

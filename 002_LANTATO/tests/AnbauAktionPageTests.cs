@@ -134,7 +134,7 @@ public class AnbauAktionPageTests : IClassFixture<Programm>
             Assert.Equal(["1", "0", "3"], z);
         }
         Assert.Equal("5.00", Anbau.Abfrage($"SELECT gewicht FROM warenausgang_has_artikel WHERE cannabis_code = '{codes[0]}'")[0][0]);
-        Assert.Equal(["Ernte|2", "Raumwechsel|3"], Anbau.Abfrage($"SELECT DISTINCT aktion, raum_id FROM tagebuch, tagebuch_has_cannabis WHERE datum = tagebuch_datum AND aktion IN ('Ernte', 'Raumwechsel') AND cannabis_code = '{codes[1]}' ORDER BY aktion").Select(z => string.Join("|", z)));
+        Assert.Equal(["Ernte|2", "Raumwechsel|3"], Anbau.Abfrage($"SELECT aktion, raum_id FROM tagebuch, tagebuch_has_cannabis WHERE datum = tagebuch_datum AND aktion IN ('Ernte', 'Raumwechsel') AND cannabis_code = '{codes[1]}' ORDER BY aktion").Select(z => string.Join("|", z)));
         Assert.Contains(codes[0], Anbau.Seite(P, 3, 2));
         P.Öffne("Startseite");
         Assert.DoesNotContain("Exception", P.Send("tap ButtonMenü 13"));
@@ -211,6 +211,23 @@ public class AnbauAktionPageTests : IClassFixture<Programm>
         Assert.Contains("Alert: Hinweis | Mindestens ein Wert in der Liste übersteigt den Bestand", P.Send("tap ButtonAktion"));
         P.Send("answer Okay");
         Assert.Contains("Alert: Hinweis | Diese Sorte wurde schon hinzugefügt", P.Send("tap ButtonHinzuArtikel"));
+        P.Send("answer Okay");
+    }
+
+    [Fact]
+    public void PflegeOhneMaterialUndOhneTextVerlangtEinesVonBeiden()
+    {
+        // The page as after a start, with its editor never used.
+        P.Neustart();
+        P.HinterLizenz();
+        P.Send("type EntryBenutzer anna");
+        P.Send("type EntryPasswort geheim");
+        P.Send("tap Anmelden");
+        P.WaitFor("NDV.labelTitel: Startseite");
+        Anbau.Seite(P, 1, 2);
+        string bildschirm = P.Send("tap ButtonAktion");
+        Assert.Contains("Alert: Hinweis | Bitte Material: auswählen und hinzufügen.", bildschirm);
+        Assert.Contains("Oder einen freien Text eintragen.", bildschirm);
         P.Send("answer Okay");
     }
 

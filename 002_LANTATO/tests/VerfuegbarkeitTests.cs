@@ -26,7 +26,8 @@ public class VerfügbarkeitTests : IClassFixture<Programm>
         string bildschirm = P.Öffne("Verfügbarkeit");
         Assert.Contains("BV: 3 items", bildschirm);
         Assert.Contains("BV [0]: Code: | " + hasch + " | Hasch:  | Afghane | Prod.: | 01.01.2020 | Bestand: | 3,00 g | THC: | 25,00% | CBD: | 2,00%", bildschirm);
-        Assert.Contains("BV [1]: Code: | " + blüten[0] + " | Blüte:  | Sorte Eins (Züchter Eins) |", bildschirm);
+        // Both flowers have the same name, so their order is open.
+        Assert.Contains("]: Code: | " + blüten[0] + " | Blüte:  | Sorte Eins (Züchter Eins) |", bildschirm);
         Assert.DoesNotContain(blüten[2], bildschirm);
 
         P.Send("pick PickerSortierung 7");

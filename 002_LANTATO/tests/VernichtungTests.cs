@@ -47,6 +47,9 @@ public class VernichtungTests : IClassFixture<LagerProgramm>
         Assert.Empty(P.Abfrage("SELECT raum_id FROM cannabis_has_raum WHERE cannabis_code = '" + P.Pflanzen[0] + "'"));
         Assert.Equal("2", P.Wert("SELECT vernichtet FROM cannabis WHERE code = '" + P.Pflanzen[1] + "'"));
         Assert.Equal("Vernichtung", P.Wert("SELECT aktion FROM tagebuch, tagebuch_has_cannabis WHERE tagebuch_datum = datum AND cannabis_code = '" + P.Pflanzen[1] + "' ORDER BY datum DESC"));
+        // Destroyed with a weight, the plant leaves its room as one of 0 g does.
+        Assert.DoesNotContain(P.Pflanzen[1], P.Send("tap ButtonTab 0"));
+        Assert.Contains("Vegetativ | Pflanzen: | 1 | von |", P.Seite("Übersicht Räume"));
         var ausgang = P.Abfrage("SELECT CONCAT(IFNULL(cannabis_code, ''), IFNULL(bluete_code, ''), IFNULL(trim_code, ''), IFNULL(hasch_code, ''), IFNULL(art, '')), gewicht FROM warenausgang, warenausgang_has_artikel WHERE warenausgang_datum = datum AND vernichtung = 1 ORDER BY position")
             .Select(z => z[0] + " " + z[1]).ToList();
         Assert.Equal(new[] { P.Pflanzen[1] + " 40.00", P.BlüteNiedrig + " 2.00", P.Trim + " 1.00", P.Hasch + " 0.50", "R 1.00", "- 2.00" }, ausgang);

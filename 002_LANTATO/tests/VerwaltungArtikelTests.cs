@@ -30,6 +30,17 @@ public class VerwaltungArtikelTests : IClassFixture<VerwaltungArtikelTests.Angem
         Assert.Contains("[2] Sorte Zwei (Züchter Eins)", bildschirm);
         Assert.Equal(["1", "1", "8BC34A"], Sorte("Sorte Zwei"));
 
+        // A colour tapped for one strain is not kept for the next one, after saving or choosing it.
+        P.Send("pick PickerSorte 1");
+        P.Send("type EntryName Sorte Eins A");
+        Assert.Contains("Toast: Gespeichert", P.Send("tap ButtonSpeichern"));
+        Assert.Equal("", Sorte("Sorte Eins A")[2]);
+        P.Send("pick PickerSorte 1");
+        P.Send("select CollectionViewFarben 5");
+        P.Send("pick PickerSorte 2");
+        Assert.Contains("Toast: Gespeichert", P.Send("tap ButtonSpeichern"));
+        Assert.Equal("8BC34A", Sorte("Sorte Zwei")[2]);
+
         bildschirm = P.Send("pick PickerSorte 2");
         Assert.Contains("EntryName: \"Sorte Zwei\"", bildschirm);
         Assert.Contains("PickerZüchter: [0] Bitte auswählen, [1] Züchter Eins *", bildschirm);

@@ -53,10 +53,20 @@ public class VerwaltungMaterialTests : IClassFixture<VerwaltungMaterialTests.Ang
         Assert.Contains("EntryName: \"Erde\"", bildschirm);
         Assert.Contains("[1] Verbrauchsmaterial *", bildschirm);
         P.Send("check CheckBoxAktiv");
+        P.Send("check CheckBoxBestand");
         P.Send("type EntryBestand 20");
         P.Send("pick PickerBestand 5");
         Assert.Contains("Toast: Gespeichert", P.Send("tap ButtonSpeichern"));
-        Assert.Equal(["1", "0", "", "1", "1", "20.000", "2", "0.0200", "1", "0.00"], Material("Erde"));
+        Assert.Equal(["1", "0", "", "1", "0", "20.000", "2", "0.0200", "1", "0.00"], Material("Erde"));
+
+        // "Bestand verwalten" is the loaded material's own.
+        P.Send("pick PickerMaterial " + LagerProgramm.Eintrag(P.Send("show"), "PickerMaterial", "Lüfter"));
+        P.Send("type EntryKosten 45");
+        Assert.Contains("Toast: Gespeichert", P.Send("tap ButtonSpeichern"));
+        Assert.Equal(["1", "45.0000"], Material("Lüfter").Where((_, i) => i is 4 or 7));
+        P.Send("pick PickerMaterial " + position);
+        Assert.Contains("Toast: Gespeichert", P.Send("tap ButtonSpeichern"));
+        Assert.Equal("0", Material("Erde")[4]);
     }
 
     [Fact]

@@ -51,6 +51,11 @@ public class VerwaltungRäumeTests : IClassFixture<VerwaltungRäumeTests.MitGer�
         Assert.Contains("[4] Mutterraum", bildschirm);
         Assert.Equal(["1", "20", "12.00", "600.00", "1.50"], DB.DBC.AbfrageListe("SELECT raumart_id, maximum, beleuchtungsdauer, beleuchtungsstrom, weiteres FROM raum WHERE name = 'Mutterraum'")[0]);
 
+        // Erweitert without a device saves no devices.
+        P.Send("pick PickerRaum 4");
+        P.Send("check CheckBoxErweitert");
+        Assert.Contains("Toast: Gespeichert", P.Send("tap ButtonSpeichern"));
+
         P.Send("pick PickerRaum 4");
         P.Send("check CheckBoxErweitert");
         P.Send("pick RKErweitert.PickerArtikel 1");

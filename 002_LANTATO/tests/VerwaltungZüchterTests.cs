@@ -37,6 +37,26 @@ public class VerwaltungZüchterTests : IClassFixture<VerwaltungZüchterTests.Ang
     }
 
     [Fact]
+    public void MitNurDemZüchterrechtIstDieSeiteÄnderbar()
+    {
+        Assert.True(DB.HinzuGruppe("Zucht", out int gruppe));
+        Assert.True(DB.HinzuGruppeBerechtigung(gruppe.ToString(), [new BerechtigungsAnzeige { Art = AppShell.BerechtigungArt.Verw_Züchter, ErlaubtR = true, ErlaubtW = true }]));
+        Assert.True(DB.HinzuPerson("2", "Zora", "Zucht", "", "", "", "", "", new DateTime(1985, 5, 5), out int zora));
+        Assert.True(DB.ÄndernPerson(zora.ToString(), true, "zora", AppShell.Instance.CreateMD5("pw")));
+        Assert.True(DB.HinzuGruppePerson(zora.ToString(), [gruppe.ToString()]));
+        P.Anmelden("zora", "pw");
+        P.WaitFor("Button ButtonMenü#0:  [disabled]");
+
+        P.Öffne("Verwaltung Züchter");
+        P.Send("type EntryName Züchterei Zora");
+        Assert.Contains("Toast: Gespeichert", P.Send("tap ButtonNeu"));
+        Assert.Single(DB.DBC.AbfrageListe("SELECT id FROM zuechter WHERE name = 'Züchterei Zora'"));
+
+        P.Anmelden("anna", "geheim");
+        P.WaitFor("NDV.labelTitel: Startseite");
+    }
+
+    [Fact]
     public void NameIstPflicht()
     {
         Assert.Contains("Alert: Hinweis | Es wurde kein Züchter ausgewählt.", P.Send("tap ButtonSpeichern"));

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Text.RegularExpressions;
 using UIKit;
 
 namespace LANTATO.Tests;
@@ -45,8 +46,9 @@ public class ÜbersichtPflanzenTests : IClassFixture<ProgrammNeuGestartet>
         string historie = P.WaitFor("| Aktion: | Anbau |");
         Assert.Contains("Button ButtonTab#1: Historie", historie);
         Assert.Contains("LabelCode: " + P.D.Pflanzen[2], historie);
-        foreach (string aktion in new[] { "Trocknung", "Ernte", "Raumwechsel", "Pflege" })
-            Assert.Contains("| Aktion: | " + aktion + " | Wer: | Anna Admin", historie);
+        // Harvest and the move to the drying room are written in one go; each entry keeps its own plants.
+        foreach (string aktion in new[] { "Trocknung", "Ernte | Wer: | Anna Admin | Raum: | Blüte", "Raumwechsel | Wer: | Anna Admin | Raum: | Trocknung", "Raumwechsel | Wer: | Anna Admin | Raum: | Blüte", "Pflege" })
+            Assert.Single(Regex.Matches(historie, Regex.Escape("| Aktion: | " + aktion + " |")));
 
         P.Send("tap Pflanzen");
         string von = s.Split('\n').First(z => z.StartsWith("DatePicker NDV.ÜPP.ÜPV.DateVon: "))[^10..];
