@@ -218,11 +218,7 @@ public class AnbauAktionPageTests : IClassFixture<Programm>
     public void PflegeOhneMaterialUndOhneTextVerlangtEinesVonBeiden()
     {
         // The page as after a start, with its editor never used.
-        P.Neustart();
-        P.HinterLizenz();
-        P.Send("type EntryBenutzer anna");
-        P.Send("type EntryPasswort geheim");
-        P.Send("tap Anmelden");
+        P.NeustartMitAnmeldung();
         P.WaitFor("NDV.labelTitel: Startseite");
         Anbau.Seite(P, 1, 2);
         string bildschirm = P.Send("tap ButtonAktion");

@@ -9,8 +9,6 @@ namespace LANTATO.Tests;
 /// </summary>
 public class AnmeldungTests : IClassFixture<Programm>
 {
-    const string Md5Geheim = "E8636EA013E682FAF61F56CE1CB1AB5C";
-
     readonly Programm P;
 
     string Parameter => File.ReadAllText(Path.Combine(P.Daten, "CSC", "Parameter.txt"));
@@ -45,16 +43,6 @@ public class AnmeldungTests : IClassFixture<Programm>
         return P.Send("tap Anmelden");
     }
 
-    static void NeuerBenutzer(string anmeldung, bool aktiv, params BerechtigungArt[] rechte)
-    {
-        var db = new Datenbank();
-        Assert.True(db.HinzuPerson("2", anmeldung, "Test", "", "", "", "", "", new DateTime(1985, 5, 5), out int person));
-        Assert.True(db.ÄndernPerson(person.ToString(), aktiv, anmeldung, Md5Geheim));
-        Assert.True(db.HinzuGruppe("Gruppe " + anmeldung, out int gruppe));
-        Assert.True(db.HinzuGruppeBerechtigung(gruppe.ToString(), new(rechte.Select(r => new BerechtigungsAnzeige { Art = r, ErlaubtR = true }))));
-        Assert.True(db.HinzuGruppePerson(person.ToString(), [gruppe.ToString()]));
-    }
-
     [Fact]
     public void AnmeldungZeigtDenVereinUndÖffnetDasProgrammMitMenü()
     {
@@ -71,7 +59,7 @@ public class AnmeldungTests : IClassFixture<Programm>
     [Fact]
     public void FalschesPasswortUndGesperrterBenutzerWerdenAbgewiesen()
     {
-        NeuerBenutzer("gesperrt", false, BerechtigungArt.Übersicht);
+        Menü.NeuerBenutzer("gesperrt", false, false, BerechtigungArt.Übersicht);
 
         P.Send("type EntryBenutzer anna");
         P.Send("type EntryPasswort falsch");
@@ -87,7 +75,7 @@ public class AnmeldungTests : IClassFixture<Programm>
     {
         Anmelden("anna", bleiben: true);
         Assert.Contains("Benutzername:anna", Parameter);
-        NeuerBenutzer("bob", true, BerechtigungArt.Übersicht, BerechtigungArt.Bestand);
+        Menü.NeuerBenutzer("bob", true, false, BerechtigungArt.Übersicht, BerechtigungArt.Bestand);
         Assert.True(new Datenbank().ÄndernClub("Grüner Daumen e.V.", "", "", "", "", "", "", new DateTime(2020, 1, 1), "89504E470D0A1A0A"));
         // "Aktualisieren": the program learns of the new user and the logo.
         P.Send("tap ButtonMenü 13");
@@ -113,7 +101,7 @@ public class AnmeldungTests : IClassFixture<Programm>
     public void AngemeldetBleibenMeldetBeimNächstenStartSelbstAn()
     {
         Anmelden("anna", bleiben: true);
-        Assert.Contains("Benutzername:anna" + Environment.NewLine + "Passwort:" + Md5Geheim, Parameter);
+        Assert.Contains("Benutzername:anna" + Environment.NewLine + "Passwort:" + Menü.Md5Geheim, Parameter);
 
         P.Neustart();
         P.HinterLizenz();
@@ -123,7 +111,7 @@ public class AnmeldungTests : IClassFixture<Programm>
     [Fact]
     public void FalscheGespeicherteAnmeldedatenFührenZurAnmeldung()
     {
-        File.WriteAllText(Path.Combine(P.Daten, "CSC", "Parameter.txt"), "Lizenz:\nBenutzername:anna\nPasswort:" + Md5Geheim[1..] + "0\nHintergrund:\n");
+        File.WriteAllText(Path.Combine(P.Daten, "CSC", "Parameter.txt"), "Lizenz:\nBenutzername:anna\nPasswort:" + Menü.Md5Geheim[1..] + "0\nHintergrund:\n");
 
         P.Neustart();
         Assert.Contains("Alert: Hinweis | gespeicherte Anmeldedaten sind falsch", P.HinterLizenz());

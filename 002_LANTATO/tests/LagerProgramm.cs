@@ -42,11 +42,7 @@ public class LagerProgramm : Programm
         Nina = Person("3", "Nina", "Nichtmitglied", new DateTime(1985, 3, 3), null);
         VorDemNeustart();
 
-        Neustart();
-        HinterLizenz();
-        Send("type EntryBenutzer anna");
-        Send("type EntryPasswort geheim");
-        Send("tap Anmelden");
+        NeustartMitAnmeldung();
         WaitFor("NDV.labelTitel: Startseite");
     }
 

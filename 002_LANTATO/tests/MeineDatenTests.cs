@@ -47,12 +47,7 @@ public class MeineDatenTests : IClassFixture<Programm>
             DB.DBC.AbfrageListe("SELECT anmeldung, passwort, strasse, ort, telefon, thema FROM person WHERE id = 1")[0]);
         Assert.Contains("Hintergrund:" + bild, File.ReadAllLines(Path.Combine(P.Daten, "CSC", "Parameter.txt")));
 
-        AppDriver.Quit();
-        AppDriver.Start(() => typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, [Array.Empty<string>()]));
-        P.HinterLizenz();
-        P.Send("type EntryBenutzer anna2");
-        P.Send("type EntryPasswort neu");
-        P.Send("tap Anmelden");
+        P.NeustartMitAnmeldung("anna2", "neu");
         P.WaitFor("NDV.labelTitel: Startseite");
         var hv = (HintergrundView)typeof(NavDrawerView).GetField("HV", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MainPage.Instance.NDV);
         Assert.Equal(bild, AppDriver.OnMainThread(() => (hv.Bild as FileImageSource)?.File));

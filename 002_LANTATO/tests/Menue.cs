@@ -7,6 +7,19 @@ namespace LANTATO.Tests;
 /// </summary>
 static class Menü
 {
+    public const string Md5Geheim = "E8636EA013E682FAF61F56CE1CB1AB5C";
+
+    /// <summary>A staff member who logs in with "geheim", in a group of their own with these rights (R, and W if schreiben).</summary>
+    public static void NeuerBenutzer(string anmeldung, bool aktiv, bool schreiben, params AppShell.BerechtigungArt[] rechte)
+    {
+        var db = new Datenbank();
+        Assert.True(db.HinzuPerson("2", anmeldung, "Test", "", "", "", "", "", new DateTime(1985, 5, 5), out int person));
+        Assert.True(db.ÄndernPerson(person.ToString(), aktiv, anmeldung, Md5Geheim));
+        Assert.True(db.HinzuGruppe("Gruppe " + anmeldung, out int gruppe));
+        Assert.True(db.HinzuGruppeBerechtigung(gruppe.ToString(), new(rechte.Select(r => new BerechtigungsAnzeige { Art = r, ErlaubtR = true, ErlaubtW = schreiben }))));
+        Assert.True(db.HinzuGruppePerson(person.ToString(), [gruppe.ToString()]));
+    }
+
     /// <summary>The first run on the class's program, once; later tests go on where it stands.</summary>
     public static void Bereit(this Programm p)
     {

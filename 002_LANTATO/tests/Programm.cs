@@ -65,9 +65,28 @@ public class Programm : IDisposable
         return AppDriver.Start(() => typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, [Array.Empty<string>()]));
     }
 
+    /// <summary>
+    /// The next start, and the staff member logging in on the login page; returns the screen after
+    /// "Anmelden".
+    /// </summary>
+    public string NeustartMitAnmeldung(string benutzer = "anna", string passwort = "geheim")
+    {
+        Neustart();
+        HinterLizenz();
+        Send("type EntryBenutzer " + benutzer);
+        Send("type EntryPasswort " + passwort);
+        return Send("tap Anmelden");
+    }
+
     public void Dispose()
     {
         AppDriver.Quit();
         Environment.SetEnvironmentVariable("LANTATO_DATEN", null);
     }
+}
+
+/// <summary>The program after the first run, with anna logged in.</summary>
+public class AngemeldetesProgramm : Programm
+{
+    public AngemeldetesProgramm() => Angemeldet();
 }

@@ -20,22 +20,13 @@ public class UpdateTests : IClassFixture<Programm>
             P.Angemeldet();
     }
 
-    string NächsterStartMitAnmeldung()
-    {
-        P.Neustart();
-        P.HinterLizenz();
-        P.Send("type EntryBenutzer anna");
-        P.Send("type EntryPasswort geheim");
-        return P.Send("tap Anmelden");
-    }
-
     [Fact]
     public void NeuereVersionZeigtDasUpdateMitLinkUndSpäterGehtWeiter()
     {
         try
         {
             File.WriteAllText(VersionTxt, "1.0.9");
-            string update = NächsterStartMitAnmeldung();
+            string update = P.NeustartMitAnmeldung();
             Assert.Contains("Label: Eine neue Version ist verfügbar.", update);
 
             Assert.Contains("Browser: https://vereinsportal.example/", P.Send("tap \"Webseite öffnen\""));
@@ -55,11 +46,11 @@ public class UpdateTests : IClassFixture<Programm>
         {
             File.WriteAllText(VersionTxt, "1.0.9");
             Environment.SetEnvironmentVariable("FTP_SERVER", "127.0.0.1:1");
-            Assert.Contains("Label NDV.labelTitel: Startseite", NächsterStartMitAnmeldung());
+            Assert.Contains("Label NDV.labelTitel: Startseite", P.NeustartMitAnmeldung());
 
             Environment.SetEnvironmentVariable("FTP_SERVER", server);
             File.WriteAllText(VersionTxt, "1.0.7");
-            Assert.Contains("Label NDV.labelTitel: Startseite", NächsterStartMitAnmeldung());
+            Assert.Contains("Label NDV.labelTitel: Startseite", P.NeustartMitAnmeldung());
         }
         finally
         {

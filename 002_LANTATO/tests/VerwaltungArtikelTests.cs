@@ -1,16 +1,11 @@
 namespace LANTATO.Tests;
 
-public class VerwaltungArtikelTests : IClassFixture<VerwaltungArtikelTests.Angemeldet>
+public class VerwaltungArtikelTests : IClassFixture<AngemeldetesProgramm>
 {
-    public class Angemeldet : Programm
-    {
-        public Angemeldet() => Angemeldet();
-    }
-
     readonly Programm P;
     readonly Datenbank DB = new();
 
-    public VerwaltungArtikelTests(Angemeldet p)
+    public VerwaltungArtikelTests(AngemeldetesProgramm p)
     {
         P = p;
         P.Send("tap NDV.ButtonHamburger");

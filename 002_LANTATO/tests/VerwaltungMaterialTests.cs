@@ -2,17 +2,12 @@ using System.Collections.ObjectModel;
 
 namespace LANTATO.Tests;
 
-public class VerwaltungMaterialTests : IClassFixture<VerwaltungMaterialTests.Angemeldet>
+public class VerwaltungMaterialTests : IClassFixture<AngemeldetesProgramm>
 {
-    public class Angemeldet : Programm
-    {
-        public Angemeldet() => Angemeldet();
-    }
-
     readonly Programm P;
     readonly Datenbank DB = new() { PersonID = "1" };
 
-    public VerwaltungMaterialTests(Angemeldet p)
+    public VerwaltungMaterialTests(AngemeldetesProgramm p)
     {
         P = p;
         P.Send("tap NDV.ButtonHamburger");

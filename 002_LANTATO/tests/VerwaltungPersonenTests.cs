@@ -2,17 +2,12 @@ using System.Text.RegularExpressions;
 
 namespace LANTATO.Tests;
 
-public class VerwaltungPersonenTests : IClassFixture<VerwaltungPersonenTests.Angemeldet>
+public class VerwaltungPersonenTests : IClassFixture<AngemeldetesProgramm>
 {
-    public class Angemeldet : Programm
-    {
-        public Angemeldet() => Angemeldet();
-    }
-
     readonly Programm P;
     readonly Datenbank DB = new();
 
-    public VerwaltungPersonenTests(Angemeldet p)
+    public VerwaltungPersonenTests(AngemeldetesProgramm p)
     {
         P = p;
         P.Send("tap NDV.ButtonHamburger");
@@ -140,11 +135,11 @@ public class VerwaltungPersonenTests : IClassFixture<VerwaltungPersonenTests.Ang
 /// The member rules that change the club for the tests after them: a club without an active admin
 /// member, and one with more than 500 active members.
 /// </summary>
-public class VerwaltungPersonenGrenzenTests : IClassFixture<VerwaltungPersonenTests.Angemeldet>
+public class VerwaltungPersonenGrenzenTests : IClassFixture<AngemeldetesProgramm>
 {
     readonly Programm P;
 
-    public VerwaltungPersonenGrenzenTests(VerwaltungPersonenTests.Angemeldet p) => P = p;
+    public VerwaltungPersonenGrenzenTests(AngemeldetesProgramm p) => P = p;
 
     void NeuesMitglied()
     {

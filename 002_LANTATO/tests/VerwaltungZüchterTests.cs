@@ -1,16 +1,11 @@
 namespace LANTATO.Tests;
 
-public class VerwaltungZüchterTests : IClassFixture<VerwaltungZüchterTests.Angemeldet>
+public class VerwaltungZüchterTests : IClassFixture<AngemeldetesProgramm>
 {
-    public class Angemeldet : Programm
-    {
-        public Angemeldet() => Angemeldet();
-    }
-
     readonly Programm P;
     readonly Datenbank DB = new();
 
-    public VerwaltungZüchterTests(Angemeldet p)
+    public VerwaltungZüchterTests(AngemeldetesProgramm p)
     {
         P = p;
         P.Send("tap NDV.ButtonHamburger");
@@ -39,12 +34,8 @@ public class VerwaltungZüchterTests : IClassFixture<VerwaltungZüchterTests.Ang
     [Fact]
     public void MitNurDemZüchterrechtIstDieSeiteÄnderbar()
     {
-        Assert.True(DB.HinzuGruppe("Zucht", out int gruppe));
-        Assert.True(DB.HinzuGruppeBerechtigung(gruppe.ToString(), [new BerechtigungsAnzeige { Art = AppShell.BerechtigungArt.Verw_Züchter, ErlaubtR = true, ErlaubtW = true }]));
-        Assert.True(DB.HinzuPerson("2", "Zora", "Zucht", "", "", "", "", "", new DateTime(1985, 5, 5), out int zora));
-        Assert.True(DB.ÄndernPerson(zora.ToString(), true, "zora", AppShell.Instance.CreateMD5("pw")));
-        Assert.True(DB.HinzuGruppePerson(zora.ToString(), [gruppe.ToString()]));
-        P.Anmelden("zora", "pw");
+        Menü.NeuerBenutzer("zora", true, true, AppShell.BerechtigungArt.Verw_Züchter);
+        P.Anmelden("zora", "geheim");
         P.WaitFor("Button ButtonMenü#0:  [disabled]");
 
         P.Öffne("Verwaltung Züchter");

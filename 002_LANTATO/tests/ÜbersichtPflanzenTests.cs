@@ -1,4 +1,3 @@
-using System.Collections.ObjectModel;
 using System.Text.RegularExpressions;
 using UIKit;
 
@@ -12,11 +11,7 @@ public class ProgrammNeuGestartet : ProgrammMitBetriebsdaten
 {
     public ProgrammNeuGestartet()
     {
-        Neustart();
-        HinterLizenz();
-        Send("type EntryBenutzer anna");
-        Send("type EntryPasswort geheim");
-        Send("tap Anmelden");
+        NeustartMitAnmeldung();
         WaitFor("NDV.labelTitel: Startseite");
     }
 }
@@ -116,12 +111,7 @@ public class ÜbersichtPflanzenRechteTests : IClassFixture<ProgrammMitBetriebsda
     [Fact]
     public void OhneHistorieRechtKeineHistorie()
     {
-        Datenbank DB = AppShell.Instance.DB;
-        DB.HinzuGruppe("Ansicht", out int gruppe);
-        DB.HinzuGruppeBerechtigung(gruppe.ToString(), new ObservableCollection<BerechtigungsAnzeige>() { new BerechtigungsAnzeige() { Art = AppShell.BerechtigungArt.Übersicht, ErlaubtR = true, ErlaubtW = true } });
-        DB.HinzuPerson("2", "Olaf", "Ohne", "", "", "", "", "", new DateTime(1985, 1, 1), out int olaf);
-        DB.ÄndernPerson(olaf.ToString(), true, "olaf", AppShell.Instance.CreateMD5("geheim"));
-        DB.HinzuGruppePerson(olaf.ToString(), [gruppe.ToString()]);
+        Menü.NeuerBenutzer("olaf", true, true, AppShell.BerechtigungArt.Übersicht);
         P.Öffne("Startseite");
         P.Kachel("Aktualisieren");
 
