@@ -1732,8 +1732,11 @@ namespace LANTATO
                     wo += "code LIKE '" + SqlText(p) + "' OR ";
                 }
                 wo = wo.Substring(0, wo.Length - 4);
-                if (anzeigenTagebuch) DBC.Abfrage("UPDATE cannabis SET vernichtet = 2 WHERE " + wo);
-                if (anzeigenTagebuch) Pflanzen.ForEach(p => EntferneRaumCannabis(p));
+                if (anzeigenTagebuch)
+                {
+                    DBC.Abfrage("UPDATE cannabis SET vernichtet = 2 WHERE " + wo);
+                    Pflanzen.ForEach(p => EntferneRaumCannabis(p));
+                }
                 HinzuTagebuch(AppShell.AktionArt.Vernichtung.ToString(), "1", Pflanzen, null, "", null, anzeigenTagebuch);
             }
 
