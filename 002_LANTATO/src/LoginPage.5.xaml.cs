@@ -29,7 +29,7 @@ public partial class LoginPage : ContentPage
                 // makes the cast throw.
                 var appshell = (AppShell)Application.Current!.MainPage!;
                 if (appshell == null) return;
-                LadeVerein();
+                Dispatcher.Dispatch(LadeVerein);
                 await Task.Yield();
             })
             .ConfigureAwait(false);

@@ -94,11 +94,11 @@ public partial class MeineDatenPage : ContentView
     private void SwitchThema_Toggled(object sender, ToggledEventArgs e)
     {
         // "Dark" is written only when the stored preference is not true and the switch turns on.
-        // Every other toggle deletes "Darkoff".
+        // Every other toggle deletes "Dark".
         if (Preferences.Default.Get("Dark", false) is not true && e.Value is true)
             DependencyService.Get<IDependencyServiceFilestream>().WriteFile("Dark");
         else
-            DependencyService.Get<IDependencyServiceFilestream>().DeleteFile("Darkoff");
+            DependencyService.Get<IDependencyServiceFilestream>().DeleteFile("Dark");
     }
 
     private void ButtonAbbrechen_Clicked(object sender, EventArgs e)

@@ -43,7 +43,7 @@ public partial class MyPicker : ContentView
             list = [];
         else
             Picker1.ItemsSource = null; //Zurücksetzen
-        if (erstenAuswählen == false)
+        if (erstenAuswählen == false && !list.Contains("-Bitte auswählen-"))
             list.Insert(0, "-Bitte auswählen-");
         Picker1.ItemsSource = list;
         if (erstenAuswählen == false)

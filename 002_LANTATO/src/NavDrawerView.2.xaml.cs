@@ -83,27 +83,20 @@ namespace LANTATO
 
         private void AusblendenViews()
         {
-            Task.Run
-                (async () =>
+            // Posted straight to the main thread, so it runs before a later AnzeigeView.
+            MainThread.BeginInvokeOnMainThread(() =>
             {
-                await MainThread.InvokeOnMainThreadAsync(() =>
-                {
-                    HV.IsVisible = false;
-                    GridSeiten.Clear();
-                });
+                HV.IsVisible = false;
+                GridSeiten.Clear();
             });
         }
 
         private void AnzeigeView(View v)
         {
-            Task.Run
-                (async () =>
+            MainThread.BeginInvokeOnMainThread(() =>
             {
-                await MainThread.InvokeOnMainThreadAsync(() =>
-                {
-                    HV.IsVisible = true;
-                    GridSeiten.AddWithSpan(v);
-                });
+                HV.IsVisible = true;
+                GridSeiten.AddWithSpan(v);
             });
         }
 
@@ -200,6 +193,8 @@ namespace LANTATO
                 if ((e.CurrentSelection[0] is MenüView mv) && (mv.MenuArt != MenüArt.KeineAktiven))
                 {
                     AnzeigeSeite(mv);
+                    // So the same entry can be picked again; the empty-selection event is skipped.
+                    CollectionViewMenü.SelectedItem = null;
                 }
             }
         }

@@ -75,10 +75,9 @@ public partial class PflanzenAuflistungView : ContentView
             { AktualisiereListe(csl.Auflisten()); });
 
 
-        // The mode goes to the list that is active before VolleAnzeige switches. Swapping these
-        // two lines changes which list gets it.
-        SelectionMode = mode;
+        // VolleAnzeige chooses the list first, so the mode goes to the list that is shown.
         VolleAnzeige = volleAnzeige;
+        SelectionMode = mode;
     }
 
     public void AktualisiereListe(IEnumerable<CannabisStatus> cslListe)

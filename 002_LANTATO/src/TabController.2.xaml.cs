@@ -18,8 +18,8 @@ public partial class TabController : ContentView
         for (int i = 0; i < views.Count; i++)
         {
             var v = new Grid();
-            // The BoxView is added after the view, so it is drawn above it in the same cell.
-            v.AddChildren(views[i], new BoxView { BackgroundColor = Color.FromArgb("030208") });
+            // The BoxView is added before the view, so it is drawn behind it as its background.
+            v.AddChildren(new BoxView { BackgroundColor = Color.FromArgb("030208") }, views[i]);
             GridHaupt.Children.Add(v);
             var btn = new TabButton() { Text = texte[i] };
             // The copy gives each handler its own index instead of the loop's final value.

@@ -13,8 +13,10 @@ public partial class VerfügbarkeitPage : ContentView
 
 	public void DatenAnzeigen()
 	{
+		// Read first: setting CheckBoxHasch saves both boxes before CheckBoxBlüte is loaded.
+		bool produktion = Einstellung.FZVProduktion;
 		CheckBoxHasch.IsChecked = Einstellung.FZVHasch;
-		CheckBoxBlüte.IsChecked = Einstellung.FZVProduktion;
+		CheckBoxBlüte.IsChecked = produktion;
 		// The setting is 1-based and the picker index 0-based: 1 is "1 Tag", 5 is "Alt".
 		PickerSortierung.SelectedIndex = Einstellung.FZVSortierung - 1;
 	}

@@ -178,8 +178,8 @@ public partial class VerwaltungBerechtigungPage : ContentView
     }
     /// <summary>
     /// The toggle is written back into the item before the view refresh. A checked read box sends a
-    /// tap to the visible box with index + 2, and a write box to index + 4. For example, read at 3
-    /// taps 5. The tap runs that box's own handler.
+    /// tap to the visible box with index + 2, and a write box to index + 4, when that box is checked,
+    /// so it is unchecked. For example, read at 3 taps 5. The tap runs that box's own handler.
     /// </summary>
     private void CheckBoxViewButtonKlickEvent(CheckBox cbvAusgang, bool w, int index)
     {
@@ -218,7 +218,7 @@ public partial class VerwaltungBerechtigungPage : ContentView
                 else
                     ziel = 2;
 
-                if (cbv.index == index + ziel)
+                if (cbv.index == index + ziel && cbv.IsChecked)
                 {
                     cbv.TapGestureRecognizer.SendTapped(null);
                 }

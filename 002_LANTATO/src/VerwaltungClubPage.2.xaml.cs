@@ -49,6 +49,13 @@ public partial class VerwaltungClubPage : ContentView
                 ButtonLogo.Text = Localization.BildVerlassen;
                 ImageLogo.IsVisible = true;
             }
+            else
+            {
+                // Without a stored logo a picked but unsaved one is dropped again.
+                ButtonLogo.Text = Localization.BildHinzufügen;
+                ImageLogo.Source = null;
+                ImageLogo.IsVisible = false;
+            }
             // An unparsable founding date leaves DateGründung unchanged.
             if (DateTime.TryParse(gs.Auswahl.club.gründung, out DateTime dtGründung))
                 DateGründung.Date = dtGründung;

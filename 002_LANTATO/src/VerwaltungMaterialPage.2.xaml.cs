@@ -38,9 +38,9 @@ public partial class VerwaltungMaterialPage : ContentView
     }
     private void SetzeEinheitHelfer(MyPicker picker, int index)
     {
-        // When the kind's eigenschaften[1] equals the group, the picker is hidden and locked to
-        // unit gs.einheiten[1].einheiten[1]. Ids are 1-based, so id 3 gives index 2.
-        if (PickerArt.SelectedIndex >= 0 && ((Art)PickerArt.SelectedItem).eigenschaften![1] == index)
+        // For a kind of unit group 1 the picker is hidden and locked to unit
+        // gs.einheiten[1].einheiten[1]. Ids are 1-based, so id 3 gives index 2.
+        if (PickerArt.SelectedIndex >= 0 && ((Art)PickerArt.SelectedItem).eigenschaften![1] == 1)
         {
             picker.IsVisible = false;
             picker.SelectedIndex = ((Einheit)gs.einheiten![1].einheiten![1]).id - 1;
@@ -80,15 +80,11 @@ public partial class VerwaltungMaterialPage : ContentView
     }
     private void Zurücksetzen()
     {
-        // Index 1 must be read before it is reset to -1 below.
-        if (PickerMaterial.SelectedIndex == 1)
-        {
-            // Array löschen und Picker aktualisieren
-            gb.materialien = new();
-            MaterialListe ml = new();
-            ml.Beladen();
-            PickerMaterial.ItemsSource = ml.materialien;
-        }
+        // Array löschen und Picker aktualisieren, so a saved material shows as saved
+        gb.materialien = new();
+        MaterialListe ml = new();
+        ml.Beladen();
+        PickerMaterial.ItemsSource = ml.materialien;
 
         // Zurücksetzen
         EntryName.Text = "";

@@ -145,9 +145,10 @@ public partial class VerwaltungPersonenPage : ContentView
                 {
                     PersonenListe pl = new();
                     pl.Beladen();
+                    // The chosen person's id is read before the new source clears the selection; a new
+                    // person has none.
+                    int? id_ = (PickerPerson.SelectedItem as object[])?[0] is object[] ? (int)(long)ggp.ConvertToList<object>((PickerPerson.SelectedItem as object[])![0])[1] : ((PickerPerson.SelectedItem as object[])?[0] as Auswahl.Person)?.id;
                     PickerPerson.ItemsSource = pl.personen![0].ToArray();
-
-                    int? id_ = (PickerPerson.SelectedItem as object[])![0] is object[] ? (int)(long)ggp.ConvertToList<object>((PickerPerson.SelectedItem as object[])![0])[1] : ((PickerPerson.SelectedItem as object[])![0] as Auswahl.Person)!.id;
                     foreach (object p in pl.personen![0])
                     {
                         int? id2 = p is object[] ? (int)(long)ggp.ConvertToList<object>(p)[1] : ((Auswahl.Person)p).id;
@@ -373,14 +374,14 @@ public partial class VerwaltungPersonenPage : ContentView
             ((Label)g.Children[0]).Text = Localization.Upload;
             ((View)g.Children[1]).Opacity = 0;
             ((View)g.Children[2]).Opacity = 0;
-            ((Auswahl.Person)picker.ItemsSource).uploadString = null;
+            if (picker.ItemsSource != null) ((Auswahl.Person)picker.ItemsSource).uploadString = null;
             ((View)g.Children[3]).Opacity = 1;
             g = (Grid)gridNachweis.Children[1];
             // Namen auf Hinzufügen-Grid zurücksetzen
             ((Label)g.Children[0]).Text = Localization.Nachweis;
             ((View)g.Children[1]).Opacity = 0;
             ((View)g.Children[2]).Opacity = 0;
-            ((Auswahl.Person)picker.ItemsSource).nachweisString = null;
+            if (picker.ItemsSource != null) ((Auswahl.Person)picker.ItemsSource).nachweisString = null;
             ((View)g.Children[3]).Opacity = 1;
             #endregion
 
@@ -408,9 +409,8 @@ public partial class VerwaltungPersonenPage : ContentView
                     ergebnis2 = true;
                 }
 
-                // Keys must be distinct, because Dictionary.Add throws ArgumentException for a key
-                // already present.
-                d.Add((string)oa[1], ((Label)grid.Children[2]).Text);
+                // Rows without a selection add no key, and a repeated key is the duplicate handled above.
+                if (oa != null) d.TryAdd((string)oa[1], ((Label)grid.Children[2]).Text);
             }
         }
 
@@ -441,13 +441,13 @@ public partial class VerwaltungPersonenPage : ContentView
                     ((Picker)((Grid)oc2[i]).Children[0]).SelectedItem = p.trainer.Item1.Find(ii => ii == ((Trainer)((Picker)((Grid)oc2[i]).Children[0]).SelectedItem).id) > 0 ? false : null;
 
                     // Eintrag muss schon spamMessage und ungültige Trainer überprüft haben um zu löschen
-                    if (((Grid)((Grid)oc2[i]).Children[0]).Children[1].Opacity == 0 && ((Grid)((Grid)oc2[i]).Children[1]).Children[1].Opacity == 0 &&
-                        p.trainer.Item1.Find(ii => ii == ((Trainer)((Picker)((Grid)oc2[i]).Children[0]).SelectedItem).id) > 0)
+                    if (((Grid)((Grid)oc2[i]).Children[1]).Children[1].Opacity == 0 && ((Grid)((Grid)oc2[i]).Children[3]).Children[1].Opacity == 0 &&
+                        p.trainer.Item1.Find(ii => ii == (((Picker)((Grid)oc2[i]).Children[0]).SelectedItem as Trainer)?.id) > 0)
                         p.trainer.Item1.Remove(((Trainer)((Picker)((Grid)oc2[i]).Children[0]).SelectedItem).id);
                 }
             }
             else
-                ((Picker)((Grid)oc2[i]).Children[0]).SelectedItem = p.trainer.Item1.Find(ii => ii == ((Trainer)((Picker)((Grid)oc2[i]).Children[0]).SelectedItem).id) > 0 ? false : null;
+                ((Picker)((Grid)oc2[i]).Children[0]).SelectedItem = p.trainer.Item1.Find(ii => ii == ((Trainer)((Picker)((Grid)oc2[i]).Children[0]).SelectedItem)?.id) > 0 ? false : null;
         }
         #endregion
 

@@ -56,8 +56,9 @@ public partial class ÜbersichtHistorieView : ContentView
     {
         CannabisStatus cs = CSListen.GebeCSListeDatei(CSListen.AktuelleDateiPfade.Pflanzenliste).Suche(code);
 
-        // Suche signals no match with Code "-1", which is turned into null here.
-        HistorieAnzeigen(cs.Code == "-1" ? null : cs);
+        // Suche signals no match with Code "-1", which is turned into null here. The lookup may run
+        // on a worker, so the controls are changed on the UI thread.
+        MainThread.BeginInvokeOnMainThread(() => HistorieAnzeigen(cs.Code == "-1" ? null : cs));
     }
 
 
@@ -76,8 +77,7 @@ public partial class ÜbersichtHistorieView : ContentView
             // returns.
             HistorieAnzeigen(sp.Ergebnis[0]);
 
-            ActivityIndicator1.IsVisible = false;
-            ActivityIndicator1.IsRunning = false;
+            MainThread.BeginInvokeOnMainThread(() => ActivityIndicator1.IsVisible = ActivityIndicator1.IsRunning = false);
         });
 
     }
@@ -93,8 +93,7 @@ public partial class ÜbersichtHistorieView : ContentView
             if (code != null && code != "" && code != "-2")
                 FZV.CodeBestimmung(HistorieAnzeigenHelfer, code);
 
-            ActivityIndicator1.IsVisible = false;
-            ActivityIndicator1.IsRunning = false;
+            MainThread.BeginInvokeOnMainThread(() => ActivityIndicator1.IsVisible = ActivityIndicator1.IsRunning = false);
         });
     }
 

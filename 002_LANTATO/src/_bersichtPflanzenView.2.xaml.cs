@@ -48,7 +48,7 @@ public partial class ÜbersichtPflanzenView : ContentView
     public void ButtonAktualisieren()
     {
         // The print button is disabled after every refresh.
-        Task.Factory.StartNew(() => { DatenFilternHelfer(true); ButtonErneutDrucken.IsEnabled = false; });
+        Task.Factory.StartNew(() => { DatenFilternHelfer(true); Application.Current?.Dispatcher.Dispatch(() => ButtonErneutDrucken.IsEnabled = false); });
     }
 
     private void DatenFiltern(bool datenLaden = false)
@@ -96,31 +96,35 @@ public partial class ÜbersichtPflanzenView : ContentView
         // the filter uses "Status Alle".
         Daten d = FZV.Filtern(fw, datenLaden);
 
-        PickerRaum.ItemsSource = d.Raumliste;
-        PickerArtikel.ItemsSource = d.Artikelliste;
+        // The controls are changed on the UI thread, before the indicator is hidden below.
+        Application.Current?.Dispatcher.Dispatch(() =>
+            {
+                PickerRaum.ItemsSource = d.Raumliste;
+                PickerArtikel.ItemsSource = d.Artikelliste;
 
-        PAV.AktualisiereListe(d.Vorgabeliste);
+                PAV.AktualisiereListe(d.Vorgabeliste);
 
-        HV.Zuürcksetzen();
+                HV.Zuürcksetzen();
 
-        // die getroffene Auswahl ueberbruecken (aufgrund Neustart)
-        if (PickerRaum.SelectedIndex != -1)
-        {
-            // The handler is detached so that restoring the index does not start another filter
-            // run. IndexOf gives -1 when the shown value is no longer in the new list.
-            EventHandler handler = PickerRaum_SelectedIndexChanged;
-            PickerRaum.SelectedIndexChanged -= handler;
-            PickerRaum.SelectedIndex = d.Raumliste.IndexOf(d.AnzeigeRaum);
-            PickerRaum.SelectedIndexChanged += handler;
-        }
+                // die getroffene Auswahl ueberbruecken (aufgrund Neustart)
+                if (PickerRaum.SelectedIndex != -1)
+                {
+                    // The handler is detached so that restoring the index does not start another
+                    // filter run. IndexOf gives -1 when the shown value is no longer in the new list.
+                    EventHandler handler = PickerRaum_SelectedIndexChanged;
+                    PickerRaum.SelectedIndexChanged -= handler;
+                    PickerRaum.SelectedIndex = d.Raumliste.IndexOf(d.AnzeigeRaum);
+                    PickerRaum.SelectedIndexChanged += handler;
+                }
 
-        if (PickerArtikel.SelectedIndex != -1)
-        {
-            EventHandler handler = PickerArtikel_SelectedIndexChanged;
-            PickerArtikel.SelectedIndexChanged -= handler;
-            PickerArtikel.SelectedIndex = d.Artikelliste.IndexOf(d.AnzeigeArtikel);
-            PickerArtikel.SelectedIndexChanged += handler;
-        }
+                if (PickerArtikel.SelectedIndex != -1)
+                {
+                    EventHandler handler = PickerArtikel_SelectedIndexChanged;
+                    PickerArtikel.SelectedIndexChanged -= handler;
+                    PickerArtikel.SelectedIndex = d.Artikelliste.IndexOf(d.AnzeigeArtikel);
+                    PickerArtikel.SelectedIndexChanged += handler;
+                }
+            });
 
         Application.Current?.Dispatcher.Dispatch(() =>
             {

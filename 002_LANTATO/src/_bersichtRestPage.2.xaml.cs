@@ -51,6 +51,9 @@ public partial class ÜbersichtRestPage : ContentView
                     i--;
                 }
             }
+
+        foreach (var item in ising)
+            PflanzenReihe.Add(item);
     }
 
     ObservableCollection<(int index, int? einnummernohneparent, int? id, string? hashdata, DateTime datum, string? datumsortierungsverzerrung)> eins = new();
