@@ -339,7 +339,7 @@ namespace LANTATO
 
             FensterHöhe = DeviceDisplay.Current.MainDisplayInfo.Height / DeviceDisplay.Current.MainDisplayInfo.Density * 0.75;
             IstDektop = DeviceInfo.Idiom == DeviceIdiom.Desktop;
-            AktuellesBS = BS.MacOS;
+            AktuellesBS = DeviceInfo.Platform == DevicePlatform.WinUI ? BS.Windows : DeviceInfo.Platform == DevicePlatform.Android ? BS.Android : DeviceInfo.Platform == DevicePlatform.iOS ? BS.iOS : BS.MacOS;
             if (AktuellesBS == BS.Windows)
             {
                 string verzeichnis = FileSystem.Current.AppDataDirectory;

@@ -18,6 +18,8 @@ namespace LANTATO
         public static MauiApp CreateMauiApp()
         {
             PdfSharpCore.Fonts.GlobalFontSettings.FontResolver ??= new FileFontResolver();
+            // Numbers are shown and read with a decimal comma throughout the app, on every device.
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("de-DE");
             var builder = MauiApp.CreateBuilder();
             builder
                 .UseMauiApp<App>()

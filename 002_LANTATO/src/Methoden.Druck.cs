@@ -673,8 +673,8 @@ public class DruckBeipack
 }
 
 /// <summary>
-/// Shows a number with two decimals in the current culture, then swaps ',' for '.': with a comma
-/// culture, 12,5 becomes "12.50". Null or empty input shows "0.00".
+/// Shows a number with two decimals and no group separator in the current culture, then swaps
+/// ',' for '.': with a comma culture, 12,5 becomes "12.50". Null or empty input shows "0.00".
 /// </summary>
 public class KonverterDouble : IValueConverter
 {
@@ -686,7 +686,7 @@ public class KonverterDouble : IValueConverter
             c = System.Convert.ToDouble(value);
 
         if (c != double.NaN)
-            return c.ToString("N2").Replace(',', '.');
+            return c.ToString("F2").Replace(',', '.');
         else
             return "";
     }

@@ -101,6 +101,8 @@ public partial class MyPicker : ContentView
 
     public string Text()
     {
+        // With nothing selected there is no entry to read.
+        if (Picker1.SelectedIndex < 0) { return ""; }
         if (this.OptionBitteAuswählen)
         {
             // Adding 1 undoes the shift in SelectedIndex, reading the entry at the picker's own

@@ -72,14 +72,18 @@ public class Scanner
             {
                 string txt = "";
                 if (BluetoothScanner)
-                    BluetoothReading(out txt);
+                {
+                    // A lost connection (-1, -2) ends the loop through the catch below.
+                    if (BluetoothReading(out txt) < 0)
+                        throw new IOException();
+                }
                 else if (MethodenOS.HasReceivedChars())
                     MethodenOS.ReadLine(out txt);
 
                 // The callback runs on the UI thread; txt is a new variable on each pass, so every
                 // queued call keeps its own text.
                 if ((txt.Length > 0) && (ScannMethode != null))
-                    MainThread.BeginInvokeOnMainThread(new Action(() => { ScannMethode(txt); }));
+                    MainThread.BeginInvokeOnMainThread(new Action(() => { ScannMethode?.Invoke(txt); }));
             }
         }
         catch (Exception ex)

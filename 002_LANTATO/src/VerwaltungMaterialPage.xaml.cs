@@ -106,8 +106,8 @@ public partial class VerwaltungMaterialPage : ContentView
 			double kosten = MainInstance.TextToDouble(EntryKosten, 0);
 			double strom = MainInstance.TextToDouble(EntryStrom, 0);
 			string art = "";
-			// Picker index 0 maps to art "1" and index 1 to art "2", the reverse of the mapping
-			// used when loading. Any other index leaves art empty.
+			// Picker index 0 maps to art "1" and index 1 to art "2", as when loading. Any other
+			// index leaves art empty.
 			switch (PickerArt.SelectedIndex)
 			{
 				case 0:

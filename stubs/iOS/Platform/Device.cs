@@ -71,7 +71,7 @@ internal sealed class StandInDeviceInfo : IDeviceInfo
     public string Name => Environment.MachineName;
     public string VersionString => "17.0";
     public Version Version => new(17, 0);
-    public DevicePlatform Platform => DevicePlatform.iOS;
+    public DevicePlatform Platform => DevicePlatform.macOS;
     public DeviceIdiom Idiom => DeviceIdiom.Desktop;
     public DeviceType DeviceType => DeviceType.Physical;
 }
