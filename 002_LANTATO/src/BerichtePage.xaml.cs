@@ -514,6 +514,7 @@ namespace LANTATO
             paragraph.Format.Alignment = ParagraphAlignment.Right;
             paragraph.AddFormattedText(DateTime.Today.ToString("dd.MM.yyyy"));
             section.Headers.EvenPage.Add(tableHeader);
+            section.Headers.Primary.Add(tableHeader.Clone());
 
             Paragraph pageFooter = new Paragraph();
             pageFooter.Format.Alignment = ParagraphAlignment.Right;
@@ -521,6 +522,7 @@ namespace LANTATO
             pageFooter.AddFormattedText(" von ");
             pageFooter.AddNumPagesField();
             section.Footers.EvenPage.Add(pageFooter.Clone());
+            section.Footers.Primary.Add(pageFooter.Clone());
 
             return section;
         }
