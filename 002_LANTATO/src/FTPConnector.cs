@@ -19,9 +19,9 @@ namespace LANTATO
                 webClient.Credentials = new NetworkCredential(FTP_USER, FTP_PW);
                 string versionOnServer = webClient.DownloadString($"ftp://{Environment.GetEnvironmentVariable("FTP_SERVER") ?? FTP_SERVER}/{VERSION_DATEI}");
 
-                // Dots are removed and the digits compared as one integer, so "1.2.3" becomes 123.
-                // Non-numeric text throws and ends up as false.
-                return Convert.ToInt32(aktuelleVersion.Replace(".", "")) < Convert.ToInt32(versionOnServer.Replace(".", ""));
+                // Compared as versions part by part, so "1.0.8" is older than "2.0"; whitespace around
+                // the numbers is allowed. Text that is no version throws and ends up as false.
+                return Version.Parse(aktuelleVersion) < Version.Parse(versionOnServer);
             }
             catch (Exception)
             {

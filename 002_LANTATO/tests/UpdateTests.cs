@@ -39,6 +39,21 @@ public class UpdateTests : IClassFixture<Programm>
     }
 
     [Fact]
+    public void HauptversionMitWenigerStellenIstNeuer()
+    {
+        try
+        {
+            File.WriteAllText(VersionTxt, "2.0");
+            Assert.Contains("Label: Eine neue Version ist verfügbar.", P.NeustartMitAnmeldung());
+            P.Send("tap später");
+        }
+        finally
+        {
+            File.WriteAllText(VersionTxt, "1.0.8");
+        }
+    }
+
+    [Fact]
     public void OhneServerOderMitÄltererVersionGehtEsGleichWeiter()
     {
         string server = Environment.GetEnvironmentVariable("FTP_SERVER");
