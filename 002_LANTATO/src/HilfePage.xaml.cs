@@ -39,15 +39,15 @@ namespace LANTATO
             string[] ul = auflistung[1].Split("</ul>");
             string[] li = ul[0].Split("<li>");
 
-            // Fragments of one character or less get no row.
+            // Fragments of one character or less get no row; each item takes the row just added.
             for (int i = 0; i < li.Length; i++)
             {
                 if (li[i].Length > 1) //muss sich hinter dem " " noch etwas befinden
                 {
                     GridAuflistung.RowDefinitions.Add(new RowDefinition(GridLength.Auto));
 
-                    GridAuflistung.Add(new Label { Text = ZEICHEN, Style = LabelHilfe1.Style, VerticalOptions = LayoutOptions.Start, VerticalTextAlignment = TextAlignment.Start }, 0, i);
-                    GridAuflistung.Add(new Label { Text = li[i].Replace("</li>", ""), Style = LabelHilfe1.Style, TextType = TextType.Html, Margin = AppShell.IstDektop ? MarginDesktop : MarginDefault }, 1, i);
+                    GridAuflistung.Add(new Label { Text = ZEICHEN, Style = LabelHilfe1.Style, VerticalOptions = LayoutOptions.Start, VerticalTextAlignment = TextAlignment.Start }, 0, GridAuflistung.RowDefinitions.Count - 1);
+                    GridAuflistung.Add(new Label { Text = li[i].Replace("</li>", ""), Style = LabelHilfe1.Style, TextType = TextType.Html, Margin = AppShell.IstDektop ? MarginDesktop : MarginDefault }, 1, GridAuflistung.RowDefinitions.Count - 1);
 
                 }
             }

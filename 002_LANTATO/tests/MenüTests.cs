@@ -1,3 +1,5 @@
+using System.Reflection;
+
 namespace LANTATO.Tests;
 
 /// <summary>
@@ -47,6 +49,19 @@ public class MenüTests : IClassFixture<Programm>
         Assert.Contains("Label LabelHilfe1: Auf dieser Seite werden die Bestände für alle angelegten Materialien angezeigt.", P.Send("tap FZV.ButtonFrage"));
         Assert.Contains("Label NDV.labelTitel: Lager Material", P.Send("tap ButtonZurück"));
         P.Send("back");
+        Assert.Contains("Label NDV.labelTitel: Startseite", P.Send("back"));
+    }
+
+    [Fact]
+    public void HilfelisteStehtJePunktInEinerAngelegtenZeile()
+    {
+        P.Send("tap ButtonMenü 10");
+        var (anzahl, zeilen) = UIKit.AppDriver.OnMainThread(() =>
+        {
+            var grid = (Grid)typeof(HilfePage).GetField("GridAuflistung", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppShell.Instance.MP.Navigation.NavigationStack[^1]);
+            return (grid.RowDefinitions.Count, grid.Children.Select(k => Grid.GetRow((BindableObject)k)).ToList());
+        });
+        Assert.Equal(Enumerable.Range(0, anzahl).SelectMany(z => new[] { z, z }), zeilen);
         Assert.Contains("Label NDV.labelTitel: Startseite", P.Send("back"));
     }
 
