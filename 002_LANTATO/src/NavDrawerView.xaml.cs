@@ -445,6 +445,7 @@ public partial class NavDrawerView : ContentView
         else
         {
             labelTitel.Text = mv.Name;
+            AktuelleMenüArt = MenüArt.Anderes;
             UP.Anzeigen(mv.Untermenüs);
             AnzeigeView(UP);
         }

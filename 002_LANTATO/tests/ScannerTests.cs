@@ -141,6 +141,19 @@ public class ScannerTests : IClassFixture<Programm>
     }
 
     [Fact]
+    public void AufDerUntermenüseiteGehtDerCodeNichtAnDieVorigeSeite()
+    {
+        using var scanner = new Gerät();
+        Öffnen(0);
+        P.Send("tap ButtonMenü 0");
+        P.Send("tap ButtonMenü 0");
+        Assert.Contains("Label NDV.labelTitel: Anbau\n", P.Send("tap NDV.ButtonZurück"));
+        scanner.Senden(Pflanze + "\r\n");
+        Thread.Sleep(500);
+        Assert.DoesNotContain("Alert:", P.Send("show"));
+    }
+
+    [Fact]
     public void LesefehlerMeldetDenVerlustDerVerbindung()
     {
         using var scanner = new Gerät();
