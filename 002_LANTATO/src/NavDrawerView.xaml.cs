@@ -471,8 +471,8 @@ public partial class NavDrawerView : ContentView
         // As AnzeigeSeite does for pages, so the drawer entry can be picked again.
         CollectionViewMenü.SelectedItem = null;
 
-        // On Windows and macOS the user picks the interface. Cancelling either action sheet
-        // returns without any message.
+        // On Windows and macOS the user picks the interface. Cancelling either action sheet or
+        // the Bluetooth device picker returns without any message.
         if (MainInstance.AktuellesBS == AppShell.BS.Windows || MainInstance.AktuellesBS == AppShell.BS.MacOS)
         {
             string[] Schnittstellen = { "Bluetooth", "COM-Port" };
@@ -482,6 +482,20 @@ public partial class NavDrawerView : ContentView
             if (antwort == "Abbrechen")
             {
                 return;
+            }
+            else if (antwort == "Bluetooth")
+            {
+                // As on other platforms: a result of 0 means nothing was chosen.
+                ulong result = await SC.BluetoothScanDeviceInfo();
+
+                if (result > 0)
+                {
+                    verbunden = SC.ScannerConnectionBluetooth(result);
+                }
+                else
+                {
+                    return;
+                }
             }
             else if (antwort == "COM-Port")
             {

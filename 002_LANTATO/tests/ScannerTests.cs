@@ -98,13 +98,12 @@ public class ScannerTests : IClassFixture<Programm>
     }
 
     [Fact]
-    public void BluetoothEndetInDerFehlermeldungAbbrechenOhneMeldung()
+    public void BluetoothOhneGewähltesGerätUndAbbrechenEndenOhneMeldung()
     {
         Öffnen(25);
         Assert.DoesNotContain("Alert:", P.Send("answer Abbrechen"));
         Assert.Contains("ActionSheet: Bitte Schnittstelle/Kommunikationsart auswählen", Öffnen(25));
-        Assert.Contains("Alert: Hinweis | Die Verbindung mit dem Scanner ist fehlgeschlagen", P.Send("answer Bluetooth"));
-        P.Send("answer Okay");
+        Assert.DoesNotContain("Alert:", P.Send("answer Bluetooth"));
     }
 
     [Fact]
