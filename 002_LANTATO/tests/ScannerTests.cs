@@ -98,13 +98,12 @@ public class ScannerTests : IClassFixture<Programm>
     }
 
     [Fact]
-    public void BluetoothEndetInDerFehlermeldungAbbrechenOhneMeldung()
+    public void BluetoothOhneGewähltesGerätUndAbbrechenEndenOhneMeldung()
     {
         Öffnen(25);
         Assert.DoesNotContain("Alert:", P.Send("answer Abbrechen"));
         Assert.Contains("ActionSheet: Bitte Schnittstelle/Kommunikationsart auswählen", Öffnen(25));
-        Assert.Contains("Alert: Hinweis | Die Verbindung mit dem Scanner ist fehlgeschlagen", P.Send("answer Bluetooth"));
-        P.Send("answer Okay");
+        Assert.DoesNotContain("Alert:", P.Send("answer Bluetooth"));
     }
 
     [Fact]
@@ -138,6 +137,19 @@ public class ScannerTests : IClassFixture<Programm>
         Öffnen(4);
         scanner.Senden(Pflanze + "\r\n");
         P.WaitFor("Label NDV.ÜPP.ÜHV.LabelCode: " + Pflanze);
+    }
+
+    [Fact]
+    public void AufDerUntermenüseiteGehtDerCodeNichtAnDieVorigeSeite()
+    {
+        using var scanner = new Gerät();
+        Öffnen(0);
+        P.Send("tap ButtonMenü 0");
+        P.Send("tap ButtonMenü 0");
+        Assert.Contains("Label NDV.labelTitel: Anbau\n", P.Send("tap NDV.ButtonZurück"));
+        scanner.Senden(Pflanze + "\r\n");
+        Thread.Sleep(500);
+        Assert.DoesNotContain("Alert:", P.Send("show"));
     }
 
     [Fact]
