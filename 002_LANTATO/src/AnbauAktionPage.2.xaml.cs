@@ -268,7 +268,8 @@ public partial class AnbauAktionPage : ContentView
                 {
                     string SorteID = item.ArtikelID;
                     if (Aufteilung.TryGetValue(SorteID, out int value)) { Aufteilung[SorteID]++; }
-                    else { Aufteilung.Add(SorteID, 1); NeueStecklingscodes.Add(item.Code); }
+                    else { Aufteilung.Add(SorteID, 1); }
+                    NeueStecklingscodes.Add(item.Code);
                 }
 
 

@@ -141,6 +141,18 @@ public class AnbauAktionPageTests : IClassFixture<Programm>
     }
 
     [Fact]
+    public void ErnteZweierStecklingeDerselbenSorteWandeltBeideUm()
+    {
+        var stecklinge = Anbau.Pflanzen("2", 2, steckling: true);
+        Anbau.Seite(P, 2, 4);
+        foreach (var c in stecklinge)
+            Anbau.Scanne(P, c);
+        Assert.Contains("Toast: Erfolgreich", P.Send("tap ButtonAktion"));
+
+        Assert.All(stecklinge, c => Assert.Single(Anbau.Abfrage($"SELECT DISTINCT datum FROM tagebuch, tagebuch_has_cannabis WHERE datum = tagebuch_datum AND aktion = 'Umwandlung' AND cannabis_code = '{c}'")));
+    }
+
+    [Fact]
     public void TrocknungErgibtBlütenJePflanzeUndEinenTrimCodeMitEtiketten()
     {
         var codes = Anbau.Pflanzen("3", 2, geerntet: true);
