@@ -376,6 +376,7 @@ public partial class VernichtungPage : ContentView
             // failure the entries and quantities stay for another try.
             if (DB.Vernichtung(AL.Liste.ToList(), false, true))
             {
+                GewählteCodes.Clear();
                 AL.Liste.Clear();
                 MainInstance.AktualisierenAlles(true, false);
                 MainInstance.AnzeigeNachrichtKurz("Erfolgreich");

@@ -61,6 +61,21 @@ public class VernichtungTests : IClassFixture<LagerProgramm>
     }
 
     [Fact]
+    public void NachDemAbschlussLässtSichDerselbeCodeWiederWählen()
+    {
+        // Marked for destruction with 0 g, the plant stays in the list to be destroyed later.
+        P.Seite("Vernichten");
+        Hinzu(0, "PAVX", "ButtonHinzuCode1", P.Pflanzen[3]);
+        Assert.Contains("Toast: Erfolgreich", P.Send("tap ButtonAbschluss"));
+
+        string bildschirm = Hinzu(0, "PAVX", "ButtonHinzuCode1", P.Pflanzen[3]);
+
+        Assert.DoesNotContain("Mind. 1 Code ist schon in der Liste", bildschirm);
+        Assert.Contains(P.Pflanzen[3] + " | Sorte Eins (Pflanze)", bildschirm);
+        P.Send("tap ButtonEntfernen 0");
+    }
+
+    [Fact]
     public void LeereListeUndÜberschrittenerBestandWerdenAbgelehnt()
     {
         P.Seite("Vernichten");
