@@ -96,7 +96,7 @@ public partial class VerwaltungRäumePage : ContentView
         //Neues Raummaterial einfügen, falls Erweitert ausgewählt wurds
         if (CheckBoxErweitert.IsChecked)
         {
-            alleok = DB.RaumMaterialHinzu(GewählteID, RKErweitert.EL.Liste);
+            alleok = alleok && DB.RaumMaterialHinzu(GewählteID, RKErweitert.EL.Liste);
         }
 
         //Anzeige bzw zurücksetzen

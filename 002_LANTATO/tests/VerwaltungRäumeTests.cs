@@ -71,6 +71,24 @@ public class VerwaltungR채umeTests : IClassFixture<VerwaltungR채umeTests.MitGer�
     }
 
     [Fact]
+    public void ZuLangerNameMitElektroger채tWirdNichtGespeichert()
+    {
+        P.Send("type EntryName " + new string('R', 101));
+        P.Send("pick PickerArt 1");
+        P.Send("check CheckBoxErweitert");
+        P.Send("pick RKErweitert.PickerArtikel 1");
+        P.Send("tap RKErweitert.ButtonHinzu");
+        P.Send("type Entry1#0 0 1");
+        P.Send("type Entry1#1 0 12");
+
+        Assert.Contains("Alert: Hinweis | Speichern fehlgeschlagen. Bitte erneut versuchen.", P.Send("tap ButtonNeu"));
+        P.Send("answer Okay");
+        Assert.Empty(DB.DBC.AbfrageListe("SELECT anzahl FROM raum_has_material WHERE raum_id NOT IN (SELECT id FROM raum)"));
+        P.Send("pick PickerRaum 1");
+        P.Send("pick PickerRaum 0");
+    }
+
+    [Fact]
     public void PflichtfelderRaumartenUndGer채teWerdenGepr체ft()
     {
         Assert.Contains("Alert: Hinweis | Es wurden nicht alle Pflichtfelder ausgef체llt", P.Send("tap ButtonNeu"));
