@@ -1823,7 +1823,6 @@ namespace LANTATO
                         {
                             BestandsänderungSteckling(artID, (int)details[i].Menge4 * -1);
                         }
-                        else
                         {
                             BestandsänderungSamen(artID, (int)details[i].Menge1 * -1, (int)details[i].Menge2 * -1, (int)details[i].Menge3 * -1);
                         }
@@ -1873,7 +1872,6 @@ namespace LANTATO
                     {
                         BestandsänderungSteckling(artID, (int)detailsVermehrung[i].Menge4);
                     }
-                    else
                     {
                         BestandsänderungSamen(artID, (int)detailsVermehrung[i].Menge1, (int)detailsVermehrung[i].Menge2, (int)detailsVermehrung[i].Menge3);
                     }
