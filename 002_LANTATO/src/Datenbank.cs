@@ -1823,6 +1823,7 @@ namespace LANTATO
                         {
                             BestandsänderungSteckling(artID, (int)details[i].Menge4 * -1);
                         }
+                        if (details[i].Menge1 + details[i].Menge2 + details[i].Menge3 > 0)
                         {
                             BestandsänderungSamen(artID, (int)details[i].Menge1 * -1, (int)details[i].Menge2 * -1, (int)details[i].Menge3 * -1);
                         }
@@ -1872,6 +1873,7 @@ namespace LANTATO
                     {
                         BestandsänderungSteckling(artID, (int)detailsVermehrung[i].Menge4);
                     }
+                    if (detailsVermehrung[i].Menge1 + detailsVermehrung[i].Menge2 + detailsVermehrung[i].Menge3 > 0)
                     {
                         BestandsänderungSamen(artID, (int)detailsVermehrung[i].Menge1, (int)detailsVermehrung[i].Menge2, (int)detailsVermehrung[i].Menge3);
                     }
