@@ -1,4 +1,5 @@
 using CommunityToolkit.Maui;
+using System.Globalization;
 using Syncfusion.Maui.Core.Hosting;
 using SkiaSharp.Views.Maui.Controls.Hosting;
 using LANTATO;
@@ -19,7 +20,7 @@ namespace LANTATO
         {
             PdfSharpCore.Fonts.GlobalFontSettings.FontResolver ??= new FileFontResolver();
             // Numbers are shown and read with a decimal comma throughout the app, on every device.
-            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("de-DE");
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
             var builder = MauiApp.CreateBuilder();
             builder
                 .UseMauiApp<App>()

@@ -471,31 +471,19 @@ public partial class NavDrawerView : ContentView
         // As AnzeigeSeite does for pages, so the drawer entry can be picked again.
         CollectionViewMenü.SelectedItem = null;
 
-        // On Windows and macOS the user picks the interface. Cancelling either action sheet or
-        // the Bluetooth device picker returns without any message.
+        // On Windows and macOS the user picks the interface; other platforms go straight to a
+        // Bluetooth device scan. Cancelling either action sheet or the Bluetooth device picker
+        // returns without any message.
+        string antwort = "Bluetooth";
         if (MainInstance.AktuellesBS == AppShell.BS.Windows || MainInstance.AktuellesBS == AppShell.BS.MacOS)
         {
             string[] Schnittstellen = { "Bluetooth", "COM-Port" };
 
-            string antwort = await MP.DisplayActionSheet("Bitte Schnittstelle/Kommunikationsart auswählen", "Abbrechen", null, Schnittstellen);
+            antwort = await MP.DisplayActionSheet("Bitte Schnittstelle/Kommunikationsart auswählen", "Abbrechen", null, Schnittstellen);
 
             if (antwort == "Abbrechen")
             {
                 return;
-            }
-            else if (antwort == "Bluetooth")
-            {
-                // As on other platforms: a result of 0 means nothing was chosen.
-                ulong result = await SC.BluetoothScanDeviceInfo();
-
-                if (result > 0)
-                {
-                    verbunden = SC.ScannerConnectionBluetooth(result);
-                }
-                else
-                {
-                    return;
-                }
             }
             else if (antwort == "COM-Port")
             {
@@ -519,10 +507,10 @@ public partial class NavDrawerView : ContentView
                 }
             }
         }
-        else
+
+        if (antwort == "Bluetooth")
         {
-            // Other platforms go straight to a Bluetooth device scan. A result of 0 means nothing
-            // was chosen, and the method returns without a message.
+            // A result of 0 means nothing was chosen, and the method returns without a message.
             ulong result = await SC.BluetoothScanDeviceInfo();
 
             if (result > 0)
