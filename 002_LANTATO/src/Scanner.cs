@@ -102,10 +102,10 @@ public class Scanner
     /// </summary>
     public async Task<ulong> BluetoothScanDeviceInfo()
     {
-        BluetoothDevicePicker bdp = new();
         BluetoothDeviceInfo device = null;
         try
         {
+            BluetoothDevicePicker bdp = new();
             device = await bdp.PickSingleDeviceAsync();
         }
         catch (Exception ex)

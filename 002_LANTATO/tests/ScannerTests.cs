@@ -103,7 +103,9 @@ public class ScannerTests : IClassFixture<Programm>
         Öffnen(25);
         Assert.DoesNotContain("Alert:", P.Send("answer Abbrechen"));
         Assert.Contains("ActionSheet: Bitte Schnittstelle/Kommunikationsart auswählen", Öffnen(25));
-        Assert.DoesNotContain("Alert:", P.Send("answer Bluetooth"));
+        string bildschirm = P.Send("answer Bluetooth");
+        Assert.DoesNotContain("Alert:", bildschirm);
+        Assert.DoesNotContain("Exception:", bildschirm);
     }
 
     [Fact]
