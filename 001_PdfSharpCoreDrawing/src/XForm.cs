@@ -1,8 +1,3 @@
-using PdfSharpCore.Drawing;
-using PdfSharpCore.Internal;
-using PdfSharpCore.Pdf;
-using PdfSharpCore.Fonts;
-using PdfSharpCore.Fonts.OpenType;
 using System.Runtime.CompilerServices;
 
 namespace PdfSharpCore.Drawing
