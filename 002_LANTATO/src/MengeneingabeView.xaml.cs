@@ -1,31 +1,69 @@
-using Microsoft.Maui.Controls;
-using System.Collections.Generic;
+using System;
 using System.Collections.ObjectModel;
-using System.Diagnostics.CodeAnalysis;
 
 namespace LANTATO;
 
 public partial class MengeneingabeView : ContentView
 {
-    private ObservableCollection<AktionDetails> aliste = [];
-    private List<string> codeListe = [];
+    public static readonly BindableProperty ALListeProperty = BindableProperty.Create(
+       propertyName: nameof(ALListe),
+       returnType: typeof(ObservableCollection<AktionDetails>),
+       declaringType: typeof(MengeneingabeView),
+       defaultValue: null,
+       defaultBindingMode: BindingMode.OneWay,
+       validateValue: null,
+       propertyChanged: null
+       );
+    public ObservableCollection<AktionDetails> ALListe
+    {
+        get => (ObservableCollection<AktionDetails>)GetValue(ALListeProperty);
+        set => SetValue(ALListeProperty, value);
+    }
 
-    public ObservableCollection<AktionDetails> ALListe { set => aliste = value; }
-    public List<string> CodeListe { set => codeListe = value; }
+    public List<string> CodeListe
+    {
+        get => (List<string>)GetValue(CodeListeProperty);
+        set => SetValue(CodeListeProperty, value);
+    }
+
+    public static readonly BindableProperty CodeListeProperty = BindableProperty.Create(
+       propertyName: nameof(CodeListe),
+       returnType: typeof(List<string>),
+       declaringType: typeof(MengeneingabeView),
+       defaultValue: new List<string>(),
+       defaultBindingMode: BindingMode.OneWay,
+       validateValue: null,
+       propertyChanged: null
+       );
 
     public MengeneingabeView()
-	{
-		InitializeComponent();
-	}
+    {
+        InitializeComponent();
+    }
 
     private void ButtonEntfernen_Clicked(object sender, EventArgs e)
     {
-        // CommandParameter holds the row index. The same index is removed from both lists, so
-        // aliste and codeListe must stay aligned entry for entry.
-        if (sender is Button bu && int.TryParse(bu.CommandParameter.ToString(), out int index))
+      // The button's parent is the item Grid from the XAML template; Children[0] and [1] must stay
+      // the hidden ArtikelID and Code labels, or the lookup reads the wrong text.
+      Grid Container = ((sender as Button).Parent) as Grid;
+      Label LabelArtikelID = Container.Children[0] as Label;
+      Label LabelCode = Container.Children[1] as Label;
+      string id = LabelArtikelID.Text;
+      string code = LabelCode.Text;
+      if (ALListe is not null)
+      {
+        // An item with a non-empty Code is matched by Code, otherwise by ArtikelID; only the first
+        // match is removed.
+        AktionDetails? eintrag = ALListe.FirstOrDefault(x => x.Code.Length > 0 ? x.Code == code : x.ArtikelID == id);
+        
+        if (eintrag is not null)
         {
-            aliste.RemoveAt(index);
-            codeListe.RemoveAt(index);
+           _=ALListe.Remove(eintrag);
+          if (CodeListe is not null)
+          {
+            _= CodeListe.Remove(eintrag.Code);
+          }
         }
+      }
     }
 }

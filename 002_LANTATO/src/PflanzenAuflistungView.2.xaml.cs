@@ -1,119 +1,98 @@
+using System;
 using System.Collections.Generic;
-using Microsoft.Maui;
-using Microsoft.Maui.Controls;
-using Microsoft.Maui.Devices;
+using System.Collections.ObjectModel;
+using System.Diagnostics.CodeAnalysis;
 
-namespace LANTATO
+namespace LANTATO;
+
+public partial class PflanzenAuflistungView : ContentView
 {
-	public partial class PflanzenAuflistungView : ContentView
-	{
-		private sealed partial class gs
-		{
-			object[] parentValues;
+    private ObservableCollection<CannabisStatus> cslliste = [];
+    private CollectionView? cv;
 
-			internal object LoadDataTemplate()
-			{
-				var grid = new Grid();
+    /// <summary>
+    /// Setting CSListe only replaces the field. AktualisiereListe fills whichever collection is
+    /// held at that moment.
+    /// </summary>
+    public ObservableCollection<CannabisStatus> CSListe { set => cslliste = value; }
+    /// <summary>
+    /// SelectedItems and SelectionMode act only on the list that is currently active. VolleAnzeige
+    /// decides which list that is.
+    /// </summary>
+    public List<object>? SelectedItems
+    {
+        set
+        {
+            if (cv != null)
+                cv.SelectedItems = value;
+        }
+    }
+    public bool VolleAnzeige
+    {
+        set
+        {
+            if (value)
+            {
+                CollectionViewListeVoll.IsVisible = true;
+                CollectionViewListeReduziert.IsVisible = false;
+                CV = CollectionViewListeVoll;
+            }
+            else
+            {
+                CollectionViewListeVoll.IsVisible = false;
+                CollectionViewListeReduziert.IsVisible = true;
+                CV = CollectionViewListeReduziert;
+            }
+        }
+    }
 
-				// One row per AddEntry call (rows 0-5); the divider takes row 6, so a new field
-				// means raising both.
-				for (int row = 0; row < 6; row++)
-				{
-					grid.RowDefinitions.Add(new RowDefinition { Height = ByIdiom(35, 30, 25) });
-				}
-				grid.RowDefinitions.Add(new RowDefinition { Height = ByIdiom(16, 2, 1) });
+    public SelectionMode SelectionMode
+    {
+        set
+        {
+            if (cv != null)
+                cv.SelectionMode = value;
+        }
+    }
 
-				// Star widths split 30:70, so a 300-unit width gives captions 90 and values 210.
-				grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(30, GridUnitType.Star) });
-				grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(70, GridUnitType.Star) });
+    public event EventHandler<SelectionChangedEventArgs>? SelectionChangedMethode;
+    protected virtual void SelectionChanged(object? sender, SelectionChangedEventArgs e) => SelectionChangedMethode?.Invoke(this, e);
 
-				var hiddenCode = new Label { IsVisible = false };
-				hiddenCode.SetBinding(Label.TextProperty, "Code");
-				grid.Children.Add(hiddenCode);
+    public event Action<CannabisStatus>? ButtonClickMethode;
+    public PflanzenAuflistungView()
+    {
+        InitializeComponent();
+        CV = CollectionViewListeReduziert;
+    }
 
-				AddEntry(grid, 0, "Code:", "Code");
-				AddEntry(grid, 1, "Sorte:", "ArtikelName");
-				AddEntry(grid, 2, "Züchter:", "ZüchterName");
-				AddEntry(grid, 3, "Anbau:", "AnbauDatum");
-				AddEntry(grid, 4, "Ernte:", "ErnteDatum");
-				AddEntry(grid, 5, "Akt.Raum:", "AktuellerRaum");
+    private CollectionView CV { set => cv = value; }
 
-				var divider = new BoxView
-				{
-					StyleClass = new List<string> { "Divider" }
-				};
-				Grid.SetRow(divider, 6);
-				Grid.SetColumn(divider, 0);
-				Grid.SetColumnSpan(divider, 3);
-				grid.Children.Add(divider);
+    public void Init(CannabisStatusListe csl, SelectionMode mode, bool volleAnzeige)
+    {
+        // The list is filled on a background task without waiting, so it may still be empty when
+        // Init returns.
+        Task.Factory.StartNew(() =>
+            { AktualisiereListe(csl.Auflisten()); });
 
-				return grid;
-			}
 
-			private void AddEntry(Grid grid, int row, string caption, string bindingPath)
-			{
-				var captionLabel = new Label
-				{
-					Text = caption,
-					Style = FindStyle("LabelMedium")
-				};
-				Grid.SetRow(captionLabel, row);
-				Grid.SetColumn(captionLabel, 0);
-				grid.Children.Add(captionLabel);
+        // VolleAnzeige chooses the list first, so the mode goes to the list that is shown.
+        VolleAnzeige = volleAnzeige;
+        SelectionMode = mode;
+    }
 
-				var valueLabel = new Label();
-				valueLabel.SetBinding(Label.TextProperty, bindingPath);
-				valueLabel.Style = FindStyle("LabelMedium");
-				Grid.SetRow(valueLabel, row);
-				Grid.SetColumn(valueLabel, 1);
-				Grid.SetColumnSpan(valueLabel, 2);
-				grid.Children.Add(valueLabel);
-			}
+    public void AktualisiereListe(IEnumerable<CannabisStatus> cslListe)
+    {
+        // The collection is cleared and refilled in place, so anything bound to this instance sees
+        // the change.
+        cslliste.Clear();
+        foreach (CannabisStatus cs in cslListe)
+            cslliste.Add(cs);
+    }
 
-			private Style FindStyle(string key)
-			{
-				// Parents are searched in order and the first one holding the key wins;
-				// application resources are only the fallback.
-				if (parentValues != null)
-				{
-					foreach (object parent in parentValues)
-					{
-						if (parent is VisualElement element && element.Resources.TryGetValue(key, out object value))
-						{
-							return (Style)value;
-						}
-					}
-				}
 
-				if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out object appValue))
-				{
-					return (Style)appValue;
-				}
-
-				// A missing key fails while the template is built; a non-Style value fails the
-				// casts above.
-				throw new KeyNotFoundException($"StaticResource not found for key {key}");
-			}
-
-			private static GridLength ByIdiom(double desktop, double tablet, double phone)
-			{
-				DeviceIdiom idiom = DeviceInfo.Idiom;
-				if (idiom == DeviceIdiom.Desktop)
-				{
-					return new GridLength(desktop);
-				}
-				if (idiom == DeviceIdiom.Tablet)
-				{
-					return new GridLength(tablet);
-				}
-				if (idiom == DeviceIdiom.Phone)
-				{
-					return new GridLength(phone);
-				}
-				// Any other idiom, such as TV, Watch or Unknown, gets a star row, so rows share
-				// the leftover height instead of a fixed size.
-				return GridLength.Star;
-			}
-		}
-	}
+    private void Button_Clicked(object sender, EventArgs e)
+    {
+        if (sender is Button bu && bu.CommandParameter is CannabisStatus cs)
+            ButtonClickMethode?.Invoke(cs);
+    }
 }

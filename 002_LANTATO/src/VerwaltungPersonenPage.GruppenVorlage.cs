@@ -7,7 +7,7 @@ using Microsoft.Maui.Controls.Internals;
 
 public partial class VerwaltungPersonenPage : ContentView
 {
-    private sealed partial class gd
+    private sealed partial class GruppenVorlage
     {
         internal VerwaltungPersonenPage root;
 
