@@ -26,7 +26,6 @@ public class MethodenOS
         printInfo.OutputType = UIPrintInfoOutputType.General;
         printInfo.JobName = "Print Code";
         var printer = UIPrintInteractionController.SharedPrintController;
-        printInfo.OutputType = UIPrintInfoOutputType.General;
         printer.PrintingItem = NSUrl.FromFilename(pfad);
         printer.PrintInfo = printInfo;
         printer.ShowsPageRange = true;

@@ -421,293 +421,293 @@ namespace LANTATO
         public Datenbank()
         {
             DBC = new DatabaseConnector();
-            var Zeilen = new List<string>();
+            List<string> Spalten;
 
             SqlZüchter = "SELECT id, aktiv, name, strasse, plz, ort, land, info FROM zuechter ORDER BY name";
-            Zeilen = DBC.SqlToList(SqlZüchter);
-            IndexZüchterID = Zeilen.IndexOf("id");
-            IndexZüchterAktiv = Zeilen.IndexOf("aktiv");
-            IndexZüchterName = Zeilen.IndexOf("name");
-            IndexZüchterStrasse = Zeilen.IndexOf("strasse");
-            IndexZüchterPlz = Zeilen.IndexOf("plz");
-            IndexZüchterOrt = Zeilen.IndexOf("ort");
-            IndexZüchterLand = Zeilen.IndexOf("land");
-            IndexZüchterInfo = Zeilen.IndexOf("info");
+            Spalten = DBC.SqlToList(SqlZüchter);
+            IndexZüchterID = Spalten.IndexOf("id");
+            IndexZüchterAktiv = Spalten.IndexOf("aktiv");
+            IndexZüchterName = Spalten.IndexOf("name");
+            IndexZüchterStrasse = Spalten.IndexOf("strasse");
+            IndexZüchterPlz = Spalten.IndexOf("plz");
+            IndexZüchterOrt = Spalten.IndexOf("ort");
+            IndexZüchterLand = Spalten.IndexOf("land");
+            IndexZüchterInfo = Spalten.IndexOf("info");
 
             //[0] artID, [1] zuechterID, [2] aktiv, [3] sorte, [4] farbe, [5] zuechterName, [6] Fem, [7] Regulär,[8] Auto, [9] Steck
             SqlArtikel = "SELECT artikel.id AS aID, zuechter_id, artikel.aktiv AS akt, sorte, farbe, zuechter.name AS z, bestand_samen_feminin, bestand_samen_regular, bestand_samen_auto, bestand_steckling FROM artikel, zuechter WHERE zuechter.id = zuechter_id ORDER BY sorte, name ";
-            Zeilen = DBC.SqlToList(SqlArtikel);
-            IndexArtikelID = Zeilen.IndexOf("aID");
-            IndexArtikelZID = Zeilen.IndexOf("zuechter_id");
-            IndexArtikelAktiv = Zeilen.IndexOf("akt");
-            IndexArtikelSorte = Zeilen.IndexOf("sorte");
-            IndexArtikelFarbe = Zeilen.IndexOf("farbe");
-            IndexArtikelZüchter = Zeilen.IndexOf("z");
-            IndexArtikelBestandSamenA = Zeilen.IndexOf("bestand_samen_auto");
-            IndexArtikelBestandSamenR = Zeilen.IndexOf("bestand_samen_regular");
-            IndexArtikelBestandSamenF = Zeilen.IndexOf("bestand_samen_feminin");
-            IndexArtikelBestandSteckling = Zeilen.IndexOf("bestand_steckling");
+            Spalten = DBC.SqlToList(SqlArtikel);
+            IndexArtikelID = Spalten.IndexOf("aID");
+            IndexArtikelZID = Spalten.IndexOf("zuechter_id");
+            IndexArtikelAktiv = Spalten.IndexOf("akt");
+            IndexArtikelSorte = Spalten.IndexOf("sorte");
+            IndexArtikelFarbe = Spalten.IndexOf("farbe");
+            IndexArtikelZüchter = Spalten.IndexOf("z");
+            IndexArtikelBestandSamenA = Spalten.IndexOf("bestand_samen_auto");
+            IndexArtikelBestandSamenR = Spalten.IndexOf("bestand_samen_regular");
+            IndexArtikelBestandSamenF = Spalten.IndexOf("bestand_samen_feminin");
+            IndexArtikelBestandSteckling = Spalten.IndexOf("bestand_steckling");
 
             SqlMaterial = "SELECT id, materialart_id, aktiv, name, nummer, arbeits_einheit_id, bestandsverwaltung, bestand, bestand_einheit_id, CASE WHEN materialart_id = 2 THEN (SELECT SUM(anzahl) FROM raum_has_material WHERE material_id = id) ELSE 0 END AS verwendet, kosten, kosten_einheit_id, strom FROM material ORDER BY materialart_id, name ";
-            Zeilen = DBC.SqlToList(SqlMaterial);
-            IndexMaterialArtID = Zeilen.IndexOf("materialart_id");
-            IndexMaterialID = Zeilen.IndexOf("id");
-            IndexMaterialAktiv = Zeilen.IndexOf("aktiv");
-            IndexMaterialName = Zeilen.IndexOf("name");
-            IndexMaterialNummer = Zeilen.IndexOf("nummer");
-            IndexMaterialStrom = Zeilen.IndexOf("strom");
-            IndexMaterialArbeitEinheitID = Zeilen.IndexOf("arbeits_einheit_id");
-            IndexMaterialKosten = Zeilen.IndexOf("kosten");
-            IndexMaterialKostenEinheitID = Zeilen.IndexOf("kosten_einheit_id");
-            IndexMaterialBestand = Zeilen.IndexOf("bestand");
-            IndexMaterialBestandEinheitID = Zeilen.IndexOf("bestand_einheit_id");
-            IndexMaterialBestandVerwaltung = Zeilen.IndexOf("bestandsverwaltung");
-            IndexMaterialBestandVerwendet = Zeilen.IndexOf("verwendet");
+            Spalten = DBC.SqlToList(SqlMaterial);
+            IndexMaterialArtID = Spalten.IndexOf("materialart_id");
+            IndexMaterialID = Spalten.IndexOf("id");
+            IndexMaterialAktiv = Spalten.IndexOf("aktiv");
+            IndexMaterialName = Spalten.IndexOf("name");
+            IndexMaterialNummer = Spalten.IndexOf("nummer");
+            IndexMaterialStrom = Spalten.IndexOf("strom");
+            IndexMaterialArbeitEinheitID = Spalten.IndexOf("arbeits_einheit_id");
+            IndexMaterialKosten = Spalten.IndexOf("kosten");
+            IndexMaterialKostenEinheitID = Spalten.IndexOf("kosten_einheit_id");
+            IndexMaterialBestand = Spalten.IndexOf("bestand");
+            IndexMaterialBestandEinheitID = Spalten.IndexOf("bestand_einheit_id");
+            IndexMaterialBestandVerwaltung = Spalten.IndexOf("bestandsverwaltung");
+            IndexMaterialBestandVerwendet = Spalten.IndexOf("verwendet");
 
             SqlRaumArt = "SELECT id, art FROM raumart";
-            Zeilen = DBC.SqlToList(SqlRaumArt);
-            IndexRaumArtID = Zeilen.IndexOf("id");
-            IndexRaumArtName = Zeilen.IndexOf("art");
+            Spalten = DBC.SqlToList(SqlRaumArt);
+            IndexRaumArtID = Spalten.IndexOf("id");
+            IndexRaumArtName = Spalten.IndexOf("art");
 
             SqlRaum = "SELECT id, raumart_id AS aid, name, beschreibung, maximum, beleuchtungsdauer, beleuchtungsstrom, zuluftdauer, zuluftstrom, abluftdauer, abluftstrom, umluftdauer, umluftstrom, weiteres FROM raum ";
-            Zeilen = DBC.SqlToList(SqlRaum);
-            IndexRaumID = Zeilen.IndexOf("id");
-            IndexRaumAID = Zeilen.IndexOf("aid");
-            IndexRaumName = Zeilen.IndexOf("name");
-            IndexRaumBeschreibung = Zeilen.IndexOf("beschreibung");
-            IndexRaumMaximum = Zeilen.IndexOf("maximum");
-            IndexRaumBeleuchtungDauer = Zeilen.IndexOf("beleuchtungsdauer");
-            IndexRaumBeleuchtungStrom = Zeilen.IndexOf("beleuchtungsstrom");
-            IndexRaumZuLuftDauer = Zeilen.IndexOf("zuluftdauer");
-            IndexRaumZuLuftStrom = Zeilen.IndexOf("zuluftstrom");
-            IndexRaumAbLuftDauer = Zeilen.IndexOf("abluftdauer");
-            IndexRaumAbLuftStrom = Zeilen.IndexOf("abluftstrom");
-            IndexRaumUmLuftDauer = Zeilen.IndexOf("umluftdauer");
-            IndexRaumUmLuftStrom = Zeilen.IndexOf("umluftstrom");
-            IndexRaumWeiteres = Zeilen.IndexOf("weiteres");
+            Spalten = DBC.SqlToList(SqlRaum);
+            IndexRaumID = Spalten.IndexOf("id");
+            IndexRaumAID = Spalten.IndexOf("aid");
+            IndexRaumName = Spalten.IndexOf("name");
+            IndexRaumBeschreibung = Spalten.IndexOf("beschreibung");
+            IndexRaumMaximum = Spalten.IndexOf("maximum");
+            IndexRaumBeleuchtungDauer = Spalten.IndexOf("beleuchtungsdauer");
+            IndexRaumBeleuchtungStrom = Spalten.IndexOf("beleuchtungsstrom");
+            IndexRaumZuLuftDauer = Spalten.IndexOf("zuluftdauer");
+            IndexRaumZuLuftStrom = Spalten.IndexOf("zuluftstrom");
+            IndexRaumAbLuftDauer = Spalten.IndexOf("abluftdauer");
+            IndexRaumAbLuftStrom = Spalten.IndexOf("abluftstrom");
+            IndexRaumUmLuftDauer = Spalten.IndexOf("umluftdauer");
+            IndexRaumUmLuftStrom = Spalten.IndexOf("umluftstrom");
+            IndexRaumWeiteres = Spalten.IndexOf("weiteres");
 
             SqlRaumMaterial = "SELECT raum_id, material_id, anzahl, dauer FROM raum_has_material";
-            Zeilen = DBC.SqlToList(SqlRaumMaterial);
-            IndexRaumMaterialRID = Zeilen.IndexOf("raum_id");
-            IndexRaumMaterialMID = Zeilen.IndexOf("material_id");
-            IndexRaumMaterialAnzahl = Zeilen.IndexOf("anzahl");
-            IndexRaumMaterialDauer = Zeilen.IndexOf("dauer");
+            Spalten = DBC.SqlToList(SqlRaumMaterial);
+            IndexRaumMaterialRID = Spalten.IndexOf("raum_id");
+            IndexRaumMaterialMID = Spalten.IndexOf("material_id");
+            IndexRaumMaterialAnzahl = Spalten.IndexOf("anzahl");
+            IndexRaumMaterialDauer = Spalten.IndexOf("dauer");
 
             SqlRaumAuslastung = "SELECT id, maximum, (SELECT COUNT(cannabis_code) FROM cannabis_has_raum WHERE raum_id = raum.id) AS pfl FROM raum ";
-            Zeilen = DBC.SqlToList(SqlRaumAuslastung);
-            IndexRaumAuslastungID = Zeilen.IndexOf("id");
-            IndexRaumAuslastungPflanzen = Zeilen.IndexOf("pfl");
-            IndexRaumAuslastungMaximum = Zeilen.IndexOf("maximum");
+            Spalten = DBC.SqlToList(SqlRaumAuslastung);
+            IndexRaumAuslastungID = Spalten.IndexOf("id");
+            IndexRaumAuslastungPflanzen = Spalten.IndexOf("pfl");
+            IndexRaumAuslastungMaximum = Spalten.IndexOf("maximum");
 
             SqlCannabis = "SELECT code, artikel_id, sorte, zuechter.name AS z, art, pflanzdatum, erntedatum, CASE WHEN (SELECT COUNT(bluete_code) FROM cannabis_has_bluete WHERE cannabis_code LIKE code) = 0 THEN 1 ELSE 0 END AS v, CASE WHEN (SELECT raum_id FROM cannabis_has_raum WHERE cannabis_code LIKE code) IS NULL THEN '' ELSE (SELECT raum_id FROM cannabis_has_raum WHERE cannabis_code LIKE code) END AS raumID, CASE WHEN (SELECT raum_id FROM cannabis_has_raum WHERE cannabis_code LIKE code) IS NULL THEN '' ELSE (SELECT name FROM cannabis_has_raum, raum WHERE cannabis_code LIKE code AND raum.id = raum_id) END AS raumName FROM cannabis, artikel, zuechter WHERE artikel.id = artikel_id AND zuechter.id = zuechter_id ";
-            Zeilen = DBC.SqlToList(SqlCannabis);
-            IndexCannabisCode = Zeilen.IndexOf("code");
-            IndexCannabisVerfügbar = Zeilen.IndexOf("v");
-            IndexCannabisArt = Zeilen.IndexOf("art");
-            IndexCannabisArtikelID = Zeilen.IndexOf("artikel_id");
-            IndexCannabisArtikelName = Zeilen.IndexOf("sorte");
-            IndexCannabisZüchterName = Zeilen.IndexOf("z");
-            IndexCannabisAnbau = Zeilen.IndexOf("pflanzdatum");
-            IndexCannabisErnte = Zeilen.IndexOf("erntedatum");
-            IndexCannabisRaumID = Zeilen.IndexOf("raumID");
-            IndexCannabisRaumName = Zeilen.IndexOf("raumName");
+            Spalten = DBC.SqlToList(SqlCannabis);
+            IndexCannabisCode = Spalten.IndexOf("code");
+            IndexCannabisVerfügbar = Spalten.IndexOf("v");
+            IndexCannabisArt = Spalten.IndexOf("art");
+            IndexCannabisArtikelID = Spalten.IndexOf("artikel_id");
+            IndexCannabisArtikelName = Spalten.IndexOf("sorte");
+            IndexCannabisZüchterName = Spalten.IndexOf("z");
+            IndexCannabisAnbau = Spalten.IndexOf("pflanzdatum");
+            IndexCannabisErnte = Spalten.IndexOf("erntedatum");
+            IndexCannabisRaumID = Spalten.IndexOf("raumID");
+            IndexCannabisRaumName = Spalten.IndexOf("raumName");
 
             SqlBluete = "SELECT code, artikel_id, sorte, datum, thc, cbd, mhd, erntegewicht, restgewicht FROM bluete, artikel WHERE artikel.id = artikel_id ";
-            Zeilen = DBC.SqlToList(SqlBluete);
-            IndexBlueteCode = Zeilen.IndexOf("code");
-            IndexBlueteArtikelID = Zeilen.IndexOf("artikel_id");
-            IndexBlueteArtikelName = Zeilen.IndexOf("sorte");
-            IndexBlueteDatum = Zeilen.IndexOf("datum");
-            IndexBlueteTHC = Zeilen.IndexOf("thc");
-            IndexBlueteCBD = Zeilen.IndexOf("cbd");
-            IndexBlueteMhd = Zeilen.IndexOf("mhd");
-            IndexBlueteErntegewicht = Zeilen.IndexOf("erntegewicht");
-            IndexBlueteRestgewicht = Zeilen.IndexOf("restgewicht");
+            Spalten = DBC.SqlToList(SqlBluete);
+            IndexBlueteCode = Spalten.IndexOf("code");
+            IndexBlueteArtikelID = Spalten.IndexOf("artikel_id");
+            IndexBlueteArtikelName = Spalten.IndexOf("sorte");
+            IndexBlueteDatum = Spalten.IndexOf("datum");
+            IndexBlueteTHC = Spalten.IndexOf("thc");
+            IndexBlueteCBD = Spalten.IndexOf("cbd");
+            IndexBlueteMhd = Spalten.IndexOf("mhd");
+            IndexBlueteErntegewicht = Spalten.IndexOf("erntegewicht");
+            IndexBlueteRestgewicht = Spalten.IndexOf("restgewicht");
 
             SqlTrim = "SELECT code, artikel_id, sorte, datum, erntegewicht, restgewicht FROM trim, artikel WHERE artikel.id = artikel_id ";
-            Zeilen = DBC.SqlToList(SqlTrim);
-            IndexTrimCode = Zeilen.IndexOf("code");
-            IndexTrimArtikelID = Zeilen.IndexOf("artikel_id");
-            IndexTrimArtikelName = Zeilen.IndexOf("sorte");
-            IndexTrimDatum = Zeilen.IndexOf("datum");
-            IndexTrimErntegewicht = Zeilen.IndexOf("erntegewicht");
-            IndexTrimRestgewicht = Zeilen.IndexOf("restgewicht");
+            Spalten = DBC.SqlToList(SqlTrim);
+            IndexTrimCode = Spalten.IndexOf("code");
+            IndexTrimArtikelID = Spalten.IndexOf("artikel_id");
+            IndexTrimArtikelName = Spalten.IndexOf("sorte");
+            IndexTrimDatum = Spalten.IndexOf("datum");
+            IndexTrimErntegewicht = Spalten.IndexOf("erntegewicht");
+            IndexTrimRestgewicht = Spalten.IndexOf("restgewicht");
 
             SqlHasch = "SELECT code, titel, produktionsdatum, thc, cbd, mhd, produktionsgewicht, restgewicht FROM hasch ";
-            Zeilen = DBC.SqlToList(SqlHasch);
-            IndexHaschCode = Zeilen.IndexOf("code");
-            IndexHaschTitel = Zeilen.IndexOf("titel");
-            IndexHaschDatum = Zeilen.IndexOf("produktionsdatum");
-            IndexHaschTHC = Zeilen.IndexOf("thc");
-            IndexHaschCBD = Zeilen.IndexOf("cbd");
-            IndexHaschMhd = Zeilen.IndexOf("mhd");
-            IndexHaschProduktionsgewicht = Zeilen.IndexOf("produktionsgewicht");
-            IndexHaschRestgewicht = Zeilen.IndexOf("restgewicht");
+            Spalten = DBC.SqlToList(SqlHasch);
+            IndexHaschCode = Spalten.IndexOf("code");
+            IndexHaschTitel = Spalten.IndexOf("titel");
+            IndexHaschDatum = Spalten.IndexOf("produktionsdatum");
+            IndexHaschTHC = Spalten.IndexOf("thc");
+            IndexHaschCBD = Spalten.IndexOf("cbd");
+            IndexHaschMhd = Spalten.IndexOf("mhd");
+            IndexHaschProduktionsgewicht = Spalten.IndexOf("produktionsgewicht");
+            IndexHaschRestgewicht = Spalten.IndexOf("restgewicht");
 
             SqlHistorieCannabis = "SELECT " + COUNT + " AS anz, aktion, datum, CONCAT(person.vorname, ' ', person.nachname) AS person, raum.name AS raum, (SELECT group_concat(CONCAT(anzahl, ' ', einheit, ' ', name)) FROM tagebuch_has_material, material, einheit WHERE material.id = material_id AND einheit.id = einheit_id AND tagebuch_datum = datum AND tagebuch_person_id = person_id ) AS mat, freitext FROM tagebuch, tagebuch_has_cannabis, raum, person WHERE datum = tagebuch_datum AND tagebuch.anzeigen = 1 AND person_id = tagebuch_person_id AND raum.id = raum_id AND person.id = person_id " + REPLACE1 + " " + GROUP + " ORDER BY datum DESC ";
-            Zeilen = DBC.SqlToList(SqlHistorieCannabis);
-            IndexHistorieAktion = Zeilen.IndexOf("aktion");
-            IndexHistorieDatum = Zeilen.IndexOf("datum");
-            IndexHistorieMaterial = Zeilen.IndexOf("mat");
-            IndexHistoriePerson = Zeilen.IndexOf("person");
-            IndexHistorieRaum = Zeilen.IndexOf("raum");
-            IndexHistorieFreitext = Zeilen.IndexOf("freitext");
-            IndexHistorieAnzahl = Zeilen.IndexOf("anz");
+            Spalten = DBC.SqlToList(SqlHistorieCannabis);
+            IndexHistorieAktion = Spalten.IndexOf("aktion");
+            IndexHistorieDatum = Spalten.IndexOf("datum");
+            IndexHistorieMaterial = Spalten.IndexOf("mat");
+            IndexHistoriePerson = Spalten.IndexOf("person");
+            IndexHistorieRaum = Spalten.IndexOf("raum");
+            IndexHistorieFreitext = Spalten.IndexOf("freitext");
+            IndexHistorieAnzahl = Spalten.IndexOf("anz");
 
             SqlÜbersichtPflanzen = "SELECT artikel.id AS aID, sorte, zuechter.name AS z, code, pflanzdatum, erntedatum, vernichtet, CASE WHEN art LIKE '-' THEN (CASE WHEN (SELECT cannabis_code FROM tagebuch, tagebuch_has_cannabis WHERE cannabis_code LIKE code AND tagebuch.datum LIKE tagebuch_datum AND tagebuch.person_id = tagebuch_person_id AND aktion LIKE '" + AppShell.AktionArt.Umwandlung.ToString() + "' LIMIT 1) IS NULL THEN 1 ELSE 0 END) ELSE 0 END AS steck, CASE WHEN (SELECT raum_id FROM cannabis_has_raum WHERE cannabis_code LIKE code) IS NULL THEN '-' ELSE (SELECT name FROM cannabis_has_raum, raum WHERE cannabis_code LIKE code AND raum.id = raum_id) END AS raum,CASE WHEN (SELECT bluete_code FROM cannabis_has_bluete WHERE cannabis_code LIKE code) IS NULL THEN 0.0 ELSE (SELECT erntegewicht FROM cannabis_has_bluete WHERE cannabis_code LIKE code) END AS bluete, CASE WHEN (SELECT trim_code FROM cannabis_has_trim WHERE cannabis_code LIKE code) IS NULL THEN 0.0 ELSE (SELECT erntegewicht FROM cannabis_has_trim WHERE cannabis_code LIKE code) END AS trims, (SELECT CONCAT(aktion,'|', datum,'|', person.vorname, ' ', person.nachname, '|',raum.name, '|') FROM tagebuch, tagebuch_has_cannabis, raum, person WHERE cannabis_code LIKE code AND tagebuch.anzeigen = 1 AND datum = tagebuch_datum AND person_id = tagebuch_person_id AND raum.id = raum_id AND person.id = person_id ORDER BY datum DESC LIMIT 1) AS letztes FROM cannabis, artikel, zuechter WHERE artikel.id = artikel_id AND zuechter.id = zuechter_id " + REPLACE1 + " ORDER BY letzte DESC ";
-            Zeilen = DBC.SqlToList(SqlÜbersichtPflanzen);
-            IndexÜbersichtPflanzenCode = Zeilen.IndexOf("code");
-            IndexÜbersichtPflanzenArtikelID = Zeilen.IndexOf("aID");
-            IndexÜbersichtPflanzenArtikelSorte = Zeilen.IndexOf("sorte");
-            IndexÜbersichtPflanzenArtikelZüchter = Zeilen.IndexOf("z");
-            IndexÜbersichtPflanzenAnbau = Zeilen.IndexOf("pflanzdatum");
-            IndexÜbersichtPflanzenErnte = Zeilen.IndexOf("erntedatum");
-            IndexÜbersichtPflanzenVernichtet = Zeilen.IndexOf("vernichtet");
-            IndexÜbersichtPflanzenRaum = Zeilen.IndexOf("raum");
-            IndexÜbersichtPflanzenSteckling = Zeilen.IndexOf("steck");
-            IndexÜbersichtPflanzenBlüte = Zeilen.IndexOf("bluete");
-            IndexÜbersichtPflanzenTrim = Zeilen.IndexOf("trims");
-            IndexÜbersichtPflanzenLetzte = Zeilen.IndexOf("letztes");
+            Spalten = DBC.SqlToList(SqlÜbersichtPflanzen);
+            IndexÜbersichtPflanzenCode = Spalten.IndexOf("code");
+            IndexÜbersichtPflanzenArtikelID = Spalten.IndexOf("aID");
+            IndexÜbersichtPflanzenArtikelSorte = Spalten.IndexOf("sorte");
+            IndexÜbersichtPflanzenArtikelZüchter = Spalten.IndexOf("z");
+            IndexÜbersichtPflanzenAnbau = Spalten.IndexOf("pflanzdatum");
+            IndexÜbersichtPflanzenErnte = Spalten.IndexOf("erntedatum");
+            IndexÜbersichtPflanzenVernichtet = Spalten.IndexOf("vernichtet");
+            IndexÜbersichtPflanzenRaum = Spalten.IndexOf("raum");
+            IndexÜbersichtPflanzenSteckling = Spalten.IndexOf("steck");
+            IndexÜbersichtPflanzenBlüte = Spalten.IndexOf("bluete");
+            IndexÜbersichtPflanzenTrim = Spalten.IndexOf("trims");
+            IndexÜbersichtPflanzenLetzte = Spalten.IndexOf("letztes");
 
             SqlBestandArtikel = "SELECT sorte, zuechter.name AS z, bestand_samen_feminin, bestand_samen_regular, bestand_samen_auto, bestand_steckling, (SELECT COUNT(code) FROM cannabis WHERE artikel_id = artikel.id AND code NOT IN (SELECT cannabis_code FROM cannabis_has_bluete WHERE cannabis_code LIKE code) AND vernichtet = 0 ) AS Cannabis, (SELECT COUNT(code) FROM cannabis WHERE artikel_id = artikel.id AND art LIKE '-' AND code NOT IN (SELECT cannabis_code FROM cannabis_has_bluete WHERE cannabis_code LIKE code) AND vernichtet = 0 ) AS steck, (SELECT SUM(restgewicht) FROM bluete WHERE restgewicht > 0 AND artikel_id = artikel.id) AS Bluete, (SELECT SUM(restgewicht) FROM trim WHERE restgewicht > 0 AND artikel_id = artikel.id) AS Trim FROM artikel, zuechter WHERE zuechter.id = zuechter_id ORDER BY sorte ";
-            Zeilen = DBC.SqlToList(SqlBestandArtikel);
-            IndexBestandArtikelSorte = Zeilen.IndexOf("sorte");
-            IndexBestandArtikelZüchter = Zeilen.IndexOf("z");
-            IndexBestandArtikelSamenF = Zeilen.IndexOf("bestand_samen_feminin");
-            IndexBestandArtikelSamenR = Zeilen.IndexOf("bestand_samen_regular");
-            IndexBestandArtikelSamenA = Zeilen.IndexOf("bestand_samen_auto");
-            IndexBestandArtikelSteckling = Zeilen.IndexOf("bestand_steckling");
-            IndexBestandArtikelCannabis = Zeilen.IndexOf("Cannabis");
-            IndexBestandArtikelCannabisSteckling = Zeilen.IndexOf("steck");
-            IndexBestandArtikelBlüte = Zeilen.IndexOf("Bluete");
-            IndexBestandArtikelTrim = Zeilen.IndexOf("Trim");
+            Spalten = DBC.SqlToList(SqlBestandArtikel);
+            IndexBestandArtikelSorte = Spalten.IndexOf("sorte");
+            IndexBestandArtikelZüchter = Spalten.IndexOf("z");
+            IndexBestandArtikelSamenF = Spalten.IndexOf("bestand_samen_feminin");
+            IndexBestandArtikelSamenR = Spalten.IndexOf("bestand_samen_regular");
+            IndexBestandArtikelSamenA = Spalten.IndexOf("bestand_samen_auto");
+            IndexBestandArtikelSteckling = Spalten.IndexOf("bestand_steckling");
+            IndexBestandArtikelCannabis = Spalten.IndexOf("Cannabis");
+            IndexBestandArtikelCannabisSteckling = Spalten.IndexOf("steck");
+            IndexBestandArtikelBlüte = Spalten.IndexOf("Bluete");
+            IndexBestandArtikelTrim = Spalten.IndexOf("Trim");
 
             SqlBestandBlüte = "SELECT code, sorte, zuechter.name AS z, restgewicht, datum, thc, cbd, mhd, CASE WHEN (SELECT COUNT(cannabis_code) FROM cannabis_has_bluete WHERE bluete_code LIKE code) = 1 THEN (SELECT cannabis_code FROM cannabis_has_bluete WHERE bluete_code LIKE code) ELSE '' END AS vorg FROM bluete, artikel, zuechter WHERE artikel.id = artikel_id AND zuechter.id = zuechter_id AND restgewicht > 0 ORDER BY sorte";
-            Zeilen = DBC.SqlToList(SqlBestandBlüte);
-            IndexBestandBlüteCode = Zeilen.IndexOf("code");
-            IndexBestandBlüteSorte = Zeilen.IndexOf("sorte");
-            IndexBestandBlüteZüchter = Zeilen.IndexOf("z");
-            IndexBestandBlüteVorgänger = Zeilen.IndexOf("vorg");
-            IndexBestandBlüteDatum = Zeilen.IndexOf("datum");
-            IndexBestandBlüteMHD = Zeilen.IndexOf("mhd");
-            IndexBestandBlüteTHC = Zeilen.IndexOf("thc");
-            IndexBestandBlüteCBD = Zeilen.IndexOf("cbd");
-            IndexBestandBlüteGewicht = Zeilen.IndexOf("restgewicht");
+            Spalten = DBC.SqlToList(SqlBestandBlüte);
+            IndexBestandBlüteCode = Spalten.IndexOf("code");
+            IndexBestandBlüteSorte = Spalten.IndexOf("sorte");
+            IndexBestandBlüteZüchter = Spalten.IndexOf("z");
+            IndexBestandBlüteVorgänger = Spalten.IndexOf("vorg");
+            IndexBestandBlüteDatum = Spalten.IndexOf("datum");
+            IndexBestandBlüteMHD = Spalten.IndexOf("mhd");
+            IndexBestandBlüteTHC = Spalten.IndexOf("thc");
+            IndexBestandBlüteCBD = Spalten.IndexOf("cbd");
+            IndexBestandBlüteGewicht = Spalten.IndexOf("restgewicht");
 
             SqlBestandTrim = "SELECT code, sorte, zuechter.name AS z, restgewicht, datum, CASE WHEN (SELECT COUNT(cannabis_code) FROM cannabis_has_trim WHERE trim_code LIKE code) = 1 THEN (SELECT cannabis_code FROM cannabis_has_trim WHERE trim_code LIKE code) ELSE '' END AS vorg FROM trim, artikel, zuechter WHERE artikel.id = artikel_id AND zuechter.id = zuechter_id AND restgewicht > 0 ORDER BY sorte";
-            Zeilen = DBC.SqlToList(SqlBestandTrim);
-            IndexBestandTrimSorte = Zeilen.IndexOf("sorte");
-            IndexBestandTrimZüchter = Zeilen.IndexOf("z");
-            IndexBestandTrimVorgänger = Zeilen.IndexOf("vorg");
-            IndexBestandTrimDatum = Zeilen.IndexOf("datum");
-            IndexBestandTrimGewicht = Zeilen.IndexOf("restgewicht");
+            Spalten = DBC.SqlToList(SqlBestandTrim);
+            IndexBestandTrimSorte = Spalten.IndexOf("sorte");
+            IndexBestandTrimZüchter = Spalten.IndexOf("z");
+            IndexBestandTrimVorgänger = Spalten.IndexOf("vorg");
+            IndexBestandTrimDatum = Spalten.IndexOf("datum");
+            IndexBestandTrimGewicht = Spalten.IndexOf("restgewicht");
 
             SqlBestandHasch = "SELECT code, titel, produktionsdatum, restgewicht, thc, cbd, mhd FROM hasch WHERE restgewicht > 0 ORDER BY titel";
-            Zeilen = DBC.SqlToList(SqlBestandHasch);
-            IndexBestandHaschCode = Zeilen.IndexOf("code");
-            IndexBestandHaschTitel = Zeilen.IndexOf("titel");
-            IndexBestandHaschDatum = Zeilen.IndexOf("produktionsdatum");
-            IndexBestandHaschMHD = Zeilen.IndexOf("mhd");
-            IndexBestandHaschGewicht = Zeilen.IndexOf("restgewicht");
-            IndexBestandHaschTHC = Zeilen.IndexOf("thc");
-            IndexBestandHaschCBD = Zeilen.IndexOf("cbd");
+            Spalten = DBC.SqlToList(SqlBestandHasch);
+            IndexBestandHaschCode = Spalten.IndexOf("code");
+            IndexBestandHaschTitel = Spalten.IndexOf("titel");
+            IndexBestandHaschDatum = Spalten.IndexOf("produktionsdatum");
+            IndexBestandHaschMHD = Spalten.IndexOf("mhd");
+            IndexBestandHaschGewicht = Spalten.IndexOf("restgewicht");
+            IndexBestandHaschTHC = Spalten.IndexOf("thc");
+            IndexBestandHaschCBD = Spalten.IndexOf("cbd");
 
             SqlBestandMaterial = "SELECT materialart_id AS AID, art, name, nummer, bestand, einheit, strom, CASE WHEN materialart_id = 2 THEN (SELECT SUM(anzahl) FROM raum_has_material WHERE material_id = material.id) ELSE 0 END AS verwendet FROM material, materialart, einheit WHERE bestandsverwaltung = 1 AND materialart.id = materialart_id AND einheit.id = bestand_einheit_id ORDER BY name ";
-            Zeilen = DBC.SqlToList(SqlBestandMaterial);
-            IndexBestandMaterialArtID = Zeilen.IndexOf("AID");
-            IndexBestandMaterialArt = Zeilen.IndexOf("art");
-            IndexBestandMaterialName = Zeilen.IndexOf("name");
-            IndexBestandMaterialNummer = Zeilen.IndexOf("nummer");
-            IndexBestandMaterialBestand = Zeilen.IndexOf("bestand");
-            IndexBestandMaterialEinheit = Zeilen.IndexOf("einheit");
-            IndexBestandMaterialVerwendet = Zeilen.IndexOf("verwendet");
-            IndexBestandMaterialStrom = Zeilen.IndexOf("strom");
+            Spalten = DBC.SqlToList(SqlBestandMaterial);
+            IndexBestandMaterialArtID = Spalten.IndexOf("AID");
+            IndexBestandMaterialArt = Spalten.IndexOf("art");
+            IndexBestandMaterialName = Spalten.IndexOf("name");
+            IndexBestandMaterialNummer = Spalten.IndexOf("nummer");
+            IndexBestandMaterialBestand = Spalten.IndexOf("bestand");
+            IndexBestandMaterialEinheit = Spalten.IndexOf("einheit");
+            IndexBestandMaterialVerwendet = Spalten.IndexOf("verwendet");
+            IndexBestandMaterialStrom = Spalten.IndexOf("strom");
 
             var SqlRaumMitMaterial = "(SELECT SUM(anzahl * (strom / 1000.0) * dauer) FROM raum_has_material, material WHERE material.id = material_id AND raum_id = raum.id) ";
-            var SqlRaumOhneMatrial = "SUM(beleuchtungsdauer * beleuchtungsstrom / 1000.0 + zuluftdauer * zuluftstrom / 1000.0 + abluftdauer * abluftstrom / 1000.0 + umluftdauer * umluftstrom / 1000.0)";
-            SqlStatistikRaumHelfer = "CASE WHEN (SELECT COUNT(material_id) FROM raum_has_material WHERE raum_id = raum.id) > 0 THEN " + SqlRaumMitMaterial + " ELSE " + SqlRaumOhneMatrial + " END AS fix";
+            var SqlRaumOhneMaterial = "SUM(beleuchtungsdauer * beleuchtungsstrom / 1000.0 + zuluftdauer * zuluftstrom / 1000.0 + abluftdauer * abluftstrom / 1000.0 + umluftdauer * umluftstrom / 1000.0)";
+            SqlStatistikRaumHelfer = "CASE WHEN (SELECT COUNT(material_id) FROM raum_has_material WHERE raum_id = raum.id) > 0 THEN " + SqlRaumMitMaterial + " ELSE " + SqlRaumOhneMaterial + " END AS fix";
             SqlStatistikRaum = "SELECT name, maximum, weiteres, " + SqlStatistikRaumHelfer + ", (SELECT COUNT(cannabis_code) FROM cannabis_has_raum WHERE raum_id = raum.id) AS pflanzen FROM raum GROUP BY id ORDER BY name ";
-            Zeilen = DBC.SqlToList(SqlStatistikRaum);
-            IndexStatistikRaumName = Zeilen.IndexOf("name");
-            IndexStatistikRaumMaximum = Zeilen.IndexOf("maximum");
-            IndexStatistikRaumWeitere = Zeilen.IndexOf("weiteres");
-            IndexStatistikRaumFix = Zeilen.IndexOf("fix");
-            IndexStatistikRaumPflanzen = Zeilen.IndexOf("pflanzen");
+            Spalten = DBC.SqlToList(SqlStatistikRaum);
+            IndexStatistikRaumName = Spalten.IndexOf("name");
+            IndexStatistikRaumMaximum = Spalten.IndexOf("maximum");
+            IndexStatistikRaumWeitere = Spalten.IndexOf("weiteres");
+            IndexStatistikRaumFix = Spalten.IndexOf("fix");
+            IndexStatistikRaumPflanzen = Spalten.IndexOf("pflanzen");
 
             SqlStatistikPflanze = "SELECT artikel.id AS aID, code, sorte, zuechter.name AS z, pflanzdatum, erntedatum, CASE WHEN (SELECT COUNT(bluete_code) FROM cannabis_has_bluete WHERE cannabis_code LIKE code) > 0 THEN 1 ELSE 0 END AS abg, vernichtet, kosten_material, kosten_raum, kosten_update FROM cannabis, artikel, zuechter WHERE artikel.id = artikel_id AND zuechter.id = zuechter_id " + REPLACE1 + "ORDER BY sorte ";
-            Zeilen = DBC.SqlToList(SqlStatistikPflanze);
-            IndexStatistikPflanzeArtikelID = Zeilen.IndexOf("aID");
-            IndexStatistikPflanzeCode = Zeilen.IndexOf("code");
-            IndexStatistikPflanzeSorte = Zeilen.IndexOf("sorte");
-            IndexStatistikPflanzeZüchter = Zeilen.IndexOf("z");
-            IndexStatistikPflanzeAnbau = Zeilen.IndexOf("pflanzdatum");
-            IndexStatistikPflanzeErnte = Zeilen.IndexOf("erntedatum");
-            IndexStatistikPflanzeAbgeschlossen = Zeilen.IndexOf("abg");
-            IndexStatistikPflanzeVernichtet = Zeilen.IndexOf("vernichtet");
-            IndexStatistikPflanzeKostenMat = Zeilen.IndexOf("kosten_material");
-            IndexStatistikPflanzeKostenRaum = Zeilen.IndexOf("kosten_raum");
-            IndexStatistikPflanzeKostenUpdate = Zeilen.IndexOf("kosten_update");
+            Spalten = DBC.SqlToList(SqlStatistikPflanze);
+            IndexStatistikPflanzeArtikelID = Spalten.IndexOf("aID");
+            IndexStatistikPflanzeCode = Spalten.IndexOf("code");
+            IndexStatistikPflanzeSorte = Spalten.IndexOf("sorte");
+            IndexStatistikPflanzeZüchter = Spalten.IndexOf("z");
+            IndexStatistikPflanzeAnbau = Spalten.IndexOf("pflanzdatum");
+            IndexStatistikPflanzeErnte = Spalten.IndexOf("erntedatum");
+            IndexStatistikPflanzeAbgeschlossen = Spalten.IndexOf("abg");
+            IndexStatistikPflanzeVernichtet = Spalten.IndexOf("vernichtet");
+            IndexStatistikPflanzeKostenMat = Spalten.IndexOf("kosten_material");
+            IndexStatistikPflanzeKostenRaum = Spalten.IndexOf("kosten_raum");
+            IndexStatistikPflanzeKostenUpdate = Spalten.IndexOf("kosten_update");
 
             var SqlKosten = "(SELECT SUM(kosten_material + kosten_raum) FROM cannabis_has_bluete, cannabis WHERE bluete_code LIKE bluete.code AND cannabis_has_bluete.cannabis_code LIKE cannabis.code)"; 
             SqlStatistikBlüte = "SELECT artikel.id AS aID, code, sorte, zuechter.name AS z, erntegewicht, (SELECT COUNT(cannabis_code) FROM cannabis_has_bluete WHERE bluete_code LIKE code) AS n, " + SqlKosten + " AS kosten FROM bluete, artikel, zuechter WHERE artikel.id = artikel_id AND zuechter.id = zuechter_id " + REPLACE1 + "ORDER BY sorte ";
-            Zeilen = DBC.SqlToList(SqlStatistikBlüte);
-            IndexStatistikBlüteArtikelID = Zeilen.IndexOf("aID");
-            IndexStatistikBlüteCode = Zeilen.IndexOf("code");
-            IndexStatistikBlüteSorte = Zeilen.IndexOf("sorte");
-            IndexStatistikBlüteZüchter = Zeilen.IndexOf("z");
-            IndexStatistikBlüteGewicht = Zeilen.IndexOf("erntegewicht");
-            IndexStatistikBlütePflanzen = Zeilen.IndexOf("n");
-            IndexStatistikBlüteKosten = Zeilen.IndexOf("kosten");
+            Spalten = DBC.SqlToList(SqlStatistikBlüte);
+            IndexStatistikBlüteArtikelID = Spalten.IndexOf("aID");
+            IndexStatistikBlüteCode = Spalten.IndexOf("code");
+            IndexStatistikBlüteSorte = Spalten.IndexOf("sorte");
+            IndexStatistikBlüteZüchter = Spalten.IndexOf("z");
+            IndexStatistikBlüteGewicht = Spalten.IndexOf("erntegewicht");
+            IndexStatistikBlütePflanzen = Spalten.IndexOf("n");
+            IndexStatistikBlüteKosten = Spalten.IndexOf("kosten");
 
             SqlKosten = "(SELECT SUM((SELECT SUM(kosten_material + kosten_raum) / SUM(erntegewicht) FROM cannabis_has_bluete, cannabis WHERE cannabis_has_bluete.bluete_code LIKE hasch_has_bluete.bluete_code AND cannabis_has_bluete.cannabis_code LIKE cannabis.code GROUP BY hasch_has_bluete.bluete_code) * gewicht) FROM hasch_has_bluete WHERE hasch_code LIKE hasch.code)";
             var SqlKosten2 = "(SELECT SUM((SELECT SUM(kosten_material + kosten_raum) / SUM(erntegewicht) FROM cannabis_has_trim, cannabis WHERE hasch_code LIKE hasch.code AND cannabis_has_trim.trim_code LIKE hasch_has_trim.trim_code AND cannabis_has_trim.cannabis_code LIKE cannabis.code GROUP BY hasch_has_trim.trim_code)* gewicht) FROM hasch_has_trim WHERE hasch_code LIKE hasch.code)";
             SqlStatistikHasch = "SELECT code, titel, produktionsdatum, produktionsgewicht, (SELECT SUM(gewicht) FROM hasch_has_bluete WHERE hasch_code LIKE code) AS b, (SELECT SUM(gewicht) FROM hasch_has_trim WHERE hasch_code LIKE code) AS t, " + SqlKosten + " AS kb, " + SqlKosten2 + " AS kt FROM hasch " + REPLACE1 + "ORDER BY titel ";
-            Zeilen = DBC.SqlToList(SqlStatistikHasch);
-            IndexStatistikHaschCode = Zeilen.IndexOf("code");
-            IndexStatistikHaschTitel = Zeilen.IndexOf("titel");
-            IndexStatistikHaschDatum = Zeilen.IndexOf("produktionsdatum");
-            IndexStatistikHaschGewicht = Zeilen.IndexOf("produktionsgewicht");
-            IndexStatistikHaschBlüte = Zeilen.IndexOf("b");
-            IndexStatistikHaschTrim = Zeilen.IndexOf("t");
-            IndexStatistikHaschKostenB = Zeilen.IndexOf("kb");
-            IndexStatistikHaschKostenT = Zeilen.IndexOf("kt");
+            Spalten = DBC.SqlToList(SqlStatistikHasch);
+            IndexStatistikHaschCode = Spalten.IndexOf("code");
+            IndexStatistikHaschTitel = Spalten.IndexOf("titel");
+            IndexStatistikHaschDatum = Spalten.IndexOf("produktionsdatum");
+            IndexStatistikHaschGewicht = Spalten.IndexOf("produktionsgewicht");
+            IndexStatistikHaschBlüte = Spalten.IndexOf("b");
+            IndexStatistikHaschTrim = Spalten.IndexOf("t");
+            IndexStatistikHaschKostenB = Spalten.IndexOf("kb");
+            IndexStatistikHaschKostenT = Spalten.IndexOf("kt");
 
             var SqlJahr = "(SELECT COUNT(tagebuch_person_id) FROM tagebuch_has_cannabis WHERE tagebuch_person_id = person.id AND MONTH(tagebuch_datum) = #M# AND YEAR(tagebuch_datum) = " + REPLACE1 + ")";
             SqlStatistikTätigkeit = "SELECT id, CONCAT(vorname, ' ',nachname) AS name, " + SqlJahr.Replace("#M#", "1") + " AS jan, " + SqlJahr.Replace("#M#", "2") + " AS feb, " + SqlJahr.Replace("#M#", "3") + " AS mar, " + SqlJahr.Replace("#M#", "4") + " AS apr, " + SqlJahr.Replace("#M#", "5") + " AS mai, " + SqlJahr.Replace("#M#", "6") + " AS jun, " + SqlJahr.Replace("#M#", "7") + " AS jul, " + SqlJahr.Replace("#M#", "8") + " AS aug, " + SqlJahr.Replace("#M#", "9") + " AS sep, " + SqlJahr.Replace("#M#", "10") + " AS okt, " + SqlJahr.Replace("#M#", "11") + " AS nov, " + SqlJahr.Replace("#M#", "12") + " AS dez FROM person WHERE (SELECT tagebuch_person_id FROM tagebuch_has_cannabis WHERE tagebuch_person_id = person.id LIMIT 1) IS NOT NULL ORDER BY vorname, nachname";
-            Zeilen = DBC.SqlToList(SqlStatistikTätigkeit);
-            IndexStatistikTätigkeitID = Zeilen.IndexOf("id");
-            IndexStatistikTätigkeitName = Zeilen.IndexOf("name");
-            IndexStatistikTätigkeitJan = Zeilen.IndexOf("jan");
+            Spalten = DBC.SqlToList(SqlStatistikTätigkeit);
+            IndexStatistikTätigkeitID = Spalten.IndexOf("id");
+            IndexStatistikTätigkeitName = Spalten.IndexOf("name");
+            IndexStatistikTätigkeitJan = Spalten.IndexOf("jan");
 
             SqlJahr = "(SELECT COUNT(tagebuch_person_id) FROM tagebuch_has_cannabis, tagebuch AS t WHERE tagebuch_person_id = t.person_id AND tagebuch_datum LIKE t.datum AND MONTH(tagebuch_datum) = #M# AND YEAR(tagebuch_datum) = #REPLACE1# AND t.aktion LIKE tagebuch.aktion)";
             SqlStatistikAktion = "SELECT aktion, " + SqlJahr.Replace("#M#", "1") + " AS jan, " + SqlJahr.Replace("#M#", "2") + " AS feb, " + SqlJahr.Replace("#M#", "3") + " AS mar, " + SqlJahr.Replace("#M#", "4") + " AS apr, " + SqlJahr.Replace("#M#", "5") + " AS mai, " + SqlJahr.Replace("#M#", "6") + " AS jun, " + SqlJahr.Replace("#M#", "7") + " AS jul, " + SqlJahr.Replace("#M#", "8") + " AS aug, " + SqlJahr.Replace("#M#", "9") + " AS sep, " + SqlJahr.Replace("#M#", "10") + " AS okt, " + SqlJahr.Replace("#M#", "11") + " AS nov, " + SqlJahr.Replace("#M#", "12") + " AS dez FROM tagebuch GROUP BY aktion ORDER BY aktion";
-            Zeilen = DBC.SqlToList(SqlStatistikAktion);
-            IndexStatistikAktionID = Zeilen.IndexOf("aktion");
-            IndexStatistikAktionName = Zeilen.IndexOf("aktion");
-            IndexStatistikAktionJan = Zeilen.IndexOf("jan");
+            Spalten = DBC.SqlToList(SqlStatistikAktion);
+            IndexStatistikAktionID = Spalten.IndexOf("aktion");
+            IndexStatistikAktionName = Spalten.IndexOf("aktion");
+            IndexStatistikAktionJan = Spalten.IndexOf("jan");
 
             string SqlSamenArt = "(CASE WHEN art LIKE '-' THEN 'Steckling' WHEN art LIKE 'R' THEN 'Samen (Regulär)'WHEN art LIKE 'F' THEN 'Samen (Feminin)'WHEN art LIKE 'A' THEN 'Samen (Auto)'END)";
             SqlStatistikVerkaufListe = "SELECT datum, person1_id, person2_id, (SELECT CONCAT(vorname, ' ', nachname) FROM person WHERE id = person1_id) AS v, (SELECT CONCAT(vorname, ' ', nachname) FROM person WHERE id = person2_id) AS k, (SELECT group_concat(CONCAT(gewicht, 'g von ', titel, ' (', hasch_code, ')')) FROM warenausgang_has_artikel, hasch WHERE code = hasch_code AND warenausgang_datum LIKE datum AND warenausgang_person_id = person1_id) AS h,(SELECT group_concat(CONCAT(gewicht, 'g von ', sorte, ' (', name, ')', ' (', bluete_code, ')')) FROM warenausgang_has_artikel, bluete, artikel, zuechter WHERE code = bluete_code AND artikel.id = bluete.artikel_id AND zuechter.id = zuechter_id AND warenausgang_datum LIKE warenausgang.datum AND warenausgang_person_id = person1_id) AS b, (SELECT group_concat(CONCAT(ROUND(gewicht,0), 'x ', " + SqlSamenArt + ", ' ', sorte, ' (', name, ')')) FROM warenausgang_has_artikel, artikel, zuechter WHERE artikel.id = artikel_id AND zuechter.id = zuechter_id AND warenausgang_datum LIKE warenausgang.datum AND warenausgang_person_id = person1_id) AS s FROM warenausgang WHERE vernichtung = 0 " + REPLACE1 + " ORDER BY datum DESC";
-            Zeilen = DBC.SqlToList(SqlStatistikVerkaufListe);
-            IndexStatistikVerkaufListeDatum = Zeilen.IndexOf("datum");
-            IndexStatistikVerkaufListeKäuferID = Zeilen.IndexOf("person2_id");
-            IndexStatistikVerkaufListeKäuferName = Zeilen.IndexOf("k");
-            IndexStatistikVerkaufListeVerkäuferID = Zeilen.IndexOf("person1_id");
-            IndexStatistikVerkaufListeVerkäuferName = Zeilen.IndexOf("v");
-            IndexStatistikVerkaufListeH = Zeilen.IndexOf("h");
-            IndexStatistikVerkaufListeB = Zeilen.IndexOf("b");
-            IndexStatistikVerkaufListeS = Zeilen.IndexOf("s");
+            Spalten = DBC.SqlToList(SqlStatistikVerkaufListe);
+            IndexStatistikVerkaufListeDatum = Spalten.IndexOf("datum");
+            IndexStatistikVerkaufListeKäuferID = Spalten.IndexOf("person2_id");
+            IndexStatistikVerkaufListeKäuferName = Spalten.IndexOf("k");
+            IndexStatistikVerkaufListeVerkäuferID = Spalten.IndexOf("person1_id");
+            IndexStatistikVerkaufListeVerkäuferName = Spalten.IndexOf("v");
+            IndexStatistikVerkaufListeH = Spalten.IndexOf("h");
+            IndexStatistikVerkaufListeB = Spalten.IndexOf("b");
+            IndexStatistikVerkaufListeS = Spalten.IndexOf("s");
 
             SqlStatistikVerkaufZeitraum = "SELECT DATE_FORMAT(datum, '%m.%Y') AS d, SUM(gewicht) AS g, '#REPLACE3#' AS t FROM warenausgang, warenausgang_has_artikel WHERE vernichtung = 0 AND datum LIKE warenausgang_datum AND person1_id = warenausgang_person_id AND #REPLACE2# IS NOT NULL AND datum #REPLACE1# GROUP BY YEAR(datum), MONTH(datum)";
-            Zeilen = DBC.SqlToList(SqlStatistikVerkaufZeitraum);
-            IndexStatistikVerkaufZeitraumDatum = Zeilen.IndexOf("d");
-            IndexStatistikVerkaufZeitraumGewicht = Zeilen.IndexOf("g");
-            IndexStatistikVerkaufZeitraumTyp = Zeilen.IndexOf("t");
+            Spalten = DBC.SqlToList(SqlStatistikVerkaufZeitraum);
+            IndexStatistikVerkaufZeitraumDatum = Spalten.IndexOf("d");
+            IndexStatistikVerkaufZeitraumGewicht = Spalten.IndexOf("g");
+            IndexStatistikVerkaufZeitraumTyp = Spalten.IndexOf("t");
 
             SqlBerichtDetailsVermEingang = "SELECT lieferant, adresse FROM wareneingang WHERE datum BETWEEN ";
-            Zeilen = DBC.SqlToList(SqlBerichtDetailsVermEingang);
-            IndexBerichtDetailsVermEingangName = Zeilen.IndexOf("lieferant");
-            IndexBerichtDetailsVermEingangAnschrift = Zeilen.IndexOf("adresse");
+            Spalten = DBC.SqlToList(SqlBerichtDetailsVermEingang);
+            IndexBerichtDetailsVermEingangName = Spalten.IndexOf("lieferant");
+            IndexBerichtDetailsVermEingangAnschrift = Spalten.IndexOf("adresse");
 
             var SqlEingang = "SELECT SUM(anzahl) FROM wareneingang_has_vermehrung WHERE wareneingang_datum < #REPLACE2# AND artikel_id = artikel.id ";
             var SqlAus = "SELECT SUM(gewicht) FROM warenausgang_has_artikel WHERE warenausgang_datum < #REPLACE2# AND artikel_id = artikel.id ";
@@ -717,37 +717,37 @@ namespace LANTATO
             string SqlBestandSteck = "(CASE WHEN (" + SqlEingang + "AND art LIKE '-') IS NULL THEN 0 ELSE (" + SqlEingang + "AND art LIKE '-') END) + (CASE WHEN (" + SqlUmSchnitt + ") IS NULL THEN 0 ELSE (" + SqlUmSchnitt + ") END) - (CASE WHEN (" + SqlUmBlüte + ") IS NULL THEN 0 ELSE (" + SqlUmBlüte + ") END) - (CASE WHEN (" + SqlAus + "AND art LIKE '-') IS NULL THEN 0 ELSE (" + SqlAus + "AND art LIKE '-') END) ";
             string SqlBestandSamen = "(CASE WHEN (" + SqlEingang + "AND art NOT LIKE '-') IS NULL THEN 0 ELSE (" + SqlEingang + "AND art NOT LIKE '-') END) - (CASE WHEN (" + SqlAnzahl + ") IS NULL THEN 0 ELSE (" + SqlAnzahl + ") END) - (CASE WHEN (" + SqlAus + "AND art NOT LIKE '-') IS NULL THEN 0 ELSE (" + SqlAus + "AND art NOT LIKE '-') END) ";
             SqlBerichtDetailsVermBestand = "SELECT sorte, " + SqlBestandSteck + " AS stecklinge, " + SqlBestandSamen + " AS samen FROM artikel ";
-            Zeilen = DBC.SqlToList(SqlBerichtDetailsVermBestand);
-            IndexBerichtDetailsVermBestandSorte = Zeilen.IndexOf("sorte");
-            IndexBerichtDetailsVermBestandSamen = Zeilen.IndexOf("samen");
-            IndexBerichtDetailsVermBestandSteck = Zeilen.IndexOf("stecklinge");
+            Spalten = DBC.SqlToList(SqlBerichtDetailsVermBestand);
+            IndexBerichtDetailsVermBestandSorte = Spalten.IndexOf("sorte");
+            IndexBerichtDetailsVermBestandSamen = Spalten.IndexOf("samen");
+            IndexBerichtDetailsVermBestandSteck = Spalten.IndexOf("stecklinge");
 
             var SqlVernichtet = "SELECT SUM(gewicht) FROM warenausgang_has_artikel, warenausgang WHERE warenausgang_datum BETWEEN #REPLACE1# AND datum LIKE warenausgang_datum AND person1_id = warenausgang_person_id AND vernichtung = 1 ";
             SqlBerichtDetailsVermVernichtet = "SELECT (" + SqlVernichtet + "AND art LIKE '-') AS stecklinge, (" + SqlVernichtet + "AND art NOT LIKE '-') AS samen ";
-            Zeilen = DBC.SqlToList(SqlBerichtDetailsVermVernichtet + " FROM x");
-            IndexBerichtDetailsVermVernichtetSamen = Zeilen.IndexOf("samen");
-            IndexBerichtDetailsVermVernichtetSteck = Zeilen.IndexOf("stecklinge");
+            Spalten = DBC.SqlToList(SqlBerichtDetailsVermVernichtet + " FROM x");
+            IndexBerichtDetailsVermVernichtetSamen = Spalten.IndexOf("samen");
+            IndexBerichtDetailsVermVernichtetSteck = Spalten.IndexOf("stecklinge");
 
             var SqlTHC = "CASE WHEN bluete_code IS NOT NULL THEN (SELECT #REPLACE1# FROM bluete WHERE code LIKE bluete_code) ELSE (SELECT #REPLACE1# FROM hasch WHERE code LIKE hasch_code) END ";
             SqlBerichtDetailsCannaAusgang = "SELECT vorname, nachname, YEAR(geburtsdatum) AS jahr, geburtsdatum, datum, gewicht, " + SqlTHC.Replace(REPLACE1, "thc") + " AS thc FROM warenausgang, warenausgang_has_artikel, person WHERE datum BETWEEN #REPLACE1# AND datum LIKE warenausgang_datum AND person1_id = warenausgang_person_id AND person.id = person2_id AND art IS NULL AND vernichtung = 0 ORDER BY nachname, vorname, geburtsdatum, datum ";
-            Zeilen = DBC.SqlToList(SqlBerichtDetailsCannaAusgang);
-            IndexBerichtDetailsCannaAusgangVorname = Zeilen.IndexOf("vorname");
-            IndexBerichtDetailsCannaAusgangNachname = Zeilen.IndexOf("nachname");
-            IndexBerichtDetailsCannaAusgangGeburt = Zeilen.IndexOf("geburtsdatum");
-            IndexBerichtDetailsCannaAusgangJahr = Zeilen.IndexOf("jahr");
-            IndexBerichtDetailsCannaAusgangDatum = Zeilen.IndexOf("datum");
-            IndexBerichtDetailsCannaAusgangMenge = Zeilen.IndexOf("gewicht");
-            IndexBerichtDetailsCannaAusgangTHC = Zeilen.IndexOf("thc");
+            Spalten = DBC.SqlToList(SqlBerichtDetailsCannaAusgang);
+            IndexBerichtDetailsCannaAusgangVorname = Spalten.IndexOf("vorname");
+            IndexBerichtDetailsCannaAusgangNachname = Spalten.IndexOf("nachname");
+            IndexBerichtDetailsCannaAusgangGeburt = Spalten.IndexOf("geburtsdatum");
+            IndexBerichtDetailsCannaAusgangJahr = Spalten.IndexOf("jahr");
+            IndexBerichtDetailsCannaAusgangDatum = Spalten.IndexOf("datum");
+            IndexBerichtDetailsCannaAusgangMenge = Spalten.IndexOf("gewicht");
+            IndexBerichtDetailsCannaAusgangTHC = Spalten.IndexOf("thc");
 
             SqlBerichtDetailsVermAusgang = "SELECT CASE WHEN person2_id IS NOT NULL THEN (SELECT vorname FROM person WHERE id = person2_id) ELSE '-' END AS vorname, CASE WHEN person2_id IS NOT NULL THEN (SELECT nachname FROM person WHERE id = person2_id) ELSE '-' END AS nachname, CASE WHEN person2_id IS NOT NULL THEN (SELECT geburtsdatum FROM person WHERE id = person2_id) ELSE '-' END AS geburtsdatum, CASE WHEN person2_id IS NOT NULL THEN (SELECT YEAR(geburtsdatum) FROM person WHERE id = person2_id) ELSE '-' END AS jahr, datum, gewicht, CASE WHEN art LIKE '-' THEN 'Stecklinge' ELSE 'Samen' END AS typ FROM warenausgang, warenausgang_has_artikel WHERE datum BETWEEN #REPLACE1# AND datum LIKE warenausgang_datum AND person1_id = warenausgang_person_id AND art IS NOT NULL AND vernichtung = 0 ORDER BY datum ";
-            Zeilen = DBC.SqlToList(SqlBerichtDetailsVermAusgang);
-            IndexBerichtDetailsVermAusgangVorname = Zeilen.IndexOf("vorname");
-            IndexBerichtDetailsVermAusgangNachname = Zeilen.IndexOf("nachname");
-            IndexBerichtDetailsVermAusgangGeburt = Zeilen.IndexOf("geburtsdatum");
-            IndexBerichtDetailsVermAusgangJahr = Zeilen.IndexOf("jahr");
-            IndexBerichtDetailsVermAusgangDatum = Zeilen.IndexOf("datum");
-            IndexBerichtDetailsVermAusgangMenge = Zeilen.IndexOf("gewicht");
-            IndexBerichtDetailsVermAusgangArt = Zeilen.IndexOf("typ");
+            Spalten = DBC.SqlToList(SqlBerichtDetailsVermAusgang);
+            IndexBerichtDetailsVermAusgangVorname = Spalten.IndexOf("vorname");
+            IndexBerichtDetailsVermAusgangNachname = Spalten.IndexOf("nachname");
+            IndexBerichtDetailsVermAusgangGeburt = Spalten.IndexOf("geburtsdatum");
+            IndexBerichtDetailsVermAusgangJahr = Spalten.IndexOf("jahr");
+            IndexBerichtDetailsVermAusgangDatum = Spalten.IndexOf("datum");
+            IndexBerichtDetailsVermAusgangMenge = Spalten.IndexOf("gewicht");
+            IndexBerichtDetailsVermAusgangArt = Spalten.IndexOf("typ");
 
             string SqlMengeBlüte = "SELECT SUM(gewicht) FROM warenausgang_has_artikel, warenausgang WHERE b.code LIKE bluete_code AND datum LIKE warenausgang_datum AND person1_id = warenausgang_person_id AND datum BETWEEN #REPLACE1#";
             string SqlMengeVorher = "(SELECT SUM(gewicht) FROM warenausgang_has_artikel WHERE b.code LIKE bluete_code AND warenausgang_datum < #REPLACE2#)";
@@ -757,83 +757,83 @@ namespace LANTATO
             SqlMengeBlüte = "SELECT SUM(gewicht) FROM warenausgang_has_artikel, warenausgang WHERE h.code LIKE hasch_code AND datum LIKE warenausgang_datum AND person1_id = warenausgang_person_id AND datum BETWEEN #REPLACE1#";
             SqlMengeVorher = "(SELECT SUM(gewicht) FROM warenausgang_has_artikel WHERE h.code LIKE hasch_code AND warenausgang_datum < #REPLACE2#)";
             SqlBerichtZusammenfassungHasch = "SELECT code AS artikel_id, titel, thc, cbd, '-' AS zss, (SELECT produktionsgewicht FROM hasch WHERE h.code LIKE code AND produktionsdatum BETWEEN #REPLACE1# ) AS prod, (" + SqlMengeBlüte + " AND vernichtung = 0 ) AS abgabe, (" + SqlMengeBlüte + " AND vernichtung = 1 ) AS vern, produktionsgewicht - CASE WHEN " + SqlMengeVorher + " IS NULL THEN 0 ELSE " + SqlMengeVorher + " END AS bestand FROM hasch AS h WHERE produktionsdatum BETWEEN #REPLACE1# OR code IN (SELECT hasch_code FROM warenausgang_has_artikel WHERE warenausgang_datum BETWEEN + #REPLACE1#) OR restgewicht > 0 ";
-            Zeilen = DBC.SqlToList(SqlBerichtZusammenfassungBlüte);
-            IndexBerichtZusammenfassungAID = Zeilen.IndexOf("artikel_id");
-            IndexBerichtZusammenfassungName = Zeilen.IndexOf("sorte");
-            IndexBerichtZusammenfassungTHC = Zeilen.IndexOf("thc");
-            IndexBerichtZusammenfassungCBD = Zeilen.IndexOf("cbd");
-            IndexBerichtZusammenfassungProduziert = Zeilen.IndexOf("prod");
-            IndexBerichtZusammenfassungAbgegeben = Zeilen.IndexOf("abgabe");
-            IndexBerichtZusammenfassungVernichtet = Zeilen.IndexOf("vern");
-            IndexBerichtZusammenfassungBestand = Zeilen.IndexOf("bestand");
-            IndexBerichtZusammenfassungZusammensetzung = Zeilen.IndexOf("zss");
+            Spalten = DBC.SqlToList(SqlBerichtZusammenfassungBlüte);
+            IndexBerichtZusammenfassungAID = Spalten.IndexOf("artikel_id");
+            IndexBerichtZusammenfassungName = Spalten.IndexOf("sorte");
+            IndexBerichtZusammenfassungTHC = Spalten.IndexOf("thc");
+            IndexBerichtZusammenfassungCBD = Spalten.IndexOf("cbd");
+            IndexBerichtZusammenfassungProduziert = Spalten.IndexOf("prod");
+            IndexBerichtZusammenfassungAbgegeben = Spalten.IndexOf("abgabe");
+            IndexBerichtZusammenfassungVernichtet = Spalten.IndexOf("vern");
+            IndexBerichtZusammenfassungBestand = Spalten.IndexOf("bestand");
+            IndexBerichtZusammenfassungZusammensetzung = Spalten.IndexOf("zss");
 
             SqlArt = "SELECT id, art FROM art";
-            Zeilen = DBC.SqlToList(SqlArt);
-            IndexArtID = Zeilen.IndexOf("id");
-            IndexArtText = Zeilen.IndexOf("art");
+            Spalten = DBC.SqlToList(SqlArt);
+            IndexArtID = Spalten.IndexOf("id");
+            IndexArtText = Spalten.IndexOf("art");
 
             SqlPerson = "SELECT id, art_id, aktiv, vorname, nachname, strasse, plz, ort, geburtsdatum, anmeldung, passwort, email, telefon, HEX(selbstauskunft) AS sa, dateityp, thema FROM person ";
-            Zeilen = DBC.SqlToList(SqlPerson);
-            IndexPersonID = Zeilen.IndexOf("id");
-            IndexPersonArtID = Zeilen.IndexOf("art_id");
-            IndexPersonAktiv = Zeilen.IndexOf("aktiv");
-            IndexPersonVorname = Zeilen.IndexOf("vorname");
-            IndexPersonNachname = Zeilen.IndexOf("nachname");
-            IndexPersonStrasse = Zeilen.IndexOf("strasse");
-            IndexPersonPlz = Zeilen.IndexOf("plz");
-            IndexPersonOrt = Zeilen.IndexOf("ort");
-            IndexPersonGeburtsdatum = Zeilen.IndexOf("geburtsdatum");
-            IndexPersonAnmeldung = Zeilen.IndexOf("anmeldung");
-            IndexPersonPasswort = Zeilen.IndexOf("passwort");
-            IndexPersonEmail = Zeilen.IndexOf("email");
-            IndexPersonTelefon = Zeilen.IndexOf("telefon");
-            IndexPersonSelbstauskunft = Zeilen.IndexOf("sa");
-            IndexPersonDateityp = Zeilen.IndexOf("dateityp");
-            IndexPersonThema = Zeilen.IndexOf("thema");
+            Spalten = DBC.SqlToList(SqlPerson);
+            IndexPersonID = Spalten.IndexOf("id");
+            IndexPersonArtID = Spalten.IndexOf("art_id");
+            IndexPersonAktiv = Spalten.IndexOf("aktiv");
+            IndexPersonVorname = Spalten.IndexOf("vorname");
+            IndexPersonNachname = Spalten.IndexOf("nachname");
+            IndexPersonStrasse = Spalten.IndexOf("strasse");
+            IndexPersonPlz = Spalten.IndexOf("plz");
+            IndexPersonOrt = Spalten.IndexOf("ort");
+            IndexPersonGeburtsdatum = Spalten.IndexOf("geburtsdatum");
+            IndexPersonAnmeldung = Spalten.IndexOf("anmeldung");
+            IndexPersonPasswort = Spalten.IndexOf("passwort");
+            IndexPersonEmail = Spalten.IndexOf("email");
+            IndexPersonTelefon = Spalten.IndexOf("telefon");
+            IndexPersonSelbstauskunft = Spalten.IndexOf("sa");
+            IndexPersonDateityp = Spalten.IndexOf("dateityp");
+            IndexPersonThema = Spalten.IndexOf("thema");
 
             SqlClub = "SELECT name, strasse, plz, ort, email, telefon, ansprechpartner, gruendung, HEX(logo) AS bild FROM club ";
-            Zeilen = DBC.SqlToList(SqlClub);
-            IndexClubName = Zeilen.IndexOf("name");
-            IndexClubStrasse = Zeilen.IndexOf("strasse");
-            IndexClubPlz = Zeilen.IndexOf("plz");
-            IndexClubOrt = Zeilen.IndexOf("ort");
-            IndexClubEmail = Zeilen.IndexOf("email");
-            IndexClubTelefon = Zeilen.IndexOf("telefon");
-            IndexClubAnsprechpartner = Zeilen.IndexOf("ansprechpartner");
-            IndexClubGruendung = Zeilen.IndexOf("gruendung");
-            IndexClubLogo = Zeilen.IndexOf("bild");
+            Spalten = DBC.SqlToList(SqlClub);
+            IndexClubName = Spalten.IndexOf("name");
+            IndexClubStrasse = Spalten.IndexOf("strasse");
+            IndexClubPlz = Spalten.IndexOf("plz");
+            IndexClubOrt = Spalten.IndexOf("ort");
+            IndexClubEmail = Spalten.IndexOf("email");
+            IndexClubTelefon = Spalten.IndexOf("telefon");
+            IndexClubAnsprechpartner = Spalten.IndexOf("ansprechpartner");
+            IndexClubGruendung = Spalten.IndexOf("gruendung");
+            IndexClubLogo = Spalten.IndexOf("bild");
 
             SqlGruppe = "SELECT id, gruppe FROM gruppe ";
-            Zeilen = DBC.SqlToList(SqlGruppe);
-            IndexGruppeID = Zeilen.IndexOf("id");
-            IndexGruppeText = Zeilen.IndexOf("gruppe");
+            Spalten = DBC.SqlToList(SqlGruppe);
+            IndexGruppeID = Spalten.IndexOf("id");
+            IndexGruppeText = Spalten.IndexOf("gruppe");
 
             SqlGruppePerson = "SELECT id, gruppe FROM gruppe, gruppe_has_person WHERE gruppe.id = gruppe_id AND person_id = ";
-            Zeilen = DBC.SqlToList(SqlGruppePerson);
-            IndexGruppePersonID = Zeilen.IndexOf("id");
-            IndexGruppePersonText = Zeilen.IndexOf("gruppe");
+            Spalten = DBC.SqlToList(SqlGruppePerson);
+            IndexGruppePersonID = Spalten.IndexOf("id");
+            IndexGruppePersonText = Spalten.IndexOf("gruppe");
 
             SqlAdmins = "SELECT person.id FROM person, gruppe_has_person WHERE gruppe_id = 1 AND person.id = person_id AND aktiv = 1 AND art_id = 1 LIMIT 1";
 
             SqlEinstellungen = "SELECT max_cannabis_tag, max_cannabis_monat_18, max_cannabis_monat_21, max_thc_18, max_steckling_monat, max_samen_monat, max_sam_setz_monat, druck_beipack, info_beipack, strompreis, mhd, filter_uebersicht, druck_cannabis, druck_bluete, druck_trim, druck_hasch FROM einstellungen ";
-            Zeilen = DBC.SqlToList(SqlEinstellungen);
-            IndexEinstellungenMax_cannabis_tag = Zeilen.IndexOf("max_cannabis_tag");
-            IndexEinstellungenMax_cannabis_monat_18 = Zeilen.IndexOf("max_cannabis_monat_18");
-            IndexEinstellungenMax_cannabis_monat_21 = Zeilen.IndexOf("max_cannabis_monat_21");
-            IndexEinstellungenMax_thc_18 = Zeilen.IndexOf("max_thc_18");
-            IndexEinstellungenMax_steckling_monat = Zeilen.IndexOf("max_steckling_monat");
-            IndexEinstellungenMax_samen_monat = Zeilen.IndexOf("max_samen_monat");
-            IndexEinstellungenMax_sam_setz_monat = Zeilen.IndexOf("max_sam_setz_monat");
-            IndexEinstellungenDruckBeipack = Zeilen.IndexOf("druck_beipack");
-            IndexEinstellungenInfoBeipack = Zeilen.IndexOf("info_beipack");
-            IndexEinstellungenStrompreis = Zeilen.IndexOf("strompreis");
-            IndexEinstellungenMHD = Zeilen.IndexOf("mhd");
-            IndexEinstellungenFilterMonat = Zeilen.IndexOf("filter_uebersicht");
-            IndexEinstellungenDruckCannabis = Zeilen.IndexOf("druck_cannabis");
-            IndexEinstellungenDruckBlüte = Zeilen.IndexOf("druck_bluete");
-            IndexEinstellungenDruckTrim = Zeilen.IndexOf("druck_trim");
-            IndexEinstellungenDruckHasch = Zeilen.IndexOf("druck_hasch");
+            Spalten = DBC.SqlToList(SqlEinstellungen);
+            IndexEinstellungenMax_cannabis_tag = Spalten.IndexOf("max_cannabis_tag");
+            IndexEinstellungenMax_cannabis_monat_18 = Spalten.IndexOf("max_cannabis_monat_18");
+            IndexEinstellungenMax_cannabis_monat_21 = Spalten.IndexOf("max_cannabis_monat_21");
+            IndexEinstellungenMax_thc_18 = Spalten.IndexOf("max_thc_18");
+            IndexEinstellungenMax_steckling_monat = Spalten.IndexOf("max_steckling_monat");
+            IndexEinstellungenMax_samen_monat = Spalten.IndexOf("max_samen_monat");
+            IndexEinstellungenMax_sam_setz_monat = Spalten.IndexOf("max_sam_setz_monat");
+            IndexEinstellungenDruckBeipack = Spalten.IndexOf("druck_beipack");
+            IndexEinstellungenInfoBeipack = Spalten.IndexOf("info_beipack");
+            IndexEinstellungenStrompreis = Spalten.IndexOf("strompreis");
+            IndexEinstellungenMHD = Spalten.IndexOf("mhd");
+            IndexEinstellungenFilterMonat = Spalten.IndexOf("filter_uebersicht");
+            IndexEinstellungenDruckCannabis = Spalten.IndexOf("druck_cannabis");
+            IndexEinstellungenDruckBlüte = Spalten.IndexOf("druck_bluete");
+            IndexEinstellungenDruckTrim = Spalten.IndexOf("druck_trim");
+            IndexEinstellungenDruckHasch = Spalten.IndexOf("druck_hasch");
         }
 
         /// <summary>
@@ -894,22 +894,22 @@ namespace LANTATO
         {
             var Ziel = Convert.ToInt32(zielEinheitID);
             var Ausgang = Convert.ToInt32(ausgangsEinheitID);
-            double Mutli;
+            double Multiplikator;
 
             if (Ausgang < Ziel)
             {
-                Mutli = 0.001;
+                Multiplikator = 0.001;
             }
             else if (Ausgang == Ziel)
             {
-                Mutli = 1;
+                Multiplikator = 1;
             }
             else
             {
-                Mutli = 1000;
+                Multiplikator = 1000;
             }
 
-            return Mutli;
+            return Multiplikator;
         }
 
         /// <summary>
@@ -951,7 +951,7 @@ namespace LANTATO
             var SQL = "INSERT INTO artikel (zuechter_id, sorte, aktiv, farbe) " +
                 "VALUES(" + züchterID + ",'" + SqlText(sorte) + "'," + (aktiv ? 1 : 0) + "," + (farbe != null ? "'" + SqlText(farbe) + "'" : "NULL") + ")";
 
-            return DBC.AbfrageInsert(SQL, out id); ;
+            return DBC.AbfrageInsert(SQL, out id);
         }
 
         public bool ÄndernArtikel(string id, string züchterID, string sorte, bool aktiv, string? farbe)
@@ -989,7 +989,7 @@ namespace LANTATO
             return DBC.AbfrageListe(SqlMaterial);
         }
 
-        public bool HinzuMaterial(string artikelart_id, string name, string nummer, string arbeits_einheit_id, 
+        public bool HinzuMaterial(string materialart_id, string name, string nummer, string arbeits_einheit_id, 
             bool bestandsverwaltung, double bestand, string bestand_einheit_id,
             double kosten, string kosten_einheit_id, 
             double strom, bool aktiv, out int id)
@@ -997,19 +997,19 @@ namespace LANTATO
             var SQL = "INSERT INTO material (materialart_id, name, nummer, arbeits_einheit_id, " +
                 "bestandsverwaltung, bestand, bestand_einheit_id, " +
                 "kosten, kosten_einheit_id, strom, aktiv) " +
-                "VALUES(" + artikelart_id + ",'" + SqlText(name) + "','" + SqlText(nummer) + "'," + arbeits_einheit_id + ","  +
+                "VALUES(" + materialart_id + ",'" + SqlText(name) + "','" + SqlText(nummer) + "'," + arbeits_einheit_id + ","  +
                 (bestandsverwaltung ? "1" : "0") + "," + DBC.DoubleToDBDecimal(bestand) + "," + bestand_einheit_id+ "," +
                 DBC.DoubleToDBDecimal(kosten) + "," + kosten_einheit_id + "," + DBC.DoubleToDBDecimal(strom) + "," + (aktiv ? 1 : 0) + ")";
 
-            return DBC.AbfrageInsert(SQL, out id); ;
+            return DBC.AbfrageInsert(SQL, out id);
         }
 
-        public bool ÄnderMaterial(string id, string artikelart_id, string name, string nummer, string arbeits_einheit_id,
+        public bool ÄnderMaterial(string id, string materialart_id, string name, string nummer, string arbeits_einheit_id,
             bool bestandsverwaltung, double bestand, string bestand_einheit_id,
             double kosten, string kosten_einheit_id,
             double strom, bool aktiv)
         {
-            var SQL = "UPDATE material SET materialart_id =" + artikelart_id + ", name ='" + SqlText(name) + "', nummer ='" + SqlText(nummer) + "', arbeits_einheit_id =" + arbeits_einheit_id + ", "
+            var SQL = "UPDATE material SET materialart_id =" + materialart_id + ", name ='" + SqlText(name) + "', nummer ='" + SqlText(nummer) + "', arbeits_einheit_id =" + arbeits_einheit_id + ", "
                 + "bestandsverwaltung = " + (bestandsverwaltung ? "1" : "0") + ", bestand =" + DBC.DoubleToDBDecimal(bestand) + ", bestand_einheit_id = " + bestand_einheit_id + ", "
                 + "kosten =" + DBC.DoubleToDBDecimal(kosten) + ", kosten_einheit_id =" + kosten_einheit_id + ", strom =" + DBC.DoubleToDBDecimal(strom) + ", aktiv = " + (aktiv ? 1 : 0) + " "
                 + "WHERE id =" + id;
@@ -1098,7 +1098,7 @@ namespace LANTATO
                 DBC.DoubleToDBDecimal(umluftdauer) + "," + DBC.DoubleToDBDecimal(umluftstrom) + "," +
                 DBC.DoubleToDBDecimal(weiteres) + ")";
 
-            return DBC.AbfrageInsert(SQL, out id); ;
+            return DBC.AbfrageInsert(SQL, out id);
         }
 
         /// <summary>
@@ -1192,7 +1192,7 @@ namespace LANTATO
 
         public List<string>? HinzuCannabis(string artikelID, int anzPflanzen, int anzSamenF, int anzSamenR, int anzSamenA, int anzStecklinge)
         {
-            var Codes = ErzeugeCodes("C", artikelID, anzPflanzen);
+            var Codes = ErzeugeCodes(ArtikelArtCannabis, artikelID, anzPflanzen);
             var Datum = DBC.DateTimeToDBDate(DateTime.Today);
             var Werte = "";
             for (int i = 0; i < Codes.Count; i++)
@@ -1236,20 +1236,20 @@ namespace LANTATO
 
         public bool TrocknungCannabis(List<string> codesCannabis, List<string> codesBlüte, List<double> blüten, List<string> codesTrim, List<double> trim)
         {
-            var Werte1 = "";
-            var Werte2 = "";
+            var WerteBlüte = "";
+            var WerteTrim = "";
             for (int i = 0; i < codesCannabis.Count; i++)
             {
                 var codeBlüte = codesBlüte.Count > 1 ? codesBlüte[i] : codesBlüte[0];
                 var codeTrim = codesTrim.Count > 1 ? codesTrim[i] : codesTrim[0];
-                Werte1 += "('" + SqlText(codesCannabis[i]) + "','" + SqlText(codeBlüte) + "'," + DBC.DoubleToDBDecimal(blüten[i]) + "), ";
-                Werte2 += "('" + SqlText(codesCannabis[i]) + "','" + SqlText(codeTrim) + "'," + DBC.DoubleToDBDecimal(trim[i]) + "), ";
+                WerteBlüte += "('" + SqlText(codesCannabis[i]) + "','" + SqlText(codeBlüte) + "'," + DBC.DoubleToDBDecimal(blüten[i]) + "), ";
+                WerteTrim += "('" + SqlText(codesCannabis[i]) + "','" + SqlText(codeTrim) + "'," + DBC.DoubleToDBDecimal(trim[i]) + "), ";
             }
-            Werte1 = Werte1.Substring(0, Werte1.Length - 2);
-            Werte2 = Werte2.Substring(0, Werte2.Length - 2);
-            var Erfolg1 = DBC.Abfrage("INSERT INTO cannabis_has_bluete (cannabis_code, bluete_code, erntegewicht) VALUES " + Werte1);
-            var Erfolg2 = DBC.Abfrage("INSERT INTO cannabis_has_trim (cannabis_code, trim_code, erntegewicht) VALUES " + Werte2);
-            return Erfolg1 && Erfolg2;
+            WerteBlüte = WerteBlüte.Substring(0, WerteBlüte.Length - 2);
+            WerteTrim = WerteTrim.Substring(0, WerteTrim.Length - 2);
+            var ErfolgBlüte = DBC.Abfrage("INSERT INTO cannabis_has_bluete (cannabis_code, bluete_code, erntegewicht) VALUES " + WerteBlüte);
+            var ErfolgTrim = DBC.Abfrage("INSERT INTO cannabis_has_trim (cannabis_code, trim_code, erntegewicht) VALUES " + WerteTrim);
+            return ErfolgBlüte && ErfolgTrim;
         }
 
         /// <summary>
@@ -1286,7 +1286,7 @@ namespace LANTATO
         /// <returns>Generierte Codes</returns>
         public List<string>? HinzuBlüte(string artikelID, List<double> erntegewicht)
         {
-            var Codes = ErzeugeCodes("B", artikelID, erntegewicht.Count);
+            var Codes = ErzeugeCodes(ArtikelArtBlüte, artikelID, erntegewicht.Count);
             var Werte = "";
             for (int i = 0; i < Codes.Count; i++)
             {
@@ -1340,7 +1340,7 @@ namespace LANTATO
         /// <returns>Generierte Codes</returns>
         public List<string>? HinzuTrim(string artikelID, List<double> erntegewicht)
         {
-            var Codes = ErzeugeCodes("T", artikelID, erntegewicht.Count);
+            var Codes = ErzeugeCodes(ArtikelArtTrim, artikelID, erntegewicht.Count);
             var Werte = "";
             for (int i = 0; i < Codes.Count; i++)
             {
@@ -1379,7 +1379,7 @@ namespace LANTATO
 
         public string? HinzuHasch(string titel, double gewicht, List<AktionDetails> details)
         {
-            var code = ErzeugeCodes("H", "0", 1)[0];
+            var code = ErzeugeCodes(ArtikelArtHasch, "0", 1)[0];
             var heute = DateTime.Today;
             var g = DBC.DoubleToDBDecimal(gewicht);
 
@@ -1389,18 +1389,18 @@ namespace LANTATO
             {
                 var b = "";
                 var t = "";
-                foreach (var augank in details)
+                foreach (var eintrag in details)
                 {
-                    var prefix = augank.Code.Substring(0, 1);
+                    var prefix = eintrag.Code.Substring(0, 1);
                     if (prefix == ArtikelArtBlüte)
                     {
-                        b += "('" + code + "','" + SqlText(augank.Code) + "'," + DBC.DoubleToDBDecimal(augank.Menge1) + "), ";
-                        BestandsabzugBlüte(augank.Code, augank.Menge1);
+                        b += "('" + code + "','" + SqlText(eintrag.Code) + "'," + DBC.DoubleToDBDecimal(eintrag.Menge1) + "), ";
+                        BestandsabzugBlüte(eintrag.Code, eintrag.Menge1);
                     }
                     else if (prefix == ArtikelArtTrim)
                     {
-                        t += "('" + code + "','" + SqlText(augank.Code) + "'," + DBC.DoubleToDBDecimal(augank.Menge1) + "), ";
-                        BestandsabzugTrim(augank.Code, augank.Menge1);
+                        t += "('" + code + "','" + SqlText(eintrag.Code) + "'," + DBC.DoubleToDBDecimal(eintrag.Menge1) + "), ";
+                        BestandsabzugTrim(eintrag.Code, eintrag.Menge1);
                     }
                 }
                 if (b.Length > 0)
@@ -1481,9 +1481,9 @@ namespace LANTATO
         /// <returns>Erfolgsstatus</returns>
         public bool ÄndernEinheit(string materialiD, string alteEinheitID, string neueEinheitID)
         {
-            var Mutli = EinheitenMultiplikator(neueEinheitID, alteEinheitID);
+            var Multiplikator = EinheitenMultiplikator(neueEinheitID, alteEinheitID);
 
-            return DBC.Abfrage("UPDATE tagebuch_has_material SET einheit_id = " + neueEinheitID + ", anzahl = anzahl * " + DBC.DoubleToDBDecimal(Mutli) + " WHERE material_id = " + materialiD + " AND einheit_id = " + alteEinheitID);
+            return DBC.Abfrage("UPDATE tagebuch_has_material SET einheit_id = " + neueEinheitID + ", anzahl = anzahl * " + DBC.DoubleToDBDecimal(Multiplikator) + " WHERE material_id = " + materialiD + " AND einheit_id = " + alteEinheitID);
         }
 
         /// <summary>
@@ -1515,9 +1515,9 @@ namespace LANTATO
                 var Kalk = DBC.AbfrageListe("SELECT kosten, kosten_einheit_id FROM material WHERE id = " + mat.ArtikelID);
                 if (Kalk.Count > 0)
                 {
-                    var Mutli = EinheitenMultiplikator(Kalk[0][1], mat.EinheitID1);
+                    var Multiplikator = EinheitenMultiplikator(Kalk[0][1], mat.EinheitID1);
 
-                    Kosten += Convert.ToDouble(Kalk[0][0].Replace(".", ",")) * mat.Menge1 * Mutli;
+                    Kosten += Convert.ToDouble(Kalk[0][0].Replace(".", ",")) * mat.Menge1 * Multiplikator;
                 }
             }
             foreach (var pflanze in codes)
@@ -1540,9 +1540,9 @@ namespace LANTATO
                     / Convert.ToDouble(Kalk[0][2].Replace(".", ","));
             }
 
-            var vonDate = DBC.DateTimeToDBDate(bis);
-            DBC.Abfrage("UPDATE cannabis SET kosten_raum = kosten_raum + " + DBC.DoubleToDBDecimal(KostenRaum) + " * DATEDIFF('" + vonDate 
-                + "', kosten_update), kosten_update = '" + vonDate + "' WHERE kosten_update < '" + vonDate 
+            var bisDatum = DBC.DateTimeToDBDate(bis);
+            DBC.Abfrage("UPDATE cannabis SET kosten_raum = kosten_raum + " + DBC.DoubleToDBDecimal(KostenRaum) + " * DATEDIFF('" + bisDatum 
+                + "', kosten_update), kosten_update = '" + bisDatum + "' WHERE kosten_update < '" + bisDatum 
                 + "' AND code IN (SELECT cannabis_code FROM cannabis_has_raum WHERE raum_id = " + raumID + ")");
         }
 
@@ -1623,7 +1623,7 @@ namespace LANTATO
                 Erfolg = DBC.Abfrage("INSERT INTO warenausgang (datum, person1_id, vernichtung) VALUES ('" + Zeit + "', " + PersonID + ",1)");
                 if (Erfolg)
                 {
-                    var altFeldPreffix = "";
+                    var letztesPräfix = "";
                     var fremdeSpalte = "";
                     var tabelle = "";
                     var n = "";
@@ -1631,7 +1631,7 @@ namespace LANTATO
                     foreach (var v in details.Where(x => x.IstMaterial == false && x.Menge1 + x.Menge2 + x.Menge3 + x.Menge4 > 0))
                     {
                         var Neu = v.Code.Length > 0 ? v.Code.Substring(0, 1) : "Artikel";
-                        if (altFeldPreffix != Neu)
+                        if (letztesPräfix != Neu)
                         {
                             if (fremdeSpalte.Length > 0)
                             {
@@ -1639,7 +1639,7 @@ namespace LANTATO
                                 DBC.Abfrage("INSERT INTO warenausgang_has_artikel (warenausgang_datum, warenausgang_person_id, artikel_id, position, gewicht, " + fremdeSpalte + ") VALUES " + n);
                                 n = "";
                             }
-                            altFeldPreffix = Neu;
+                            letztesPräfix = Neu;
                             switch (Neu)
                             {
                                 case ArtikelArtCannabis:
@@ -1749,7 +1749,7 @@ namespace LANTATO
 
             if (DBC.Abfrage("INSERT INTO warenausgang (datum, person1_id, person2_id, vernichtung) VALUES ('" + Zeit + "'," + PersonID + "," + (käuferID.Length > 0 ? käuferID : "NULL") + ",0)"))
             {
-                var altFeldPreffix = "";
+                var letztesPräfix = "";
                 var fremdeSpalte = "";
                 var tabelle = "";
                 var n = "";
@@ -1760,7 +1760,7 @@ namespace LANTATO
                     var Neu = details[i].Code.Length > 0 ? details[i].Code.Substring(0, 1) : "-";
                     var istSteckling = details[i].Menge4 > 0;
 
-                    if (altFeldPreffix != Neu)
+                    if (letztesPräfix != Neu)
                     {
                         if (fremdeSpalte.Length > 0)
                         {
@@ -1768,7 +1768,7 @@ namespace LANTATO
                             DBC.Abfrage("INSERT INTO warenausgang_has_artikel (warenausgang_datum, warenausgang_person_id, artikel_id, position, gewicht, " + fremdeSpalte + ") VALUES " + n);
                             n = "";
                         }
-                        altFeldPreffix = Neu;
+                        letztesPräfix = Neu;
                         switch (Neu)
                         {
                             case ArtikelArtCannabis:
@@ -1983,16 +1983,16 @@ namespace LANTATO
             out List<List<string>> detailsVermVernichtet, out List<List<string>> detailsCannaAusgang, out List<List<string>> detailsVermAusgang,
             out List<List<string>> zusammenfassungHasch, out List<List<string>> zusammenfassungBlüte)
         {
-            var jahresendeZen = "'" + (jahr + 1) + "-01-01'";
-            var jahreswechselZen = "'" + (jahr) + "-01-01' AND '" + (jahr + 1) + "-01-01'";
+            var jahresende = "'" + (jahr + 1) + "-01-01'";
+            var zeitraumJahr = "'" + (jahr) + "-01-01' AND '" + (jahr + 1) + "-01-01'";
 
-            detailsVermEingang = DBC.AbfrageListe(SqlBerichtDetailsVermEingang + jahreswechselZen);
-            detailsVermBestand = DBC.AbfrageListe(SqlBerichtDetailsVermBestand.Replace(REPLACE2, jahresendeZen));
-            detailsVermVernichtet = DBC.AbfrageListe(SqlBerichtDetailsVermVernichtet.Replace(REPLACE1, jahreswechselZen));
-            detailsCannaAusgang = DBC.AbfrageListe(SqlBerichtDetailsCannaAusgang.Replace(REPLACE1, jahreswechselZen));
-            detailsVermAusgang = DBC.AbfrageListe(SqlBerichtDetailsVermAusgang.Replace(REPLACE1, jahreswechselZen));
-            zusammenfassungHasch = DBC.AbfrageListe(SqlBerichtZusammenfassungHasch.Replace(REPLACE1, jahreswechselZen).Replace(REPLACE2, jahresendeZen));
-            zusammenfassungBlüte = DBC.AbfrageListe(SqlBerichtZusammenfassungBlüte.Replace(REPLACE1, jahreswechselZen).Replace(REPLACE2, jahresendeZen));
+            detailsVermEingang = DBC.AbfrageListe(SqlBerichtDetailsVermEingang + zeitraumJahr);
+            detailsVermBestand = DBC.AbfrageListe(SqlBerichtDetailsVermBestand.Replace(REPLACE2, jahresende));
+            detailsVermVernichtet = DBC.AbfrageListe(SqlBerichtDetailsVermVernichtet.Replace(REPLACE1, zeitraumJahr));
+            detailsCannaAusgang = DBC.AbfrageListe(SqlBerichtDetailsCannaAusgang.Replace(REPLACE1, zeitraumJahr));
+            detailsVermAusgang = DBC.AbfrageListe(SqlBerichtDetailsVermAusgang.Replace(REPLACE1, zeitraumJahr));
+            zusammenfassungHasch = DBC.AbfrageListe(SqlBerichtZusammenfassungHasch.Replace(REPLACE1, zeitraumJahr).Replace(REPLACE2, jahresende));
+            zusammenfassungBlüte = DBC.AbfrageListe(SqlBerichtZusammenfassungBlüte.Replace(REPLACE1, zeitraumJahr).Replace(REPLACE2, jahresende));
         }
 
         /// <summary>

@@ -212,11 +212,7 @@ namespace WebServices
         }
         public List<string> CombineCols(List<List<string>> list, int[] cols, char[] c)
         {
-            List<string> value = new List<string>();
-
-            value = CombineCols(list, cols, c, out _);
-
-            return value;
+            return CombineCols(list, cols, c, out _);
         }
 
         public string DoubleToDBDecimal(double d)
@@ -274,11 +270,11 @@ namespace WebServices
         {
             warLeer = false;
 
-            string[] temp1 = date.Split(' ');
-            string[] date1 = temp1[0].Split('-');
-            if (temp1.Length > 1)
+            string[] datumUndZeit = date.Split(' ');
+            string[] date1 = datumUndZeit[0].Split('-');
+            if (datumUndZeit.Length > 1)
             {
-                string[] date2 = temp1[1].Split(':');
+                string[] date2 = datumUndZeit[1].Split(':');
                 if (date1.Length != 3 || date2.Length != 3)
                 {
                     return DateTime.Now;
@@ -293,9 +289,9 @@ namespace WebServices
         {
             warLeer = false;
 
-            string[] temp = date.Split(' ');
+            string[] datumUndZeit = date.Split(' ');
 
-            string[] date1 = temp[0].Split('-');
+            string[] date1 = datumUndZeit[0].Split('-');
             if (date1.Length != 3)
             {
                 warLeer = true;
@@ -315,11 +311,11 @@ namespace WebServices
         }
         public string DBDateToDateTimeString(string date)
         {
-            string[] temp = date.Split(' ');
-            string[] date1 = temp[0].Split('-');
-            if (temp.Length > 1)
+            string[] datumUndZeit = date.Split(' ');
+            string[] date1 = datumUndZeit[0].Split('-');
+            if (datumUndZeit.Length > 1)
             {
-                string[] date2 = temp[1].Split(':');
+                string[] date2 = datumUndZeit[1].Split(':');
                 if (date1.Length != 3 || date2.Length != 3)
                 {
                     return "-";
@@ -344,8 +340,8 @@ namespace WebServices
         }
         public DateTime StringDateToDate(string date)
         {
-            string[] temp = date.Split(' ');
-            string[] dt = temp[0].Split('.');
+            string[] datumUndZeit = date.Split(' ');
+            string[] dt = datumUndZeit[0].Split('.');
             if (dt.Length != 3)
             {
                 return DateTime.Now;
@@ -375,15 +371,15 @@ namespace WebServices
         }
         public string StringDateToDBDate(string date)
         {
-            string[] temp = date.Split(' ');
-            string[] d = temp[0].Split('.');
+            string[] datumUndZeit = date.Split(' ');
+            string[] d = datumUndZeit[0].Split('.');
             return d[2]+"-"+d[1]+"-"+d[0];
         }
         public string StringDateTimeToDBDateTime(string date)
         {
-            string[] temp = date.Split(' ');
-            string[] d = temp[0].Split('.');
-            string[] t = temp[1].Split(':');
+            string[] datumUndZeit = date.Split(' ');
+            string[] d = datumUndZeit[0].Split('.');
+            string[] t = datumUndZeit[1].Split(':');
             return d[2] + "-" + d[1] + "-" + d[0] + " " + t[0] + ":" + t[1] + ":" + t[2];
         }
     }
