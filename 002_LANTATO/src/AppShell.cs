@@ -59,7 +59,7 @@ namespace LANTATO
 
         public static AppShell Instance { get; private set; }
         public BS AktuellesBS {  get; private set; }
-        public static bool IstDektop { get; private set; } = false;
+        public static bool IstDesktop { get; private set; } = false;
         public Datenbank DB { get; private set; }
         public MainPage MP { get; private set; }
         public Druck DruckenCode { get; private set; }
@@ -103,29 +103,29 @@ namespace LANTATO
         public Dictionary<String, ImageSource> AktionIcon { get; private set; } = new Dictionary<String, ImageSource>();
         public Dictionary<BerechtigungArt, BerechtigungBeschreibung> BerechtigungBeschreibung { get; private set; } = new Dictionary<BerechtigungArt, BerechtigungBeschreibung>()
         {
-            { BerechtigungArt.Anbau_Anbau, new BerechtigungBeschreibung { Name = "Anbau Pflanzen", Beschreibung = "Es können neue Pflanzen angelegt werden inkl. Ausdruck Codes", W = "Verwenden"} },
-            { BerechtigungArt.Anbau_Pflege, new BerechtigungBeschreibung { Name = "Interaktion Pflanzen", Beschreibung = "Pflanzen können geflegt werden. Des Weiteren kann der Raum gewechselt werden und eine Umwandlung von Steckling zu Nicht-Steckling ist möglich.", W = "Verwenden"} },
-            { BerechtigungArt.Anbau_Ernte, new BerechtigungBeschreibung { Name = "Ernte", Beschreibung = "Pflanzen können geernte werden inkl. Angabe von Abfallmenge. Des Weiteren können Steckling von der Pflanze erzeugt werden.", W = "Verwenden"} },
-            { BerechtigungArt.Anbau_Trocknung, new BerechtigungBeschreibung { Name = "Trocknung", Beschreibung = "Abschließen der Trocknung und Anlegen von Blüten & Trim inkl. Ausdruck Codes", W = "Verwenden"} },
-            { BerechtigungArt.THC, new BerechtigungBeschreibung { Name = "THC & CBD Wert eintragen", Beschreibung = "Der THC & CBD Wert können für Blüten & Hasch eingegeben werden", W = "Verwenden"} },
-            { BerechtigungArt.Verarbeitung, new BerechtigungBeschreibung { Name = "Verarbeitung", Beschreibung = "Verarbeitung von Blüten und/oder Trim zu Hasch inkl. Ausdruck Codes", W = "Verwenden"} },
-            { BerechtigungArt.Vernichtung, new BerechtigungBeschreibung { Name = "Vernichtung", Beschreibung = "Vernichten von Blüten, Trim, Hasch usw.", W = "Verwenden"} },
-            { BerechtigungArt.Historie, new BerechtigungBeschreibung { Name = "Historie Pflanze", Beschreibung = "Einsehen der Historie von einzelnen Pflanzen nach dem Scannen vom Code", R = "Einsehen"} },
-            { BerechtigungArt.Übersicht, new BerechtigungBeschreibung { Name = "Übersicht Pflanzen", Beschreibung = "Übersicht aller Pflanzen inkl. letzte Aktion. Hier können Codes erneut gedruck werden", R = "Einsehen", W = "Drucken"} },
+            { BerechtigungArt.Anbau_Anbau, new BerechtigungBeschreibung { Name = "Anbau Pflanzen", Beschreibung = "Es können neue Pflanzen angelegt werden inkl. Ausdruck Codes", W = W_Text} },
+            { BerechtigungArt.Anbau_Pflege, new BerechtigungBeschreibung { Name = "Interaktion Pflanzen", Beschreibung = "Pflanzen können geflegt werden. Des Weiteren kann der Raum gewechselt werden und eine Umwandlung von Steckling zu Nicht-Steckling ist möglich.", W = W_Text} },
+            { BerechtigungArt.Anbau_Ernte, new BerechtigungBeschreibung { Name = "Ernte", Beschreibung = "Pflanzen können geernte werden inkl. Angabe von Abfallmenge. Des Weiteren können Steckling von der Pflanze erzeugt werden.", W = W_Text} },
+            { BerechtigungArt.Anbau_Trocknung, new BerechtigungBeschreibung { Name = "Trocknung", Beschreibung = "Abschließen der Trocknung und Anlegen von Blüten & Trim inkl. Ausdruck Codes", W = W_Text} },
+            { BerechtigungArt.THC, new BerechtigungBeschreibung { Name = "THC & CBD Wert eintragen", Beschreibung = "Der THC & CBD Wert können für Blüten & Hasch eingegeben werden", W = W_Text} },
+            { BerechtigungArt.Verarbeitung, new BerechtigungBeschreibung { Name = "Verarbeitung", Beschreibung = "Verarbeitung von Blüten und/oder Trim zu Hasch inkl. Ausdruck Codes", W = W_Text} },
+            { BerechtigungArt.Vernichtung, new BerechtigungBeschreibung { Name = "Vernichtung", Beschreibung = "Vernichten von Blüten, Trim, Hasch usw.", W = W_Text} },
+            { BerechtigungArt.Historie, new BerechtigungBeschreibung { Name = "Historie Pflanze", Beschreibung = "Einsehen der Historie von einzelnen Pflanzen nach dem Scannen vom Code", R = R_Text} },
+            { BerechtigungArt.Übersicht, new BerechtigungBeschreibung { Name = "Übersicht Pflanzen", Beschreibung = "Übersicht aller Pflanzen inkl. letzte Aktion. Hier können Codes erneut gedruck werden", R = R_Text, W = "Drucken"} },
             { BerechtigungArt.Warenausgang, new BerechtigungBeschreibung { Name = "Warenausgang", Beschreibung = "Abgabe", R = "an Mitglieder", W = "an Nicht-Mitglieder"} },
-            { BerechtigungArt.Wareneingang, new BerechtigungBeschreibung { Name = "Wareneingang", Beschreibung = "Annahme von Samen und Steckling", W = "Verwenden"} },
-            { BerechtigungArt.Transport, new BerechtigungBeschreibung { Name = "Transport", Beschreibung = "Transport", W = "Verwenden"} },
+            { BerechtigungArt.Wareneingang, new BerechtigungBeschreibung { Name = "Wareneingang", Beschreibung = "Annahme von Samen und Steckling", W = W_Text} },
+            { BerechtigungArt.Transport, new BerechtigungBeschreibung { Name = "Transport", Beschreibung = "Transport", W = W_Text} },
             { BerechtigungArt.Bestand, new BerechtigungBeschreibung { Name = "Bestand", Beschreibung = "Einsehen des Bestandes", R = "Cannabis", W = "Material", ReadWrite = false} },
-            { BerechtigungArt.Verw_Artikel, new BerechtigungBeschreibung { Name = "Verwaltung Artikel", Beschreibung = "Verwalten von Cannabis (= Pflanze, Samen, Steckling)", R = "Einsehen", W = "Verwenden"} },
-            { BerechtigungArt.Verw_Material, new BerechtigungBeschreibung { Name = "Verwaltung Material", Beschreibung = "Verwalten von Verbrauchsmaterial & Elektrogeräte", R = "Einsehen", W = "Verwenden"} },
-            { BerechtigungArt.Verw_Raum, new BerechtigungBeschreibung { Name = "Verwaltung Räume", Beschreibung = "Verwalten von Räumen inkl. Kosten", R = "Einsehen", W = "Verwenden"} },
-            { BerechtigungArt.Verw_Züchter, new BerechtigungBeschreibung { Name = "Verwaltung Züchter", Beschreibung = "Verwalten von Züchter", R = "Einsehen", W = "Verwenden"} },
-            { BerechtigungArt.Verw_Club, new BerechtigungBeschreibung { Name = "Verwaltung Club", Beschreibung = "Verwalten der Daten zum Club. Clubdaten sind immer einsehbar.", W = "Verwenden"} },
-            { BerechtigungArt.Verw_Personen, new BerechtigungBeschreibung { Name = "Verwaltung Personen", Beschreibung = "Verwalten von Mitgliedern, Angestellte und Nicht-Mitglieder", R = "Einsehen", W = "Verwenden"} },
-            { BerechtigungArt.Verw_Berechtigung, new BerechtigungBeschreibung { Name = "Verwaltung Berechtigungen", Beschreibung = "Verwalten der Berechtigungen und Gruppen", R = "Einsehen", W = "Verwenden"} },
-            { BerechtigungArt.Berichte, new BerechtigungBeschreibung { Name = "Berichte", Beschreibung = "Berichte erstellen (nur Windows & MacOS)", W = "Verwenden"} },
-            { BerechtigungArt.Statistik, new BerechtigungBeschreibung { Name = "Statistik", Beschreibung = "Einsehen von Statistiken (nur Windows & MacOS)", W = "Verwenden"} },
-            { BerechtigungArt.Einstellungen, new BerechtigungBeschreibung { Name = "Verwaltung Einstellungen", Beschreibung = "Verwalten der globalen Einstellungen", R = "Einsehen", W = "Verwenden"} },
+            { BerechtigungArt.Verw_Artikel, new BerechtigungBeschreibung { Name = "Verwaltung Artikel", Beschreibung = "Verwalten von Cannabis (= Pflanze, Samen, Steckling)", R = R_Text, W = W_Text} },
+            { BerechtigungArt.Verw_Material, new BerechtigungBeschreibung { Name = "Verwaltung Material", Beschreibung = "Verwalten von Verbrauchsmaterial & Elektrogeräte", R = R_Text, W = W_Text} },
+            { BerechtigungArt.Verw_Raum, new BerechtigungBeschreibung { Name = "Verwaltung Räume", Beschreibung = "Verwalten von Räumen inkl. Kosten", R = R_Text, W = W_Text} },
+            { BerechtigungArt.Verw_Züchter, new BerechtigungBeschreibung { Name = "Verwaltung Züchter", Beschreibung = "Verwalten von Züchter", R = R_Text, W = W_Text} },
+            { BerechtigungArt.Verw_Club, new BerechtigungBeschreibung { Name = "Verwaltung Club", Beschreibung = "Verwalten der Daten zum Club. Clubdaten sind immer einsehbar.", W = W_Text} },
+            { BerechtigungArt.Verw_Personen, new BerechtigungBeschreibung { Name = "Verwaltung Personen", Beschreibung = "Verwalten von Mitgliedern, Angestellte und Nicht-Mitglieder", R = R_Text, W = W_Text} },
+            { BerechtigungArt.Verw_Berechtigung, new BerechtigungBeschreibung { Name = "Verwaltung Berechtigungen", Beschreibung = "Verwalten der Berechtigungen und Gruppen", R = R_Text, W = W_Text} },
+            { BerechtigungArt.Berichte, new BerechtigungBeschreibung { Name = "Berichte", Beschreibung = "Berichte erstellen (nur Windows & MacOS)", W = W_Text} },
+            { BerechtigungArt.Statistik, new BerechtigungBeschreibung { Name = "Statistik", Beschreibung = "Einsehen von Statistiken (nur Windows & MacOS)", W = W_Text} },
+            { BerechtigungArt.Einstellungen, new BerechtigungBeschreibung { Name = "Verwaltung Einstellungen", Beschreibung = "Verwalten der globalen Einstellungen", R = R_Text, W = W_Text} },
 		};
         public Dictionary<BestandArt, ImageSource> BestandArtIcon { get; private set; } = new Dictionary<BestandArt, ImageSource>();
         #endregion BildAllgemein
@@ -268,11 +268,11 @@ namespace LANTATO
         CancellationToken cancellationToken;
         BluetoothClient? ActualClient;
         NetworkStream? BluetoothStream;
-        public AppShell(MainPage sp)
+        public AppShell(MainPage hauptseite)
         {
             Instance = this;
             DB = new Datenbank();
-            MP = sp;
+            MP = hauptseite;
 
             #region AktionIcon
 
@@ -338,7 +338,7 @@ namespace LANTATO
             }
 
             FensterHöhe = DeviceDisplay.Current.MainDisplayInfo.Height / DeviceDisplay.Current.MainDisplayInfo.Density * 0.75;
-            IstDektop = DeviceInfo.Idiom == DeviceIdiom.Desktop;
+            IstDesktop = DeviceInfo.Idiom == DeviceIdiom.Desktop;
             AktuellesBS = DeviceInfo.Platform == DevicePlatform.WinUI ? BS.Windows : DeviceInfo.Platform == DevicePlatform.Android ? BS.Android : DeviceInfo.Platform == DevicePlatform.iOS ? BS.iOS : BS.MacOS;
             if (AktuellesBS == BS.Windows)
             {
@@ -401,12 +401,12 @@ namespace LANTATO
                 StatistikTätigkeit = new UraniumStatistik();
                 StatistikVerkauf = new UraniumStatistik();
 
-                StatistikRaum.Init(LANTATO.StatistikArt.Raum);
-                StatistikPflanzen.Init(LANTATO.StatistikArt.Pflanzen);
-                StatistikBlüte.Init(LANTATO.StatistikArt.Blüten);
-                StatistikHasch.Init(LANTATO.StatistikArt.Hasch);
-                StatistikTätigkeit.Init(LANTATO.StatistikArt.Tätigkeiten);
-                StatistikVerkauf.Init(LANTATO.StatistikArt.Verkauf);
+                StatistikRaum.Init(StatistikArt.Raum);
+                StatistikPflanzen.Init(StatistikArt.Pflanzen);
+                StatistikBlüte.Init(StatistikArt.Blüten);
+                StatistikHasch.Init(StatistikArt.Hasch);
+                StatistikTätigkeit.Init(StatistikArt.Tätigkeiten);
+                StatistikVerkauf.Init(StatistikArt.Verkauf);
             }
             #endregion StatistikErstellen
         }
@@ -978,8 +978,8 @@ namespace LANTATO
                     RäumeNamenVerarbeitung.Add(name);
                 }
             }
-            List<List<string>> daten2 = DB.HolenRaumMaterialien();
-            foreach (List<string> row in daten2)
+            List<List<string>> raumMaterialien = DB.HolenRaumMaterialien();
+            foreach (List<string> row in raumMaterialien)
             {
                 string id = row[DB.IndexRaumMaterialRID];
                 if (RäumeMaterial.TryGetValue(id, out List<List<string>>? liste))
@@ -1000,11 +1000,11 @@ namespace LANTATO
             {
                 string id = row[DB.IndexRaumAuslastungID];
 
-                double frei = Convert.ToDouble(row[DB.IndexRaumAuslastungPflanzen].Replace('.', ','));
+                double pflanzen = Convert.ToDouble(row[DB.IndexRaumAuslastungPflanzen].Replace('.', ','));
                 double max = Convert.ToDouble(row[DB.IndexRaumAuslastungMaximum].Replace('.', ','));
-                RäumeAuslastung[id] = new double[] { frei, max };
+                RäumeAuslastung[id] = new double[] { pflanzen, max };
                 RaumStatus rs = RSL.Liste.First(x => x.RaumID == id);
-                rs.Pflanzen = frei.ToString("F0");
+                rs.Pflanzen = pflanzen.ToString("F0");
                 rs.Maximum = max.ToString("F0");
             }
         }
@@ -1167,7 +1167,7 @@ namespace LANTATO
 
         public void HolePersonen()
 		{
-            String name = "";
+            String mehrfacheAnmeldungen = "";
 			PersonenIDs.Clear();
 			PersonenNamen.Clear();
 			PersonenDaten.Clear();
@@ -1179,9 +1179,9 @@ namespace LANTATO
             foreach (List<string> row in PersonenDaten)
             {
 				string id = row[DB.IndexPersonID];
-				string vorname = row[DB.IndexPersonVorname] + " " + row[DB.IndexPersonNachname];
+				string vollerName = row[DB.IndexPersonVorname] + " " + row[DB.IndexPersonNachname];
 				PersonenIDs.Add(id);
-				PersonenNamen.Add(vorname);
+				PersonenNamen.Add(vollerName);
 				string art = row[DB.IndexPersonArtID];
                 if (art == "1" || art == "2")
                 {
@@ -1193,13 +1193,13 @@ namespace LANTATO
                     }
                     else
                     {
-                        name += anmeldung + " ; ";
+                        mehrfacheAnmeldungen += anmeldung + " ; ";
                     }
                 }
             }
-            if(name.Length > 0)
+            if(mehrfacheAnmeldungen.Length > 0)
             {
-                AnzeigeNachrichtLang("ACHTUNG" + Environment.NewLine + "Folgende Benutzernamen gibt es mehrfach:" + Environment.NewLine + name + Environment.NewLine + Environment.NewLine + "Dies sollte so schnell wie möglich geändert werden, da diese Benutzer sich nicht anmelden können.");
+                AnzeigeNachrichtLang("ACHTUNG" + Environment.NewLine + "Folgende Benutzernamen gibt es mehrfach:" + Environment.NewLine + mehrfacheAnmeldungen + Environment.NewLine + Environment.NewLine + "Dies sollte so schnell wie möglich geändert werden, da diese Benutzer sich nicht anmelden können.");
             }
         }
 
@@ -1229,7 +1229,7 @@ namespace LANTATO
             }
         }
         /// <param name="ab21">Gibt an, ob die Person älter als 21 Jahre ist, kein Zusatztest bzgl. Geburtstag benötigt wird</param>
-        public void HolePersonEinkaufDiagramm(string personID, DateTime geburt, bool mitglied, out bool ab21, out double MaxCannabisMonat, out double CannabisTag, out double CannabisMonat, out int SamenMonat, out int StecklingMonat,  out GaugeDiagramm kd)
+        public void HolePersonEinkaufDiagramm(string personID, DateTime geburt, bool mitglied, out bool ab21, out double MaxCannabisMonat, out double CannabisTag, out double CannabisMonat, out int SamenMonat, out int StecklingMonat,  out GaugeDiagramm diagramm)
         {
             MaxCannabisMonat = 0;
             CannabisTag = 0;
@@ -1244,7 +1244,7 @@ namespace LANTATO
                 {
                     MaxCannabisMonat = ab21 ? Einst.MaxCannabisMonat21 : Einst.MaxCannabisMonat18;
                 }
-                kd = new GaugeDiagramm();
+                diagramm = new GaugeDiagramm();
                 List<GaugeElement> werte = new List<GaugeElement>();
                 if (mitglied)
                 {
@@ -1254,7 +1254,7 @@ namespace LANTATO
                 werte.Add(new GaugeElement() { Wert = SamenMonat, Max = Einst.MaxSamenMonat, Name = "Samen", Einheit = " Stk." });
                 werte.Add(new GaugeElement() { Wert = StecklingMonat, Max = Einst.MaxStecklingMonat, Name = "Stecklinge", Einheit = " Stk." });
                 werte.Add(new GaugeElement() { Wert = (StecklingMonat > 0 && SamenMonat > 0 ? StecklingMonat + SamenMonat : 0), Max = Einst.MaxSamenStecklingMonat, Name = "Samen + Stecklinge", Einheit = " Stk." });
-                kd.ErstelleSeries(werte);
+                diagramm.ErstelleSeries(werte);
             }
             else
             {
@@ -1262,47 +1262,47 @@ namespace LANTATO
                 CannabisMonat = 0;
                 SamenMonat = 0;
                 StecklingMonat = 0;
-                kd = new GaugeDiagramm();
+                diagramm = new GaugeDiagramm();
             }
         }
 
         public bool KontrolleAlter(DateTime geburt, int minAlter)
         {
-            bool ab21 = false;
+            bool alterErreicht = false;
             DateTime jetzt = DateTime.Today;
             int diff = jetzt.Year - geburt.Year;
             if (diff > minAlter)
             {
-                ab21 = true;
+                alterErreicht = true;
             }
             else if (diff < minAlter)
             {
-                ab21 = false;
+                alterErreicht = false;
             }
             else
             {
                 diff = jetzt.Month - geburt.Month;
                 if (diff > 0)
                 {
-                    ab21 = true;
+                    alterErreicht = true;
                 }
                 else if (diff < 0)
                 {
-                    ab21 = false;
+                    alterErreicht = false;
                 }
                 else
                 {
                     if (jetzt.Day - geburt.Day >= 0)
                     {
-                        ab21 = true;
+                        alterErreicht = true;
                     }
                     else
                     {
-                        ab21 = false;
+                        alterErreicht = false;
                     }
                 }
             }
-            return ab21;
+            return alterErreicht;
         }
 
         public void HoleClub()
@@ -1509,8 +1509,8 @@ namespace LANTATO
         {
             StatistikRaum.Leeren();
             StatistikListe liste = StatistikRaum.SLL;
-            StatistikListe lineDia = StatistikRaum.DiagL;
-            StatistikListe colDia = StatistikRaum.DiagZ;
+            StatistikListe diagL = StatistikRaum.DiagL;
+            StatistikListe diagZ = StatistikRaum.DiagZ;
             List<double> werteKosten = new();
             List<double> werteAuslastung = new();
             List<string> werteRäume = new();
@@ -1532,14 +1532,14 @@ namespace LANTATO
                     höchstePreis = kostenMat;
             }
 
-            lineDia.DiagrammWerte.Add(new ColumnSeries<double>() { Values = werteKosten });
-            colDia.DiagrammWerte.Add(new ColumnSeries<double>() { Values = werteAuslastung });
+            diagL.DiagrammWerte.Add(new ColumnSeries<double>() { Values = werteKosten });
+            diagZ.DiagrammWerte.Add(new ColumnSeries<double>() { Values = werteAuslastung });
 
-            lineDia.DiagrammAchseX.Add(new Axis() { Name = "Name Raum", Labels = werteRäume });
-            colDia.DiagrammAchseX.Add(new Axis() { Name = "Name Raum", Labels = werteRäume });
+            diagL.DiagrammAchseX.Add(new Axis() { Name = "Name Raum", Labels = werteRäume });
+            diagZ.DiagrammAchseX.Add(new Axis() { Name = "Name Raum", Labels = werteRäume });
 
-            lineDia.DiagrammAchseY.Add(new Axis() { Name = "Kosten pro Tag [€]" });
-            colDia.DiagrammAchseY.Add(new Axis() { Name = "Auslasung [%]" });
+            diagL.DiagrammAchseY.Add(new Axis() { Name = "Kosten pro Tag [€]" });
+            diagZ.DiagrammAchseY.Add(new Axis() { Name = "Auslasung [%]" });
 
             StatistikRaum.Filtern("", true, true, true, false);
         }
@@ -1548,9 +1548,9 @@ namespace LANTATO
         {
             StatistikPflanzen.Leeren();
             StatistikListe liste = StatistikPflanzen.SLL;
-            StatistikListe lineDia = StatistikPflanzen.DiagL;
-            StatistikListe colDia = StatistikPflanzen.DiagZ;
-            StatistikListe pieDia = StatistikPflanzen.DiagKreis;
+            StatistikListe diagL = StatistikPflanzen.DiagL;
+            StatistikListe diagZ = StatistikPflanzen.DiagZ;
+            StatistikListe diagKreis = StatistikPflanzen.DiagKreis;
             List<string> art = new();
             Dictionary<string, List<double>> wP = new();
             Dictionary<string, KreisElement> wK = new();
@@ -1581,7 +1581,7 @@ namespace LANTATO
                 double kostenRaum = s[DB.IndexStatistikPflanzeKostenRaum].Length > 0 ? Math.Round(Convert.ToDouble(s[DB.IndexStatistikPflanzeKostenRaum].Replace('.', ',')), 2, MidpointRounding.AwayFromZero) : 0;
                 double kosten = Math.Round(kostenMat + kostenRaum, 2, MidpointRounding.AwayFromZero);
                 liste.OriginalListe.Add(new Statistik() { ID = ID, Name = name, LabelName = "Sorte:", Züchter = züchter, LabelZüchter = "Züchter:", ZüchterAnzeigen = true, Farbe = wK[ID].Farbe, Code = code, CodeAnzeigen = true, Anbau = s[DB.IndexStatistikPflanzeAnbau], Ernte = s[DB.IndexStatistikPflanzeErnte].Length > 0 ? s[DB.IndexStatistikPflanzeErnte] : "-", Abgeschlossen = abgeschlossen, AbgeschlossenText = abgeschlossen ? (vernichtet == "0" ? "Ja" : "Vernichtet") : "Nein", AbgeschlossenAnzeigen = true, KostenWertSumme = kosten, KostenWertMat = kostenMat, KostenWertRaum = kostenRaum, KostenTextSumme = kosten.ToString("N2") + " €", KostenTextMat = kostenMat.ToString("N2") + " €", KostenTextRaum = kostenRaum.ToString("N2") + " €" + (abgeschlossen ? "" : (" (Stand: " + kostenUpdate + ")")), KostenLabelSumme = "Kosten Gesamt:", KostenEinzelAnzeigen = true, KostenSummeAnzeigen = true });
-                lineDia.LabelX.Add(name);
+                diagL.LabelX.Add(name);
                 wKM += kostenMat;
                 wKR += kostenRaum;
                 wK[ID].Wert += kostenMat + kostenRaum;
@@ -1599,13 +1599,13 @@ namespace LANTATO
                 sK.Add(new Statistik() { Name = wK[sK1].Name, KostenWertSumme = wert, Farbe = wK[sK1].Farbe });
             }
 
-            ListeZuBalkenSorteDiagramm(liste, lineDia);
-            ListeZuBalkenCodeDiagramm(sK, colDia);
+            ListeZuBalkenSorteDiagramm(liste, diagL);
+            ListeZuBalkenCodeDiagramm(sK, diagZ);
 
-            lineDia.DiagrammAchseX.Add(new Axis() { Name = "Sorte", Labels = lineDia.LabelX, LabelsRotation = -90 });
-            colDia.DiagrammAchseX.Add(new Axis() { Name = "Sorte", Labels = art });
-            lineDia.DiagrammAchseY.Add(new Axis() { Name = "Kosten pro Pflanze [€]" });
-            colDia.DiagrammAchseY.Add(new Axis() { Name = "Ø Kosten pro Sorte [€]" });
+            diagL.DiagrammAchseX.Add(new Axis() { Name = "Sorte", Labels = diagL.LabelX, LabelsRotation = -90 });
+            diagZ.DiagrammAchseX.Add(new Axis() { Name = "Sorte", Labels = art });
+            diagL.DiagrammAchseY.Add(new Axis() { Name = "Kosten pro Pflanze [€]" });
+            diagZ.DiagrammAchseY.Add(new Axis() { Name = "Ø Kosten pro Sorte [€]" });
 
             kK.Add(new KreisElement() { Wert = wKM, Name = "Materialkosten", Anzeige = wKM.ToString("N2") + " €", Tooltip = wKM.ToString("N2") + " €" });
             kK.Add(new KreisElement() { Wert = wKR, Name = "Raumkosten", Anzeige = wKR.ToString("N2") + " €", Tooltip = wKR.ToString("N2") + " €" });
@@ -1614,8 +1614,8 @@ namespace LANTATO
                 k.Anzeige = k.Wert.ToString("N2") + " €";
                 k.Tooltip = k.Wert.ToString("N2") + " €";
             }
-            pieDia.TitelKreis1 = this.ErstelleKreis(pieDia.WerteKreis1, kK, "nach Kostenart");
-            pieDia.TitelKreis2 = this.ErstelleKreis(pieDia.WerteKreis2, wK.Values.ToList(), "nach Sorte");
+            diagKreis.TitelKreis1 = this.ErstelleKreis(diagKreis.WerteKreis1, kK, "nach Kostenart");
+            diagKreis.TitelKreis2 = this.ErstelleKreis(diagKreis.WerteKreis2, wK.Values.ToList(), "nach Sorte");
 
             StatistikPflanzen.Filtern("", true, true, true, false);
         }
@@ -1624,8 +1624,8 @@ namespace LANTATO
         {
             StatistikBlüte.Leeren();
             StatistikListe liste = StatistikBlüte.SLL;
-            StatistikListe lineDia = StatistikBlüte.DiagL;
-            StatistikListe colDia = StatistikBlüte.DiagZ;
+            StatistikListe diagL = StatistikBlüte.DiagL;
+            StatistikListe diagZ = StatistikBlüte.DiagZ;
             List<string> art = new();
             Dictionary<string, List<double>> wP = new();
             Dictionary<string, SolidColorPaint> farblich = new();
@@ -1654,7 +1654,7 @@ namespace LANTATO
                 kosten = Math.Round(kosten / gewicht, 2, MidpointRounding.AwayFromZero);
                 double gewichtPflanze = Math.Round(gewicht / pflanzen, 2, MidpointRounding.AwayFromZero);
                 liste.OriginalListe.Add(new Statistik() { ID = ID, Name = name, LabelName = "Sorte:", Züchter = züchter, LabelZüchter = "Züchter:", ZüchterAnzeigen = true, Code = code, CodeAnzeigen = true, Farbe = wK[ID].Farbe, GewichtText = gewicht.ToString("N2") + " g", LabelGewicht = "Erntegewicht:", GewichtAnzeigen = true, LabelZusatz1 = "Pflanzen:", Zusatz1 = pflanzen.ToString(), Zusatz1Anzeigen = true, LabelZusatz2 = "Ertrag:", Zusatz2 = "Ø " + gewichtPflanze.ToString("N2") + " g/Pflanze", Zusatz2Anzeigen = true, GewichtWert = gewicht, KostenTextSumme = kosten.ToString("N2") + " €/g", KostenWertSumme = kosten, KostenLabelSumme = "Kosten:", KostenSummeAnzeigen = true });
-                lineDia.LabelX.Add(name);
+                diagL.LabelX.Add(name);
                 wP[ID].Add(kosten);
                 if (kosten > höchstePreis)
                     höchstePreis = kosten;
@@ -1667,14 +1667,14 @@ namespace LANTATO
                 sK.Add(new Statistik() { Name = wK[sK1].Name, KostenWertSumme = wert, Farbe = wK[sK1].Farbe });
             }
 
-            ListeZuBalkenSorteDiagramm(liste, lineDia);
-            ListeZuBalkenCodeDiagramm(sK, colDia);
+            ListeZuBalkenSorteDiagramm(liste, diagL);
+            ListeZuBalkenCodeDiagramm(sK, diagZ);
 
-            lineDia.DiagrammAchseX.Add(new Axis() { Name = "Sorte", Labels = lineDia.LabelX, LabelsRotation = -90 });
-            colDia.DiagrammAchseX.Add(new Axis() { Name = "Sorte", Labels = art });
+            diagL.DiagrammAchseX.Add(new Axis() { Name = "Sorte", Labels = diagL.LabelX, LabelsRotation = -90 });
+            diagZ.DiagrammAchseX.Add(new Axis() { Name = "Sorte", Labels = art });
 
-            lineDia.DiagrammAchseY.Add(new Axis() { Name = "Kosten pro Blüte [€/g]" });
-            colDia.DiagrammAchseY.Add(new Axis() { Name = "Ø Kosten pro Blüte [€/g]" });
+            diagL.DiagrammAchseY.Add(new Axis() { Name = "Kosten pro Blüte [€/g]" });
+            diagZ.DiagrammAchseY.Add(new Axis() { Name = "Ø Kosten pro Blüte [€/g]" });
 
             StatistikBlüte.Filtern("", true, true, true, false);
         }
@@ -1683,7 +1683,7 @@ namespace LANTATO
         {
             StatistikHasch.Leeren();
             StatistikListe liste = StatistikHasch.SLL;
-            StatistikListe lineDia = StatistikHasch.DiagL;
+            StatistikListe diagL = StatistikHasch.DiagL;
             double höchstePreis = 0;
 
             List<List<string>> daten = DB.HolenStatistikHasch(StatistikStart, StatistikEnde);
@@ -1699,15 +1699,15 @@ namespace LANTATO
                 double gewTrim = s[DB.IndexStatistikHaschTrim].Length > 0 ? Convert.ToDouble(s[DB.IndexStatistikHaschTrim].Replace('.', ',')) : 0;
                 double kosten = Math.Round((kostenBlüten + kostenTrim) / gewicht, 2, MidpointRounding.AwayFromZero);
                 liste.OriginalListe.Add(new Statistik() { ID = "", Name = titel, LabelName = "Titel:", Code = code, CodeAnzeigen = true, Datum = datum, Produktion = datum.ToString("dd.MM.yyyy"), ProduktionAnzeigen = true, GewichtText = gewicht.ToString("N2") + " g", LabelGewicht = "Erntegewicht:", GewichtAnzeigen = true, LabelZusatz1 = "Blüten:", Zusatz1 = gewBlüte.ToString("N2") + " g", Zusatz1Anzeigen = true, LabelZusatz2 = "Trim:", Zusatz2 = gewTrim.ToString("N2") + " g", Zusatz2Anzeigen = true, GewichtWert = gewicht, KostenTextSumme = kosten.ToString("N2") + " €/g", KostenWertSumme = kosten, KostenLabelSumme = "Kosten:", KostenSummeAnzeigen = true });
-                lineDia.LabelX.Add(titel);
+                diagL.LabelX.Add(titel);
                 if (kosten > höchstePreis)
                     höchstePreis = kosten;
             }
 
-            ListeZuBalkenSorteDiagramm(liste, lineDia);
+            ListeZuBalkenSorteDiagramm(liste, diagL);
 
-            lineDia.DiagrammAchseX.Add(new Axis() { Name = "Titel", Labels = lineDia.LabelX, LabelsRotation = -90 });
-            lineDia.DiagrammAchseY.Add(new Axis() { Name = "Kosten pro Hasch [€/g]" });
+            diagL.DiagrammAchseX.Add(new Axis() { Name = "Titel", Labels = diagL.LabelX, LabelsRotation = -90 });
+            diagL.DiagrammAchseY.Add(new Axis() { Name = "Kosten pro Hasch [€/g]" });
             StatistikHasch.Filtern("", true, true, true, false);
         }
 
@@ -1740,7 +1740,7 @@ namespace LANTATO
         {
             StatistikVerkauf.Leeren();
             StatistikListe liste = StatistikVerkauf.SLL;
-            StatistikListe colDia = StatistikVerkauf.DiagZ;
+            StatistikListe diagZ = StatistikVerkauf.DiagZ;
 
             HoleVerkäufe(liste.OriginalListe, StatistikStart, StatistikEnde, "");
             List<List<string>> daten = HoleVerkäufe(StatistikStart, StatistikEnde);
@@ -1751,7 +1751,7 @@ namespace LANTATO
             for (DateTime d = StatistikStart; d <= StatistikEnde; d = d.AddMonths(1))
             {
                 string monat = d.ToString("MM.yyyy");
-                colDia.LabelX.Add(monat);
+                diagZ.LabelX.Add(monat);
                 zeitraum.Add(monat, index);
                 werteH.Add(0);
                 werteB.Add(0);
@@ -1760,7 +1760,7 @@ namespace LANTATO
             if (!zeitraum.TryGetValue(StatistikEnde.ToString("MM.yyyy"), out int iE))
             {
                 string monatE = StatistikEnde.ToString("MM.yyyy");
-                colDia.LabelX.Add(monatE);
+                diagZ.LabelX.Add(monatE);
                 zeitraum.Add(monatE, index);
                 werteH.Add(0);
                 werteB.Add(0);
@@ -1784,12 +1784,12 @@ namespace LANTATO
                 }
             }
 
-            ListeZuLinienDiagramm(werteH, "Hasch", colDia);
-            ListeZuLinienDiagramm(werteB, "Blüte", colDia);
+            ListeZuLinienDiagramm(werteH, "Hasch", diagZ);
+            ListeZuLinienDiagramm(werteB, "Blüte", diagZ);
 
-            colDia.DiagrammAchseX.Add(new Axis() { Name = "Monat/Jahr", Labels = colDia.LabelX, LabelsRotation = -90 });
+            diagZ.DiagrammAchseX.Add(new Axis() { Name = "Monat/Jahr", Labels = diagZ.LabelX, LabelsRotation = -90 });
 
-            colDia.DiagrammAchseY.Add(new Axis() { Name = "Verkauf [g]" });
+            diagZ.DiagrammAchseY.Add(new Axis() { Name = "Verkauf [g]" });
             StatistikVerkauf.Filtern("", true, true, true, false);
         }
 
@@ -1896,12 +1896,12 @@ namespace LANTATO
                 bool wert = true;
                 if (view is Entry)
                 {
-                    Entry tb = (Entry)view;
-                    if (tb.Text == null)
+                    Entry eingabefeld = (Entry)view;
+                    if (eingabefeld.Text == null)
                     {
                         wert = false;
                     }
-                    else if (tb.Text.Length == 0)
+                    else if (eingabefeld.Text.Length == 0)
                     {
                         wert = false;
                     }
@@ -2390,8 +2390,8 @@ namespace LANTATO
         {
             if (Enum.TryParse(typeof(AppTheme), thema, out object t))
             {
-                AppTheme y = (AppTheme)t;
-                return y == AppTheme.Dark;
+                AppTheme appThema = (AppTheme)t;
+                return appThema == AppTheme.Dark;
             }
             return false;
         }
@@ -2406,9 +2406,9 @@ namespace LANTATO
         {
             if(Enum.TryParse(typeof(AppTheme), thema, out object t))
             {
-                AppTheme y = (AppTheme)t;
-                Microsoft.Maui.Controls.Application.Current.UserAppTheme = y;
-                DarkMode = y == AppTheme.Dark;
+                AppTheme appThema = (AppTheme)t;
+                Microsoft.Maui.Controls.Application.Current.UserAppTheme = appThema;
+                DarkMode = appThema == AppTheme.Dark;
             }
         }
         #endregion Theme

@@ -34,7 +34,7 @@ namespace LANTATO
 
             LabelHilfe1.Text = auflistung[0];
 
-            LabelHilfe1.Margin = AppShell.IstDektop ? MarginDesktop : MarginDefault;
+            LabelHilfe1.Margin = AppShell.IstDesktop ? MarginDesktop : MarginDefault;
 
             string[] ul = auflistung[1].Split("</ul>");
             string[] li = ul[0].Split("<li>");
@@ -47,7 +47,7 @@ namespace LANTATO
                     GridAuflistung.RowDefinitions.Add(new RowDefinition(GridLength.Auto));
 
                     GridAuflistung.Add(new Label { Text = ZEICHEN, Style = LabelHilfe1.Style, VerticalOptions = LayoutOptions.Start, VerticalTextAlignment = TextAlignment.Start }, 0, GridAuflistung.RowDefinitions.Count - 1);
-                    GridAuflistung.Add(new Label { Text = li[i].Replace("</li>", ""), Style = LabelHilfe1.Style, TextType = TextType.Html, Margin = AppShell.IstDektop ? MarginDesktop : MarginDefault }, 1, GridAuflistung.RowDefinitions.Count - 1);
+                    GridAuflistung.Add(new Label { Text = li[i].Replace("</li>", ""), Style = LabelHilfe1.Style, TextType = TextType.Html, Margin = AppShell.IstDesktop ? MarginDesktop : MarginDefault }, 1, GridAuflistung.RowDefinitions.Count - 1);
 
                 }
             }
