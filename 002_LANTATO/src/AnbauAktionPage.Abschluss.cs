@@ -109,7 +109,7 @@ public partial class AnbauAktionPage : ContentView
     {
         List<string> c = new List<string>();
         foreach (AktionDetails a in ALScan.Liste) { c.Add(a.Code); }
-        return c.ToList();
+        return c;
     }
 
     private int AbschlussAnbau(AktionsArt aa)
@@ -133,9 +133,8 @@ public partial class AnbauAktionPage : ContentView
             // Menge1 to Menge3 are mother or seed plants and Menge4 is cuttings. For example,
             // 2+1+0 with 3 cuttings gives HinzuCannabis a total of 6.
             int TotalMütter = Menge1 + Menge2 + Menge3;
-            int IstSteckling = Menge4;
 
-            List<string> CodeListe = DB.HinzuCannabis(SorteID, TotalMütter + IstSteckling, Menge1, Menge2, Menge3, Menge4);
+            List<string> CodeListe = DB.HinzuCannabis(SorteID, TotalMütter + Menge4, Menge1, Menge2, Menge3, Menge4);
             if (CodeListe != null)
             {
                 NeueCodes.AddRange(CodeListe);
@@ -155,7 +154,7 @@ public partial class AnbauAktionPage : ContentView
                     MainInstance.DruckenHinzuQR(dc, (i >= TotalMütter));
                 }
 
-                if ((TotalMütter) > 0)  //Bestand Sorten aktualisieren, nur wenn Mutter- oder Saatpflatnzen vorhanden sind (Stecklings-Menge ist außerhalb des Bestands)
+                if (TotalMütter > 0)  //Bestand Sorten aktualisieren, nur wenn Mutter- oder Saatpflatnzen vorhanden sind (Stecklings-Menge ist außerhalb des Bestands)
                 {DB.BestandsänderungSamen(SorteID, Menge1 * -1, Menge2 * -1, Menge3 * -1);}               
             }
             else { return 0; }
@@ -188,13 +187,13 @@ public partial class AnbauAktionPage : ContentView
 
                 foreach (AktionDetails item in ALPicker.Liste)  //Bestand Material aktualisieren
                 {
-                    int MonID = MainInstance.MaterialIDs["1"].IndexOf(item.ArtikelID);  //1=Material
+                    int MaterialPosition = MainInstance.MaterialIDs["1"].IndexOf(item.ArtikelID);  //1=Material
                     // The stock changes only for materials marked with stock keeping.
-                    if (MainInstance.MaterialDaten["1"][MonID][DB.IndexMaterialBestandVerwaltung] == "1")  //1=Ja
+                    if (MainInstance.MaterialDaten["1"][MaterialPosition][DB.IndexMaterialBestandVerwaltung] == "1")  //1=Ja
                     {
                         // This converts the entered unit into the stock unit of the material. For
                         // example, a factor of 1000 with Menge1 0.5 lowers the stock by 500.
-                        double Faktor = DB.EinheitenMultiplikator(MainInstance.MaterialDaten["1"][MonID][DB.IndexMaterialBestandEinheitID],item.EinheitID1);
+                        double Faktor = DB.EinheitenMultiplikator(MainInstance.MaterialDaten["1"][MaterialPosition][DB.IndexMaterialBestandEinheitID],item.EinheitID1);
                         DB.BestandsänderungMaterial(item.ArtikelID, item.Menge1*Faktor*-1);
                     }
                 }                
@@ -297,8 +296,8 @@ public partial class AnbauAktionPage : ContentView
     {
         // A nonzero total in EntryGesamt replaces each item's Menge2 as the trim weight, and then
         // Menge2 is not checked.
-        double Total40 = MainInstance.TextToDouble(EntryGesamt, 0);
-        if (!Kontrolle(aa, false, (Total40==0))) { return -1; }
+        double GesamtTrim = MainInstance.TextToDouble(EntryGesamt, 0);
+        if (!Kontrolle(aa, false, (GesamtTrim==0))) { return -1; }
 
         //Prüfung ob nur 1 Sorte ausgewählt wurde
         if (ALScan.Liste.GroupBy(x => x.ArtikelID).Count() > 1)
@@ -312,7 +311,7 @@ public partial class AnbauAktionPage : ContentView
         string SorteID = ALScan.Liste[0].ArtikelID;
         string SorteName= ALScan.Liste[0].ArtikelName;
 
-        List<string> OldCodes = GescannteCodes();
+        List<string> AlteCodes = GescannteCodes();
         List<string> NeueCodesBlüte = new List <string>();
         List<string> NeueCodesTrim = new List<string>();
         List<double> GewichtAlteCodes = new List<double>();
@@ -322,11 +321,11 @@ public partial class AnbauAktionPage : ContentView
         foreach (AktionDetails item in ALScan.Liste)
         {
             // An entered total is split evenly. For example, 30 over 3 codes gives 10 each.
-            double MengeTrimActual = (Total40 == 0 ? item.Menge2 : (Total40 / (ALScan.Liste.Count)));
+            double MengeTrimTatsächlich = (GesamtTrim == 0 ? item.Menge2 : (GesamtTrim / (ALScan.Liste.Count)));
             Total += item.Menge1;
-            TotalTrim += MengeTrimActual;
+            TotalTrim += MengeTrimTatsächlich;
             GewichtAlteCodes.Add(item.Menge1);
-            GewichtAlteCodesTrim.Add(MengeTrimActual);
+            GewichtAlteCodesTrim.Add(MengeTrimTatsächlich);
             if (item.Menge3 > 0) { MüllCodes.Add(item); }
             // Old codes leave the room before the new flower and trim codes are made.
             DB.EntferneRaumCannabis(item.Code);
@@ -338,7 +337,7 @@ public partial class AnbauAktionPage : ContentView
         if (gesamtDruckTrim) { NeueCodesTrim = DB.HinzuTrim(SorteID, new List<double> { TotalTrim }); }  //Totalmenge in 1 Code
         else { NeueCodesTrim = DB.HinzuTrim(SorteID, GewichtAlteCodesTrim); } //jeder Alte bekommt 1 neuen
 
-        DB.TrocknungCannabis(OldCodes, NeueCodesBlüte, GewichtAlteCodes, NeueCodesTrim, GewichtAlteCodesTrim);
+        DB.TrocknungCannabis(AlteCodes, NeueCodesBlüte, GewichtAlteCodes, NeueCodesTrim, GewichtAlteCodesTrim);
         if (MüllCodes.Count > 0) { DB.Vernichtung(MüllCodes, true, false); }
 
         for (int i = 0; i < NeueCodesBlüte.Count; i++)  //Druck Blüten
@@ -347,8 +346,8 @@ public partial class AnbauAktionPage : ContentView
             dc.Barcode = NeueCodesBlüte[i];
             dc.ArtikelName = SorteName;
             // Without the combined option, HinzuBlüte receives one weight per old code in scan
-            // order. The new code at index i then belongs to OldCodes[i].
-            dc.BarcodeVorgänger = (gesamtDruckBlüte ? "" : OldCodes[i]);
+            // order. The new code at index i then belongs to AlteCodes[i].
+            dc.BarcodeVorgänger = (gesamtDruckBlüte ? "" : AlteCodes[i]);
             dc.Datum= DateTime.Today.ToString("dd.MM.yyyy");
             MainInstance.DruckenHinzuQR(dc, false);
         }
@@ -359,7 +358,7 @@ public partial class AnbauAktionPage : ContentView
             dc.Barcode = NeueCodesTrim[i];
             dc.ArtikelName = SorteName;
             // This applies the same pairing as for flowers, using the trim weights.
-            dc.BarcodeVorgänger = (gesamtDruckTrim ? "" : OldCodes[i]);
+            dc.BarcodeVorgänger = (gesamtDruckTrim ? "" : AlteCodes[i]);
             dc.Datum = DateTime.Today.ToString("dd.MM.yyyy");
             MainInstance.DruckenHinzuQR(dc, false);
         }
@@ -408,14 +407,14 @@ public partial class AnbauAktionPage : ContentView
         // If the action allows both a list and free text, either one is enough.
         if ((ALPicker.Liste.Count == 0) && aa.AuswahlListe && aa.Freitext && (EditorX.Text.Length == 0)) //Artikel muss gewählt oder freier Kommentar verfasst worden sein
         {
-            string NachrichtTemp = "Bitte " + LabelArtikel.Text + " auswählen und hinzufügen." + Environment.NewLine + "Oder einen freien Text eintragen.";
-            MainInstance.AnzeigeNachrichtLang(NachrichtTemp);
+            string Nachricht = "Bitte " + LabelArtikel.Text + " auswählen und hinzufügen." + Environment.NewLine + "Oder einen freien Text eintragen.";
+            MainInstance.AnzeigeNachrichtLang(Nachricht);
             return false;
         }
         if ((ALPicker.Liste.Count == 0) && aa.AuswahlListe && !aa.Freitext) //Liste muss befüllt sein
         {
-            string NachrichtTemp = "Bitte " + LabelArtikel.Text + " auswählen und hinzufügen.";
-            MainInstance.AnzeigeNachrichtLang("Die Liste darf nicht leer.\n" + NachrichtTemp);
+            string Nachricht = "Bitte " + LabelArtikel.Text + " auswählen und hinzufügen.";
+            MainInstance.AnzeigeNachrichtLang("Die Liste darf nicht leer.\n" + Nachricht);
             return false;
         }
         if ((ALScan.Liste.Count == 0) && aa.ScanFunktion)
@@ -429,8 +428,8 @@ public partial class AnbauAktionPage : ContentView
         {
             if (PickerAndererRaum.SelectedIndex < 0)
             {
-                string NachrichtTemp = (aa.AktionArt == AppShell.AktionArt.Ernte ? "Es wurde kein Raum für die Trocknung ausgewählt" : "Es wurde kein Herkunftsraum der Pflanze ausgewählt");
-                MainInstance.AnzeigeNachrichtLang(NachrichtTemp);
+                string Nachricht = (aa.AktionArt == AppShell.AktionArt.Ernte ? "Es wurde kein Raum für die Trocknung ausgewählt" : "Es wurde kein Herkunftsraum der Pflanze ausgewählt");
+                MainInstance.AnzeigeNachrichtLang(Nachricht);
                 return false;
             }
         }

@@ -282,7 +282,7 @@ public partial class AnbauAktionPage : ContentView
         PickerAndererRaum.IsVisible = raumwechsel || istErnte;
 
         // Raumwechsel keeps the scan button disabled even when the action allows scanning.
-        ButtonScannen.IsEnabled = raumwechsel ? false : scan;
+        ButtonScannen.IsEnabled = !raumwechsel && scan;
         LabelScannHinweis.IsVisible = scan;
         ButtonHinzuCode.IsVisible = scan;
         ImageHinzuCode.IsVisible = scan;
@@ -363,13 +363,13 @@ public partial class AnbauAktionPage : ContentView
             var arbeitEinheitID = data[DB.IndexMaterialArbeitEinheitID];
             var bestandEinheitID = data[DB.IndexMaterialBestandEinheitID];
             // The stock is only tracked when the flag is "1".
-            var istBestanfsführung = data[DB.IndexMaterialBestandVerwaltung] == "1";
+            var istBestandsführung = data[DB.IndexMaterialBestandVerwaltung] == "1";
 
             // Without stock management this large value serves as the upper bound, and the unit
             // text then shows no "von" part.
             var bestand = 9999999.0;
 
-            if (istBestanfsführung)
+            if (istBestandsführung)
             {
                 //Umrechnung, um evtl Gewichtseinheit für Arbeit- und Bestandeinheit anzugleichen
                 var einheitenMultiplikator = DB.EinheitenMultiplikator(arbeitEinheitID, bestandEinheitID);
@@ -387,7 +387,7 @@ public partial class AnbauAktionPage : ContentView
                 CodeAnzeige = false,
                 LabelMenge1 = "Menge:",
                 Bestand1 = bestand,
-                EinheitMenge1 = (istBestanfsführung ? " von " + bestand.ToString("N2") + " " : "") + MainInstance.Einheiten.First(x => x.ID == arbeitEinheitID).Text,
+                EinheitMenge1 = (istBestandsführung ? " von " + bestand.ToString("N2") + " " : "") + MainInstance.Einheiten.First(x => x.ID == arbeitEinheitID).Text,
                 EinheitID1 = arbeitEinheitID,
                 Menge1Verfügbar = true
             });
@@ -476,7 +476,7 @@ public partial class AnbauAktionPage : ContentView
                         bestände.Add(0);
                         istSteckling.Add(false);
                     }
-                    else if (!warFalsch)
+                    else
                         warFalsch = true;
                 }
             }
@@ -508,50 +508,50 @@ public partial class AnbauAktionPage : ContentView
                     }
                     else if (aa.AktionArt == AppShell.AktionArt.Verarbeitung)
                     {
-                        var l1 = "";
+                        var labelMenge = "";
 
                         // The first character of the code selects the label. Other prefixes leave
                         // it empty.
                         switch (ad.Code.Substring(0, 1))
                         {
                             case "T":
-                                l1 = "Trim:";
+                                labelMenge = "Trim:";
                                 break;
                             case "B":
-                                l1 = "Blüten:";
+                                labelMenge = "Blüten:";
                                 break;
                         }
 
                         ad.CodeAnzeige = true;
                         ad.LabelArtikel = "Sorte:";
-                        ad.LabelMenge1 = l1;
+                        ad.LabelMenge1 = labelMenge;
                         // Shows the scanned stock in grams as the upper limit.
                         ad.EinheitMenge1 = "von " + ad.Bestand1.ToString() + " g";
                         ad.Menge1Verfügbar = true;
                     }
                     else if (aa.AktionArt == AppShell.AktionArt.Vernichtung)
                     {
-                        var l1 = "";
+                        var labelMenge = "";
 
                         switch (code.Substring(0, 1))
                         {
                             case "C":
-                                l1 = "Abfall:";
+                                labelMenge = "Abfall:";
                                 break;
                             case "T":
-                                l1 = "Trim:";
+                                labelMenge = "Trim:";
                                 break;
                             case "H":
-                                l1 = "Hasch:";
+                                labelMenge = "Hasch:";
                                 break;
                             case "B":
-                                l1 = "Blüten:";
+                                labelMenge = "Blüten:";
                                 break;
                         }
 
                         ad.CodeAnzeige = true;
                         ad.LabelArtikel = "Sorte:";
-                        ad.LabelMenge1 = l1;
+                        ad.LabelMenge1 = labelMenge;
                         ad.EinheitMenge1 = "g";
                         ad.Menge1Verfügbar = true;
                     }
@@ -588,7 +588,7 @@ public partial class AnbauAktionPage : ContentView
 
                     ALScan.Liste.Add(ad);
                 }
-                else if (!warDa)
+                else
                     warDa = true;
             }
 

@@ -83,9 +83,9 @@ public partial class AnbauBlüteHashPage : ContentView
                     // Verarbeitung shows Blüte and Trim, THC_CBD shows Blüte and Hasch, and
                     // Vernichtung shows all three.
                     foreach (Bestand b in MainInstance.BL.Liste.Where(x =>
-                    x.Menge > 0 && (((verarbeitung || thc || vernichtung) ? x.Art == AppShell.BestandArt.Blüte : false) ||
-                    ((verarbeitung || vernichtung) ? x.Art == AppShell.BestandArt.Trim : false) ||
-                    ((thc || vernichtung) ? x.Art == AppShell.BestandArt.Hasch : false))))
+                    x.Menge > 0 && (((verarbeitung || thc || vernichtung) && x.Art == AppShell.BestandArt.Blüte) ||
+                    ((verarbeitung || vernichtung) && x.Art == AppShell.BestandArt.Trim) ||
+                    ((thc || vernichtung) && x.Art == AppShell.BestandArt.Hasch))))
                         BL.Liste.Add(b);
                     ActivityIndicator1.IsRunning = false;
                 });
@@ -153,27 +153,27 @@ public partial class AnbauBlüteHashPage : ContentView
                     {
                         // The first letter of the code selects the label: T is trim, B is flowers,
                         // and anything else gets an empty label.
-                        string s1 = ad.Code.Substring(0, 1) == "T" ? "Trim:" : ad.Code.Substring(0, 1) == "B" ? "Blüten:" : "";
+                        string labelMenge = ad.Code.Substring(0, 1) == "T" ? "Trim:" : ad.Code.Substring(0, 1) == "B" ? "Blüten:" : "";
                         ad.CodeAnzeige = true;
-                        ad.LabelArtikel = "Sorte:"; ad.LabelMenge1 = s1; ad.EinheitMenge1 = "von " + ad.Bestand1.ToString() + " g"; ad.Menge1Verfügbar = true;
+                        ad.LabelArtikel = "Sorte:"; ad.LabelMenge1 = labelMenge; ad.EinheitMenge1 = "von " + ad.Bestand1.ToString() + " g"; ad.Menge1Verfügbar = true;
                     }
                     else if (aa.AktionArt == AppShell.AktionArt.THC_CBD)
                     {
-                        string s1 = ad.Code.Substring(0, 1) == "B" ? "Sorte:" : ad.Code.Substring(0, 1) == "H" ? "Titel:" : "";
+                        string labelArtikel = ad.Code.Substring(0, 1) == "B" ? "Sorte:" : ad.Code.Substring(0, 1) == "H" ? "Titel:" : "";
                         ad.CodeAnzeige = true;
-                        ad.LabelArtikel = s1; ad.LabelMenge1 = "THC"; ad.EinheitMenge1 = "%"; ad.Menge1Verfügbar = true;
+                        ad.LabelArtikel = labelArtikel; ad.LabelMenge1 = "THC"; ad.EinheitMenge1 = "%"; ad.Menge1Verfügbar = true;
                         ad.LabelMenge2 = "CBD"; ad.EinheitMenge2 = "%"; ad.Menge2Verfügbar = true;
                     }
                     else if (aa.AktionArt == AppShell.AktionArt.Vernichtung)
                     {
-                        string s1 = code.Substring(0, 1) == "C" ? "Abfall:" : code.Substring(0, 1) == "T" ? "Trim:" : code.Substring(0, 1) == "H" ? "Hasch:" : code.Substring(0, 1) == "B" ? "Blüten:" : "";
+                        string labelMenge = code.Substring(0, 1) == "C" ? "Abfall:" : code.Substring(0, 1) == "T" ? "Trim:" : code.Substring(0, 1) == "H" ? "Hasch:" : code.Substring(0, 1) == "B" ? "Blüten:" : "";
                         ad.CodeAnzeige = true;
-                        ad.LabelArtikel = "Sorte:"; ad.LabelMenge1 = s1; ad.EinheitMenge1 = "von " + ad.Bestand1.ToString() + " g"; ad.Menge1Verfügbar = true;
+                        ad.LabelArtikel = "Sorte:"; ad.LabelMenge1 = labelMenge; ad.EinheitMenge1 = "von " + ad.Bestand1.ToString() + " g"; ad.Menge1Verfügbar = true;
                     }
 
                     ALScan.Liste.Add(ad);
                 }
-                else if (!warVorhanden)
+                else
                     warVorhanden = true;
             }
         if (warVorhanden)
@@ -186,7 +186,7 @@ public partial class AnbauBlüteHashPage : ContentView
         foreach(AktionDetails ad in ALScan.Liste)
             s.Add(ad.Code);
         // Returns a new list, so callers cannot change it through ALScan.
-        return s.ToList<string>();
+        return s;
     }
 
     int AbschlussVerarbeitung(AktionsArt aa)
@@ -201,10 +201,10 @@ public partial class AnbauBlüteHashPage : ContentView
             {
                 // The returned string is the new hash code and becomes the QR barcode. Null means
                 // nothing was saved.
-                string s = DB.HinzuHasch(name, menge, ALScan.Liste.ToList<AktionDetails>());
-                if (s != null)
+                string haschCode = DB.HinzuHasch(name, menge, ALScan.Liste.ToList());
+                if (haschCode != null)
                 {
-                    MainInstance.DruckenHinzuQR(new DruckInhalt { Barcode = s, ArtikelName = name, Datum = DateTime.Today.ToString("dd.MM.yyyy") }, false);
+                    MainInstance.DruckenHinzuQR(new DruckInhalt { Barcode = haschCode, ArtikelName = name, Datum = DateTime.Today.ToString("dd.MM.yyyy") }, false);
                     MainInstance.DruckAbschluss();
                     return 1;
                 }
@@ -217,7 +217,7 @@ public partial class AnbauBlüteHashPage : ContentView
         return -1;
     }
 
-    int AbschlussThcDbd(AktionsArt aa)
+    int AbschlussThcCbd(AktionsArt aa)
     {
         // No stock check here: Menge1 and Menge2 hold THC and CBD percentages, not amounts.
         if (Kontrolle(aa))
@@ -226,10 +226,10 @@ public partial class AnbauBlüteHashPage : ContentView
             {
                 // Only B and H codes are written. Codes with other prefixes are left unchanged,
                 // and the result is still 1.
-                string s = ad.Code.Substring(0, 1);
-                if (s == "B")
+                string präfix = ad.Code.Substring(0, 1);
+                if (präfix == "B")
                     DB.ÄndernBlüte(ad.Code, ad.Menge1, ad.Menge2);
-                else if (s == "H")
+                else if (präfix == "H")
                     DB.ÄndernHasch(ad.Code, ad.Menge1, ad.Menge2);
             }
             return 1;
@@ -240,7 +240,7 @@ public partial class AnbauBlüteHashPage : ContentView
     int AbschlussVernichtung(AktionsArt aa)
     {
         if (Kontrolle(aa, true))
-            return DB.Vernichtung(ALScan.Liste.OrderBy(x => x.Code.Substring(0, 1)).ToList<AktionDetails>(), false, true) ? 1 : 0;
+            return DB.Vernichtung(ALScan.Liste.OrderBy(x => x.Code.Substring(0, 1)).ToList(), false, true) ? 1 : 0;
         return -1;
     }
 
@@ -255,16 +255,16 @@ public partial class AnbauBlüteHashPage : ContentView
 
         // KontrolleListe returns -1 when a value is outside its min/max, 1 when a value exceeds
         // stock, and -2 when the sum is below MinSumme. Any other result passes.
-        var k = ALScan.KontrolleListe(kontrolleBestand, aa.MinMenge1, aa.MinMenge2, aa.MinMenge3, aa.MinMenge4, aa.MinSumme, aa.MaxMenge1, aa.MaxMenge2, aa.MaxMenge3, aa.MaxMenge4, true);
-        if (k == -1)
+        var status = ALScan.KontrolleListe(kontrolleBestand, aa.MinMenge1, aa.MinMenge2, aa.MinMenge3, aa.MinMenge4, aa.MinSumme, aa.MaxMenge1, aa.MaxMenge2, aa.MaxMenge3, aa.MaxMenge4, true);
+        if (status == -1)
             MainInstance.AnzeigeNachrichtLang("Mindestens ein Wert ist zu klein oder zu groß\n" +
                 "Wert 1 darf nicht kleiner sein als " + aa.MinMenge1.ToString() + " und nicht größer als " + aa.MaxMenge1.ToString() + " sein\n" +
                 "Wert 2 darf nicht kleiner sein als " + aa.MinMenge2.ToString() + " und nicht größer als " + aa.MaxMenge2.ToString() + " sein\n" +
                 "Wert 3 darf nicht kleiner sein als " + aa.MinMenge3.ToString() + " und nicht größer als " + aa.MaxMenge3.ToString() + " sein\n" +
                 "Wert 4 darf nicht kleiner sein als " + aa.MinMenge4.ToString() + " und nicht größer als " + aa.MaxMenge4.ToString() + " sein\n");
-        else if (k == 1)
+        else if (status == 1)
             MainInstance.AnzeigeNachrichtLang("Mindestens ein Wert in der Liste übersteigt den Bestand");
-        else if (k == -2)
+        else if (status == -2)
             MainInstance.AnzeigeNachrichtLang("Die Summe der Menge darf nicht kleiner sein als " + aa.MinSumme.ToString() + " sein");
         else
             return true;
@@ -303,7 +303,7 @@ public partial class AnbauBlüteHashPage : ContentView
             if (aa.AktionArt == AppShell.AktionArt.Verarbeitung)
                 r = AbschlussVerarbeitung(aa);
             else if (aa.AktionArt == AppShell.AktionArt.THC_CBD)
-                r = AbschlussThcDbd(aa);
+                r = AbschlussThcCbd(aa);
             else if (aa.AktionArt == AppShell.AktionArt.Vernichtung)
                 r = AbschlussVernichtung(aa);
 

@@ -78,14 +78,14 @@ namespace LANTATO
 
                     double bestandCanna = 0;
                     double vernichtetCanna = 0;
-                    double angebautVerm = 0;
+                    double angebautCanna = 0;
                     double vernichtetSamen = 0;
                     double bestandSamen = 0;
                     double vernichtetSteck = 0;
                     double bestandSteck = 0;
 
                     UraniumNode NodeHasch = new UraniumNode("Hasch");
-                    AnzeigeDatenHelfer(hasch, MainInstance.BestandArtIcon[BestandArt.Hasch], NodeHasch, out double produziertTempCanna, out double angebautTempCanna, out double vernichtetTempCanna, out double bestandTempCanna, out ListeHasch);
+                    AnzeigeDatenHelfer(hasch, MainInstance.BestandArtIcon[BestandArt.Hasch], NodeHasch, out double produziertTempCanna, out double abgegebenTempCanna, out double vernichtetTempCanna, out double bestandTempCanna, out ListeHasch);
                     bestandCanna += bestandTempCanna;
                     vernichtetCanna += vernichtetTempCanna;
 
@@ -93,10 +93,10 @@ namespace LANTATO
                     // Only the flower rows' produced sum becomes the "Angebaut" total; hash adds
                     // to stock and destroyed only. The second out value, which holds the
                     // handed-out sum, is not used.
-                    AnzeigeDatenHelfer(bluete, MainInstance.BestandArtIcon[BestandArt.Blüte], NodeBlüten, out double angebautTempVerm, out double unused, out double vernichtetTempSamen, out double bestandTempCanna2, out ListeBlüte);
-                    angebautVerm += angebautTempVerm;
+                    AnzeigeDatenHelfer(bluete, MainInstance.BestandArtIcon[BestandArt.Blüte], NodeBlüten, out double produziertTempBlüte, out double unused, out double vernichtetTempBlüte, out double bestandTempCanna2, out ListeBlüte);
+                    angebautCanna += produziertTempBlüte;
                     bestandCanna += bestandTempCanna2;
-                    vernichtetCanna += vernichtetTempSamen;
+                    vernichtetCanna += vernichtetTempBlüte;
 
                     UraniumNode NodeAnnahme = new UraniumNode("Erhalt Vermehrungsmaterialien");
                     foreach (List<string> l in annahme)
@@ -123,12 +123,12 @@ namespace LANTATO
                     NodeBestand.Children.Add(new UraniumNode("Stecklinge: " + bestandSteck.ToString("N0") + " Stück"));
 
                     UraniumNode NodeAngebaut = new UraniumNode("Angebaut");
-                    NodeAngebaut.Children.Add(new UraniumNode("Cannabis: " + angebautVerm.ToString("N2") + " g"));
+                    NodeAngebaut.Children.Add(new UraniumNode("Cannabis: " + angebautCanna.ToString("N2") + " g"));
 
                     // Destroyed seeds and cuttings are read from the first row only, so vernichtet
                     // must hold at least one row or this throws.
-                    vernichtetSamen = MainInstance.TextToDouble((vernichtet[0][DB.IndexBerichtDetailsVermVernichtetSamen]));
-                    vernichtetSteck = MainInstance.TextToDouble((vernichtet[0][DB.IndexBerichtDetailsVermVernichtetSteck]));
+                    vernichtetSamen = MainInstance.TextToDouble(vernichtet[0][DB.IndexBerichtDetailsVermVernichtetSamen]);
+                    vernichtetSteck = MainInstance.TextToDouble(vernichtet[0][DB.IndexBerichtDetailsVermVernichtetSteck]);
 
                     UraniumNode NodeVernichtet = new UraniumNode("Vernichtet");
                     NodeVernichtet.Children.Add(new UraniumNode("Cannabis: " + vernichtetCanna.ToString("N2") + " g"));
@@ -138,7 +138,7 @@ namespace LANTATO
                     ListeDetails.Add(new BerichtZusammenfasung()
                     {
                         Titel = "Cannabis",
-                        Produziert = angebautVerm.ToString("N2") + " g",
+                        Produziert = angebautCanna.ToString("N2") + " g",
                         Vernichtet = vernichtetCanna.ToString("N2") + " g",
                         Bestand = bestandCanna.ToString("N2") + " g"
                     });
@@ -204,11 +204,11 @@ namespace LANTATO
         /// Fills one summary per row, adds it as a child node with the given icon, and returns
         /// column sums. Empty input yields zero sums and an empty list.
         /// </summary>
-        private void AnzeigeDatenHelfer(List<List<string>> zusammenfassung, ImageSource img, UraniumNode node, out double produziertCanna, out double angebautCanna, out double vernichtetCanna, out double bestandCanna, out List<BerichtZusammenfasung> liste)
+        private void AnzeigeDatenHelfer(List<List<string>> zusammenfassung, ImageSource img, UraniumNode node, out double produziertCanna, out double abgegebenCanna, out double vernichtetCanna, out double bestandCanna, out List<BerichtZusammenfasung> liste)
         {
             bestandCanna = 0;
             vernichtetCanna = 0;
-            angebautCanna = 0;
+            abgegebenCanna = 0;
             produziertCanna = 0;
             liste = new List<BerichtZusammenfasung>();
             foreach (List<string> l in zusammenfassung)
@@ -236,8 +236,7 @@ namespace LANTATO
                 liste.Add(bz);
                 node.Children.Add(new UraniumNode(bz));
                 produziertCanna += pro;
-                // angebautCanna accumulates the Abgegeben column, not a grown amount.
-                angebautCanna += ab;
+                abgegebenCanna += ab;
                 bestandCanna += bestand;
                 vernichtetCanna += vern;
             }

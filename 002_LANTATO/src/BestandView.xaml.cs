@@ -42,18 +42,18 @@ public partial class BestandView
 	{
 		InitializeComponent();
 	}
-	public void Init(BestandListe csl, SelectionMode mode)
+	public void Init(BestandListe bestandListe, SelectionMode mode)
 	{
 		CV.SelectionMode = mode;
-		CV.SetBinding(ItemsView.ItemsSourceProperty, new Binding() { Source = csl?.Liste });
+		CV.SetBinding(ItemsView.ItemsSourceProperty, new Binding() { Source = bestandListe?.Liste });
 	}
 
-	public void AktualisiereListe(IEnumerable<Bestand> cslListe)
+	public void AktualisiereListe(IEnumerable<Bestand> liste)
 	{
 		// Binding a placeholder first turns the next binding into a change, so the list reloads
 		// even when the same collection is passed again.
 		CV.SetBinding(ItemsView.ItemsSourceProperty, new Binding() { Source = null });
-		CV.SetBinding(ItemsView.ItemsSourceProperty, new Binding() { Source = cslListe });
+		CV.SetBinding(ItemsView.ItemsSourceProperty, new Binding() { Source = liste });
 	}
 
 
@@ -62,17 +62,17 @@ public partial class BestandView
 	/// </summary>
 	public List<Bestand> HoleAuswahl()
 	{
-		List<Bestand> weg = new();
+		List<Bestand> auswahl = new();
 		if (CV.SelectedItems != null && CV.SelectionMode == SelectionMode.Multiple)
-			foreach (Bestand sp in CV.SelectedItems)
+			foreach (Bestand bestand in CV.SelectedItems)
 			{
-				weg.Add(sp);
+				auswahl.Add(bestand);
 			}
 
 		else if (CV.SelectedItem != null && CV.SelectionMode == SelectionMode.Single)
 		{
-			weg.Add(CV.SelectedItem as Bestand);
+			auswahl.Add(CV.SelectedItem as Bestand);
 		}
-		return weg;
+		return auswahl;
 	}
 }

@@ -41,7 +41,7 @@ namespace LANTATO
 
         public void ErstelleSeries(List<GaugeElement> elemente)
         {
-            AppShell av = AppShell.Instance;
+            AppShell appShell = AppShell.Instance;
             this.Elemente = elemente;
 
             List<GaugeItem> MeinGauge = new List<GaugeItem>();
@@ -63,7 +63,7 @@ namespace LANTATO
                 MeinGauge.Add(new GaugeItem(GaugeItem.Background, series =>
                 {
                     series.InnerRadius = 20;
-                    series.Fill =  av.DarkMode ? DiagHintergrundDark : DiagHintergrundLight;                   
+                    series.Fill =  appShell.DarkMode ? DiagHintergrundDark : DiagHintergrundLight;                   
                 }));
             Series = GaugeGenerator.BuildSolidGauge(MeinGauge.ToArray());
         }

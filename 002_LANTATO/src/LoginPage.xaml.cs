@@ -35,12 +35,12 @@ namespace LANTATO
 
         string Link;
 
-        public LoginPage(MainPage sp)
+        public LoginPage(MainPage mainPage)
         {
             Instance = this;
             MainInstance = AppShell.Instance;
             DB = MainInstance.DB;
-            MP = sp;
+            MP = mainPage;
 
             InitializeComponent();
 

@@ -46,8 +46,8 @@ public partial class MeineDatenPage : ContentView
     //-----------------------------------------------------
     public void DatenAnzeigen()
     {
-        int k = MainInstance.PersonenIDs.IndexOf(DB.PersonID);
-        List<string> Daten = MainInstance.PersonenDaten[k];
+        int personIndex = MainInstance.PersonenIDs.IndexOf(DB.PersonID);
+        List<string> Daten = MainInstance.PersonenDaten[personIndex];
 
         EntryVorname.Text = Daten[DB.IndexPersonVorname];
         EntryNachname.Text = Daten[DB.IndexPersonNachname];

@@ -47,9 +47,8 @@ public partial class MenüView : ContentView, System.ComponentModel.INotifyPrope
         set
         {
             SetValue(IsEnabledProperty, value);
-            var boolValue = value;
-            ButtonMenü.IsEnabled = boolValue;
-            BorderGrid.StyleClass = new List<string>() { boolValue ? "SecondaryContainer" : "DisableContainer" };
+            ButtonMenü.IsEnabled = value;
+            BorderGrid.StyleClass = new List<string>() { value ? "SecondaryContainer" : "DisableContainer" };
         }
     }
 

@@ -94,12 +94,10 @@ public class FileFontResolver : IFontResolver
             typeof(FileFontResolver).GetTypeInfo().Assembly.GetManifestResourceStream(AppShell.PfadFont)
         );
 
-        byte[] datastream = null;
         using MemoryStream ms = new();
         reader.BaseStream.CopyTo(ms);
-        datastream = ms.ToArray();
 
-        return datastream;
+        return ms.ToArray();
     }
 
     public FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)
@@ -389,8 +387,8 @@ public class DruckCode
     /// </summary>
     private void HinzuText(XGraphics gfx, DesignText design, string txt)
     {
-        XFont macFont = new XFont("OpenSans-Regular-Emb", design.Schriftgröße, XFontStyle.Regular);
-        gfx.DrawString(txt, macFont, XBrushes.Black, new XPoint(design.PosX, design.PosY));
+        XFont schrift = new XFont("OpenSans-Regular-Emb", design.Schriftgröße, XFontStyle.Regular);
+        gfx.DrawString(txt, schrift, XBrushes.Black, new XPoint(design.PosX, design.PosY));
     }
 }
 
@@ -507,14 +505,14 @@ public class DruckBeipack
         PdfDocument sDoc = D.ErstelleSharpPDF(out FileStream fs);
         if (sDoc == null)
             return false;
-        List<string> c = D.MainInstance.ClubDaten;
-        string verein = c[D.MainInstance.DB.IndexClubName];
-        string adress = c[D.MainInstance.DB.IndexClubStrasse] + ", " + c[D.MainInstance.DB.IndexClubPlz] + " " + c[D.MainInstance.DB.IndexClubOrt];
+        List<string> clubDaten = D.MainInstance.ClubDaten;
+        string verein = clubDaten[D.MainInstance.DB.IndexClubName];
+        string adresse = clubDaten[D.MainInstance.DB.IndexClubStrasse] + ", " + clubDaten[D.MainInstance.DB.IndexClubPlz] + " " + clubDaten[D.MainInstance.DB.IndexClubOrt];
         string hinweise = D.MainInstance.Einst.InfoBeipack;
 
         if (vorlage)
         {
-            PdfPage pdfPageV = sDoc.AddPage(); ;
+            PdfPage pdfPageV = sDoc.AddPage();
             pdfPageV.Size = PdfSharpCore.PageSize.A4;
             pdfPageV.Width = XUnit.FromMillimeter(BreiteMM * 2);
             pdfPageV.Height = XUnit.FromMillimeter(HöheMM * 2);
@@ -529,16 +527,16 @@ public class DruckBeipack
             XGraphics gfxR = XGraphics.FromPdfPage(pdfPageR);
             gfxR.MUH = PdfFontEncoding.Unicode;
 
-            ErstelleBeipackzettelHefler(gfxV, gfxR, null, verein, adress, hinweise, 0, 0);
-            ErstelleBeipackzettelHefler(gfxV, gfxR, null, verein, adress, hinweise, 0, 1);
-            ErstelleBeipackzettelHefler(gfxV, gfxR, null, verein, adress, hinweise, 1, 0);
-            ErstelleBeipackzettelHefler(gfxV, gfxR, null, verein, adress, hinweise, 1, 1);
+            ErstelleBeipackzettelHelfer(gfxV, gfxR, null, verein, adresse, hinweise, 0, 0);
+            ErstelleBeipackzettelHelfer(gfxV, gfxR, null, verein, adresse, hinweise, 0, 1);
+            ErstelleBeipackzettelHelfer(gfxV, gfxR, null, verein, adresse, hinweise, 1, 0);
+            ErstelleBeipackzettelHelfer(gfxV, gfxR, null, verein, adresse, hinweise, 1, 1);
         }
         else
         {
             for (int i = 0; i < inhalt.Count; i++)
             {
-                PdfPage pdfPageV = sDoc.AddPage(); ;
+                PdfPage pdfPageV = sDoc.AddPage();
                 pdfPageV.Width = XUnit.FromMillimeter(BreiteMM);
                 pdfPageV.Height = XUnit.FromMillimeter(HöheMM);
 
@@ -552,7 +550,7 @@ public class DruckBeipack
                 XGraphics gfxR = XGraphics.FromPdfPage(pdfPageR);
                 gfxR.MUH = PdfFontEncoding.Unicode;
 
-                ErstelleBeipackzettelHefler(gfxV, gfxR, inhalt[i], verein, adress, hinweise, 0, 0);
+                ErstelleBeipackzettelHelfer(gfxV, gfxR, inhalt[i], verein, adresse, hinweise, 0, 0);
             }
         }
 
@@ -562,7 +560,7 @@ public class DruckBeipack
         return true;
     }
 
-    void ErstelleBeipackzettelHefler(XGraphics gfxV, XGraphics gfxR, AktionDetails ad, string verein, string adress, string hinweise, int i, int j)
+    void ErstelleBeipackzettelHelfer(XGraphics gfxV, XGraphics gfxR, AktionDetails ad, string verein, string adresse, string hinweise, int i, int j)
     {
         string typ = "";
         if (ad != null)
@@ -593,7 +591,7 @@ public class DruckBeipack
         HinzuCheckBox(gfxV, XPens.Black, new(Spalte2 + BreitePX * i, ZeileCheckBox2 + j * HöhePX, CheckBox.Width, CheckBox.Height), "Stecklinge", typ == "St");
 
         HinzuText(gfxV, verein, 11, new XPoint(Spalte1 + BreitePX * i, ZeileVerein1 + j * HöhePX), true);
-        HinzuText(gfxV, adress, 11, new XPoint(Spalte1 + BreitePX * i, ZeileVerein2 + j * HöhePX), true);
+        HinzuText(gfxV, adresse, 11, new XPoint(Spalte1 + BreitePX * i, ZeileVerein2 + j * HöhePX), true);
 
         // The back side goes through MigraDoc so that the notes wrap inside Rück's width of 250
         // pt. PrepareDocument must run before RenderObject places the paragraph at this copy's

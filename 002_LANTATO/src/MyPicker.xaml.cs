@@ -18,8 +18,7 @@ public partial class MyPicker : ContentView
         }
         set
         {
-            ObservableCollection<string> value2 = value;
-            SetValue(ItemsSourceProperty, value2);
+            SetValue(ItemsSourceProperty, value);
             // With the option on, a new source puts the picker on position 0, which is treated as
             // the "please select" entry.
             if (OptionBitteAuswählen && Picker1.Items.Count > 0)
@@ -64,7 +63,7 @@ public partial class MyPicker : ContentView
         }
         set
         {
-            int wert = Convert.ToInt32(value);
+            int wert = value;
             // The count includes the prompt when the option is on; values at or above it reset to
             // the prompt (0) or to no selection (-1). With the option on, -1 selects the prompt.
             int anzahlItems = Picker1.Items.Count +  (OptionBitteAuswählen ? 1 : 0);
