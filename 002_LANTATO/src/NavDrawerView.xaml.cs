@@ -487,9 +487,7 @@ public partial class NavDrawerView : ContentView
             }
             else if (antwort == "COM-Port")
             {
-                string[] ports = new string[] { };
-
-                ports = MethodenOS.GetComPorts();
+                string[] ports = MethodenOS.GetComPorts();
 
                 // With no COM port found, verbunden stays false and the failure message is shown.
                 if (ports.Length > 0)

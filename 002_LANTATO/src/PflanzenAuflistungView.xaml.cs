@@ -27,9 +27,8 @@ public partial class PflanzenAuflistungView : ContentView
         set
         {
             SetValue(VolleAnzeigeProperty, value);
-            var temp = value;
-            CollectionViewListeVoll.IsVisible = temp;
-            CollectionViewListeReduziert.IsVisible = !temp;
+            CollectionViewListeVoll.IsVisible = value;
+            CollectionViewListeReduziert.IsVisible = !value;
         }
     }
 

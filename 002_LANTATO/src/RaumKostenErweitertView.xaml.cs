@@ -19,7 +19,7 @@ namespace LANTATO
 
             InitializeComponent();
 
-            PickerArtikel.ItemsSource = MainInstance.MaterialAktivNamen["2"];
+            PickerArtikel.ItemsSource = MainInstance.MaterialAktivNamen[Datenbank.MaterialArtElektro];
 
             CollectionViewListe.SetBinding(ItemsView.ItemsSourceProperty, new Binding() { Source = EL.Liste });
 
@@ -48,7 +48,7 @@ namespace LANTATO
                 // Anzahl is truncated to int, and unreadable text becomes 0.
                 var anzahl = (int)MainInstance.TextToDouble(entry[DB.IndexRaumMaterialAnzahl], 0);
 
-                var index = MainInstance.MaterialIDs["2"].IndexOf(artikel);
+                var index = MainInstance.MaterialIDs[Datenbank.MaterialArtElektro].IndexOf(artikel);
 
                 Hinzu(index, dauer, anzahl);
             }
@@ -56,7 +56,7 @@ namespace LANTATO
 
         void Hinzu(int index, double dauer, int anzahl)
         {
-            var data = MainInstance.MaterialDaten["2"][index];
+            var data = MainInstance.MaterialDaten[Datenbank.MaterialArtElektro][index];
 
             var id = data[DB.IndexMaterialID];
             var verwaltung = data[DB.IndexMaterialBestandVerwaltung] == "1";
@@ -85,7 +85,7 @@ namespace LANTATO
             {
                 // Positions in MaterialNamen are treated as one higher than in MaterialDaten, so
                 // the picker position is shifted down by one.
-                var index = MainInstance.MaterialNamen["2"].IndexOf(PickerArtikel.Text()) - 1;
+                var index = MainInstance.MaterialNamen[Datenbank.MaterialArtElektro].IndexOf(PickerArtikel.Text()) - 1;
                 Hinzu(index, 0, 0);
             }
         }
@@ -93,15 +93,15 @@ namespace LANTATO
         {
             // Relies on the hidden ArtikelID label being the first child of the row template's
             // Grid; reordering the template breaks removal.
-            var l = (((sender as Button).Parent as Grid).Children[0] as Label);
-            var id = l.Text;
+            var label = (((sender as Button).Parent as Grid).Children[0] as Label);
+            var id = label.Text;
 
-            var x = EL.Liste.FirstOrDefault(x => x.ArtikelID == id);
-            if (x != null)
+            var gerät = EL.Liste.FirstOrDefault(x => x.ArtikelID == id);
+            if (gerät != null)
             {
-                EL.Liste.Remove(x);
+                EL.Liste.Remove(gerät);
                 // ElektroIDs mirrors EL.Liste. Remove drops only the first matching ID.
-                ElektroIDs.Remove(x.ArtikelID);
+                ElektroIDs.Remove(gerät.ArtikelID);
             }
         }
     }

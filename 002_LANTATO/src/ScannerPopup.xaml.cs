@@ -89,8 +89,7 @@ public partial class ScannerPopup : Popup
         {
             MainInstance.SoundAbspielen(AppShell.Sounds.ScannerBeep);
 
-            var b = e.Results[0];
-            string code = b.Value;
+            string code = e.Results[0].Value;
             // A code already in the list is removed instead, so scanning the same code toggles it.
             Scann? s = SL.Liste.FirstOrDefault(x => x.Code == code); 
             if (s == null)

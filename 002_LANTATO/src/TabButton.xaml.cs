@@ -24,11 +24,10 @@ public partial class TabButton : ContentView
     {
         get { return (bool)GetValue(AktivProperty); }
         set { 
-            bool wert = value;
             SetValue(AktivProperty, value);
             // Exactly one grid is visible at a time, following the new value.
-            GridAktiv.IsVisible = wert;
-            GridInaktiv.IsVisible = !wert;
+            GridAktiv.IsVisible = value;
+            GridInaktiv.IsVisible = !value;
         }
     }
 

@@ -43,9 +43,9 @@ public partial class VerfügbarkeitPage : ContentView
 		// here. Entries with neither THC nor CBD above zero never show, and unchecking both boxes
 		// gives an empty list.
 		IEnumerable<Bestand> liste = from x in MainInstance.BL.Liste where
-						(CheckBoxHasch.IsChecked ? (x.Art == AppShell.BestandArt.Hasch && (x.THC > 0 || x.CBD > 0)) : false)
+						(CheckBoxHasch.IsChecked && (x.Art == AppShell.BestandArt.Hasch && (x.THC > 0 || x.CBD > 0)))
 						||
-						(CheckBoxBlüte.IsChecked ? (x.Art == AppShell.BestandArt.Blüte && (x.THC > 0 || x.CBD > 0)) : false)
+						(CheckBoxBlüte.IsChecked && (x.Art == AppShell.BestandArt.Blüte && (x.THC > 0 || x.CBD > 0)))
 							 select x;
 
 		// Cases follow the picker item order set in the constructor. Any other index, such as -1,

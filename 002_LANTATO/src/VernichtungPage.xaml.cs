@@ -66,7 +66,7 @@ public partial class VernichtungPage : ContentView
             CSCanna.Liste.Clear();
             BLBTH.Liste.Clear();
             // Plants that are still in a room, or already marked as destroyed, are listed.
-            foreach (CannabisStatus cs in MainInstance.CSL_Räume.Liste.Where(x => x.AktuellerRaum != "-" || x.Vernichtet == "1"))
+            foreach (CannabisStatus cs in MainInstance.CSL_Räume.Liste.Where(x => x.AktuellerRaum != Datenbank.KEIN_RAUM || x.Vernichtet == Datenbank.CannabisVernichtungVorgemerkt))
             {
                 CSCanna.Liste.Add(cs);
             }
@@ -117,17 +117,17 @@ public partial class VernichtungPage : ContentView
                 code.Add(s.Code);
                 artikelID.Add(s.ArtikelID);
                 // The first character of the code picks the type: H, B, T or C.
-                string p = s.Code.Substring(0, 1);
-                label.Add((p == "H") ? "Titel:" : "Sorte:");
-                string pa = "";
-                switch (p)
+                string codeArt = s.Code.Substring(0, 1);
+                label.Add((codeArt == Datenbank.ArtikelArtHasch) ? "Titel:" : "Sorte:");
+                string artZusatz = "";
+                switch (codeArt)
                 {
-                    case "H": pa = "(Hasch)"; gramm.Add(true); break;
-                    case "B": pa = "(Blüte)"; gramm.Add(true); break;
-                    case "T": pa = "(Trim)"; gramm.Add(true); break;
-                    case "C": pa = "(Pflanze)"; gramm.Add(false); break;
+                    case Datenbank.ArtikelArtHasch: artZusatz = "(Hasch)"; gramm.Add(true); break;
+                    case Datenbank.ArtikelArtBlüte: artZusatz = "(Blüte)"; gramm.Add(true); break;
+                    case Datenbank.ArtikelArtTrim: artZusatz = "(Trim)"; gramm.Add(true); break;
+                    case Datenbank.ArtikelArtCannabis: artZusatz = "(Pflanze)"; gramm.Add(false); break;
                 }
-                anzeige.Add(s.ArtikelName + " " + pa);
+                anzeige.Add(s.ArtikelName + " " + artZusatz);
                 bestand.Add(s.Bestand);
             }
         }
@@ -154,17 +154,17 @@ public partial class VernichtungPage : ContentView
                 {
                     code.Add(b.Code);
                     artikelID.Add("");
-                    string p = b.Code.Substring(0, 1);
-                    label.Add((p == "H") ? "Titel:" : "Sorte:");
-                    string pa = "";
-                    switch (p)
+                    string codeArt = b.Code.Substring(0, 1);
+                    label.Add((codeArt == Datenbank.ArtikelArtHasch) ? "Titel:" : "Sorte:");
+                    string artZusatz = "";
+                    switch (codeArt)
                     {
-                        case "H": pa = "(Hasch)"; gramm.Add(true); break;
-                        case "B": pa = "(Blüte)"; gramm.Add(true); break;
-                        case "T": pa = "(Trim)"; gramm.Add(true); break;
-                        case "C": pa = "(Pflanze)"; gramm.Add(false); break;
+                        case Datenbank.ArtikelArtHasch: artZusatz = "(Hasch)"; gramm.Add(true); break;
+                        case Datenbank.ArtikelArtBlüte: artZusatz = "(Blüte)"; gramm.Add(true); break;
+                        case Datenbank.ArtikelArtTrim: artZusatz = "(Trim)"; gramm.Add(true); break;
+                        case Datenbank.ArtikelArtCannabis: artZusatz = "(Pflanze)"; gramm.Add(false); break;
                     }
-                    anzeige.Add(b.Titel + " " + pa);
+                    anzeige.Add(b.Titel + " " + artZusatz);
                     bestand.Add(b.Menge);
                 }
             }
@@ -246,10 +246,10 @@ public partial class VernichtungPage : ContentView
                     EinheitMenge2 = "von " + bes2.ToString() + " Stk",
                     EinheitMenge3 = "von " + bes3.ToString() + " Stk",
                     EinheitMenge4 = "von " + bes4.ToString() + " Stk",
-                    Menge1Verfügbar = samen ? true : false,
-                    Menge2Verfügbar = samen ? true : false,
-                    Menge3Verfügbar = samen ? true : false,
-                    Menge4Verfügbar = !samen ? true : false,
+                    Menge1Verfügbar = samen,
+                    Menge2Verfügbar = samen,
+                    Menge3Verfügbar = samen,
+                    Menge4Verfügbar = !samen,
                     Bestand1 = bes1,
                     Bestand2 = bes2,
                     Bestand3 = bes3,
@@ -340,32 +340,32 @@ public partial class VernichtungPage : ContentView
         else
         {
             // Überschreitung der Bestände prüfen
-            bool bh = false;
+            bool überBestand = false;
             // Only entries with Bestand1 >= 0 are checked, so plants picked from the list
             // (Bestand1 = -1) may get any quantity.
             foreach (AktionDetails ad in AL.Liste.Where(x => x.Bestand1 >= 0))
             {
                 if ((ad.Menge1 > ad.Bestand1) || (ad.Menge2 > ad.Bestand2) || (ad.Menge3 > ad.Bestand3) || (ad.Menge4 > ad.Bestand4))
                 {
-                    bh = true;
+                    überBestand = true;
                 }
             }
-            string mg = "";
-            if (bh)
+            string nachr = "";
+            if (überBestand)
             {
-                mg += "Bei mindestens einer Mengeneingabe wurde der Bestand überschritten\n";
+                nachr += "Bei mindestens einer Mengeneingabe wurde der Bestand überschritten\n";
             }
 
             // falls Meldung, Abbruch
-            if (mg.Length > 0)
+            if (nachr.Length > 0)
             {
-                MainInstance.AnzeigeNachrichtLang(mg, false);
+                MainInstance.AnzeigeNachrichtLang(nachr, false);
                 return;
             }
 
             // When at least one code starts with "C", the costs of every room are updated for
             // today before the destruction is written.
-            if (AL.Liste.Count(x => (x.Code.Length > 0) ? (x.Code.Substring(0, 1) == "C") : false) > 0)
+            if (AL.Liste.Count(x => x.Code.Length > 0 && x.Code.Substring(0, 1) == Datenbank.ArtikelArtCannabis) > 0)
             {
                 foreach (List<string> Raum in DB.HolenRäume())
                 {

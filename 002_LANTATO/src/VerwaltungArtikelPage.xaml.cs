@@ -102,7 +102,7 @@ public partial class VerwaltungArtikelPage : ContentView
         {
             // ArtikelDaten must stay in the same order as ArtikelNamen, which PickerSorte shows.
             var Daten = MainInstance.ArtikelDaten[Index];
-            GewählteID = Daten[DB.IndexMaterialID];
+            GewählteID = Daten[DB.IndexArtikelID];
             EntryName.Text = Daten[DB.IndexArtikelSorte];
             // IndexOf gives -1 when the stored grower ID is not in the list, which leaves the
             // picker without a selection.
@@ -110,16 +110,16 @@ public partial class VerwaltungArtikelPage : ContentView
             CheckBoxAktiv.IsChecked = Daten[DB.IndexArtikelAktiv] == "1";
             CollectionViewFarben.SelectedItem = null;
 
-            string XFarbe = Daten[DB.IndexArtikelFarbe];
+            string gespeicherteFarbe = Daten[DB.IndexArtikelFarbe];
             foreach (var item in MainInstance.FarbenDiagramm.Where(x => x.Gewählt = true))
             {
                 item.Gewählt = false;
             }
             // An empty or unknown stored colour falls back to the first entry, so FarbenDiagramm
             // must not be empty.
-            if (XFarbe.Length > 0)
+            if (gespeicherteFarbe.Length > 0)
             {
-                var Treffer = MainInstance.FarbenDiagramm.FirstOrDefault(x => x.Hex == XFarbe);
+                var Treffer = MainInstance.FarbenDiagramm.FirstOrDefault(x => x.Hex == gespeicherteFarbe);
                 if (Treffer != null)
                 {
                     Treffer.Gewählt = true;

@@ -110,7 +110,7 @@ public partial class VerwaltungBerechtigungPage : ContentView
     {
       GewählteID = MainInstance.GruppenIDs[index];
       // Group ID "1" is the administrator group and disables both save buttons.
-      AktivierungSpeichern(GewählteID == "1");
+      AktivierungSpeichern(GewählteID == Datenbank.GruppeAdmin);
       // GruppenNamen holds the "please select" option but GruppenIDs does not; with it shown,
       // picker index 0 reads name 1.
       EntryName.Text = MainInstance.GruppenNamen[index + (PickerGruppe.OptionBitteAuswählen ? 1 : 0)];

@@ -67,7 +67,7 @@ public partial class VerwaltungClubPage : ContentView
     /// <summary>
     /// For externally supplied club data, every editing control and both buttons are disabled.
     /// </summary>
-    private async void ContentPage_Loaded(object sender, EventArgs e)
+    private async void ContentView_Loaded(object sender, EventArgs e)
     {
         // Die Überprüfung erfolgt asynchron, da es einen merkbaren Ladeverzug gibt
         bool @extern = (await Club.PrüfeExterneLieferdaten(could: true)).@extern;

@@ -40,7 +40,7 @@ public partial class VerwaltungClubPage : ContentView
 	/// <summary>
 	/// loaded
 	/// </summary>
-	private void ContentPage_Loaded(object sender, EventArgs e)
+	private void ContentView_Loaded(object sender, EventArgs e)
 	{
 		DatenAnzeigen();
 	}

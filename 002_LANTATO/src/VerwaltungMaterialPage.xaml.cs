@@ -67,7 +67,7 @@ public partial class VerwaltungMaterialPage : ContentView
 		{
 			Einheit eNeu = MainInstance.Einheiten[index];
 			Einheit eAkt = MainInstance.Einheiten[picker.SelectedIndex];
-			if ((eNeu.Gruppe == eAkt.Gruppe) == false)
+			if (eNeu.Gruppe != eAkt.Gruppe)
 			{
 				picker.SelectedIndex = index;
 			}
@@ -111,10 +111,10 @@ public partial class VerwaltungMaterialPage : ContentView
 			switch (PickerArt.SelectedIndex)
 			{
 				case 0:
-					art = "1";
+					art = Datenbank.MaterialArtVerbauch;
 					break;
 				case 1:
-					art = "2";
+					art = Datenbank.MaterialArtElektro;
 					break;
 			}
 
@@ -183,14 +183,14 @@ public partial class VerwaltungMaterialPage : ContentView
 			UserInteraktion = false;
 
 			// Wert wurde bereits gewählt
-			string artID = "1";
+			string artID = Datenbank.MaterialArtVerbauch;
 			// The material picker lists every item of art "1" first, then every item of art "2". A
 			// flat index past the art-1 count is shifted into the art-2 list. For example, with 5
 			// items of art 1, index 7 becomes item 2 of art 2.
 			if (indexAllgemein >= MainInstance.MaterialIDs[artID].Count) // es gibt nur zwei Arten
 			{
 				indexAllgemein -= MainInstance.MaterialIDs[artID].Count; // um die Anzahl der 1.Art verringern
-				artID = "2";
+				artID = Datenbank.MaterialArtElektro;
 			}
 
 			List<string> liste = MainInstance.MaterialDaten[artID][indexAllgemein];
@@ -213,19 +213,19 @@ public partial class VerwaltungMaterialPage : ContentView
 			PickerBestand.SelectedIndex = MainInstance.EinheitenIDs.IndexOf(liste[DB.IndexMaterialBestandEinheitID]);
 			PickerKosten.SelectedIndex = MainInstance.EinheitenIDs.IndexOf(liste[DB.IndexMaterialKostenEinheitID]);
 
-			int index2 = -1;
+			int indexArt = -1;
 			// An unknown art ID leaves the picker with no selection (-1). This must stay in step
 			// with the mapping in Speichern.
 			switch (liste[DB.IndexMaterialArtID])
 			{
-				case "1":
-					index2 = 0;
+				case Datenbank.MaterialArtVerbauch:
+					indexArt = 0;
 					break;
-				case "2":
-					index2 = 1;
+				case Datenbank.MaterialArtElektro:
+					indexArt = 1;
 					break;
 			}
-			PickerArt.SelectedIndex = index2;
+			PickerArt.SelectedIndex = indexArt;
 
 			UserInteraktion = true;
 		}

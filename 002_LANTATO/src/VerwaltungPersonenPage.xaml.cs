@@ -8,7 +8,7 @@ public partial class VerwaltungPersonenPage : ContentView
     AppShell MainInstance;
     Datenbank DB;
     private string GewählteID = "";
-    private string GewählteArtID = "1";
+    private string GewählteArtID = Datenbank.PersonArtMitglied;
     private GruppenListe GL { get; set; } = new GruppenListe();
     private string SelbstauskunftHex = "";
     private string Dateityp = "";
@@ -89,18 +89,16 @@ public partial class VerwaltungPersonenPage : ContentView
             if (MainInstance.KontrolleAlter(DateGeburt.Date.Value, 18))
             {
                 // Anmeldedaten?
-                if (GewählteArtID != "3")
+                if (GewählteArtID != Datenbank.PersonArtNichtMitglied)
                 {
-                    if (await KontrolleAnmeldung())
-                        gespeichert = true;
-                    else gespeichert = false;
+                    gespeichert = await KontrolleAnmeldung();
                 }
                 else gespeichert = true;
 
                 // Genügend Platz für Person?
-                if (gespeichert && GewählteArtID == "1")
+                if (gespeichert && GewählteArtID == Datenbank.PersonArtMitglied)
                 {
-                    int mitgliederAktiv = MainInstance.PersonenDaten.Where(x => x[DB.IndexPersonAktiv] == "1" && x[DB.IndexPersonArtID] == "1").Count();
+                    int mitgliederAktiv = MainInstance.PersonenDaten.Where(x => x[DB.IndexPersonAktiv] == "1" && x[DB.IndexPersonArtID] == Datenbank.PersonArtMitglied).Count();
                     int adminsAktiv = DB.HoleAdmins();
                     if (mitgliederAktiv > 500)
                     {
@@ -140,7 +138,7 @@ public partial class VerwaltungPersonenPage : ContentView
             {
                 bool zweitePhaseGespeichert = true;
 
-                if (GewählteArtID != "3")
+                if (GewählteArtID != Datenbank.PersonArtNichtMitglied)
                 {
                     // neues Passwort soll angelegt werden
                     string pw = AV.PW1.Length > 0 ? MainInstance.CreateMD5(AV.PW1) : AV.AktuellesPW;
@@ -225,8 +223,8 @@ public partial class VerwaltungPersonenPage : ContentView
 
             // Gruppen anzeigen
             GL.Liste.Clear();
-            var DBY = DB.HolenGruppe(GewählteID);
-            foreach (List<string> gruppe in DBY)
+            var gruppen = DB.HolenGruppe(GewählteID);
+            foreach (List<string> gruppe in gruppen)
             {
                 GL.Liste.Add(new Gruppen() { GruppeID = gruppe[DB.IndexGruppePersonID], GruppeText = gruppe[DB.IndexGruppePersonText] });
             }
@@ -243,7 +241,7 @@ public partial class VerwaltungPersonenPage : ContentView
         {
 
             GewählteArtID = MainInstance.PersonArtIDs[gewählterIndex];
-            GridHaupt2.IsVisible = GewählteArtID != "3";
+            GridHaupt2.IsVisible = GewählteArtID != Datenbank.PersonArtNichtMitglied;
         }
         else GridHaupt2.IsVisible = false;
     }

@@ -44,8 +44,8 @@ public partial class VerwaltungRäumePage : ContentView
         {
             // Counts devices with no hours, no units, or more units than are available. One such
             // entry blocks the whole save.
-            int nrounvollständig = RKErweitert.EL.Liste.Count(x => x.Stunden <= 0 || x.Anzahl <= 0 || x.Anzahl > x.Verfügbar);
-            if (nrounvollständig > 0)
+            int anzahlUnvollständig = RKErweitert.EL.Liste.Count(x => x.Stunden <= 0 || x.Anzahl <= 0 || x.Anzahl > x.Verfügbar);
+            if (anzahlUnvollständig > 0)
             {
                 MainInstance.AnzeigeNachrichtLang("In der Liste mit den Elektrogeräten ist mind. 1x Stunden <= 0, 1x Anzahl <= 0 oder es gibt nicht genügend verfügbare Geräte", false);
                 return;
@@ -153,11 +153,11 @@ public partial class VerwaltungRäumePage : ContentView
         else
         {
             double kostenTag = 0;
-            foreach (Elektrogerät i in RKErweitert.EL.Liste)
+            foreach (Elektrogerät gerät in RKErweitert.EL.Liste)
             {
                 // Example: 2 units of 250 W for 18 h at 0.30 €/kWh cost 0.25 × 0.30 × 18 × 2 =
                 // 2.70 €.
-                kostenTag += (Convert.ToDouble(i.Strom) / 1000) * strompreis * i.Stunden * i.Anzahl;
+                kostenTag += (Convert.ToDouble(gerät.Strom) / 1000) * strompreis * gerät.Stunden * gerät.Anzahl;
             }
             LabelKostenTag.Text = (kostenTag + weitere).ToString("N2") + " €";
             LabelStrompreis.Text = "Strom: " + (strompreis * 100).ToString("F0") + " Cent/kWh";
@@ -176,26 +176,26 @@ public partial class VerwaltungRäumePage : ContentView
         if (PickerRaum.SelectedIndex >= 0)
         {
             //ID und Originales Artwurden für Änderungen notiert;
-            List<string> temp;
+            List<string> raumDaten;
             // RäumeDaten rows follow the same order as the names in PickerRaum.
-            temp = MainInstance.RäumeDaten[PickerRaum.SelectedIndex];
-            GewählteID = temp[DB.IndexRaumID];
-            OriginalRaumArtID = temp[DB.IndexRaumAID];
+            raumDaten = MainInstance.RäumeDaten[PickerRaum.SelectedIndex];
+            GewählteID = raumDaten[DB.IndexRaumID];
+            OriginalRaumArtID = raumDaten[DB.IndexRaumAID];
 
             //Artpicker auf die richtige Stelle setzen
             PickerArt.SelectedIndex = MainInstance.RaumArtIDs.IndexOf(OriginalRaumArtID);
 
             //Restliche Infos auslesen
-            EntryName.Text = temp[DB.IndexRaumName];
-            EditorBeschreibung.Text = temp[DB.IndexRaumBeschreibung];
-            EntryMaximum.Text = temp[DB.IndexRaumMaximum];
-            EntryWeiteres.Text = temp[DB.IndexRaumWeiteres];
+            EntryName.Text = raumDaten[DB.IndexRaumName];
+            EditorBeschreibung.Text = raumDaten[DB.IndexRaumBeschreibung];
+            EntryMaximum.Text = raumDaten[DB.IndexRaumMaximum];
+            EntryWeiteres.Text = raumDaten[DB.IndexRaumWeiteres];
 
-            RKEinfach.AnzeigeWerte(temp);
+            RKEinfach.AnzeigeWerte(raumDaten);
             // Whether stored devices exist decides which cost mode is shown.
-            if (MainInstance.RäumeMaterial.TryGetValue(GewählteID, out List<List<string>>? temp2))
+            if (MainInstance.RäumeMaterial.TryGetValue(GewählteID, out List<List<string>>? raumMaterial))
             {
-                RKErweitert.AnzeigeWerte(temp2);
+                RKErweitert.AnzeigeWerte(raumMaterial);
                 CheckBoxErweitert.IsChecked = true;
             }
             else

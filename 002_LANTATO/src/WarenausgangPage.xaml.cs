@@ -7,25 +7,25 @@ using Microsoft.Maui.Controls;
 
 namespace LANTATO
 {
-    public partial class WarenausgangPage : Microsoft.Maui.Controls.ContentView
+    public partial class WarenausgangPage : ContentView
     {
-        public static LANTATO.WarenausgangPage Instance;
+        public static WarenausgangPage Instance;
 
-        private LANTATO.AppShell MainInstance;
-        private LANTATO.MainPage MP;
-        private LANTATO.Datenbank DB;
-        private LANTATO.Einstellungen Einst;
+        private AppShell MainInstance;
+        private MainPage MP;
+        private Datenbank DB;
+        private Einstellungen Einst;
 
-        private System.Collections.Generic.List<string> GewählteCodes = new System.Collections.Generic.List<string>();
-        private LANTATO.AktionsListe AL = new LANTATO.AktionsListe();
+        private List<string> GewählteCodes = new List<string>();
+        private AktionsListe AL = new AktionsListe();
         private bool Über21;
         private double MaxCannabisMonat;
         private double CannabisTag;
         private double CannabisMonat;
         private int SamenMonat;
         private int StecklingMonat;
-        private LANTATO.BestandListe BL = new LANTATO.BestandListe();
-        private System.Collections.Generic.List<object> SelectedItemsBL = new System.Collections.Generic.List<object>();
+        private BestandListe BL = new BestandListe();
+        private List<object> SelectedItemsBL = new List<object>();
         private bool WarPopup;
         private string KäuferID = "";
         private bool UserInteraktion;
@@ -51,8 +51,8 @@ namespace LANTATO
             // Tab index 0 is the stock view and index 1 is the list. TabWechsel(1) below switches
             // to the list.
             this.TC.Init(
-                new System.Collections.Generic.List<string>() { "Blüte & Hasch", "Liste" },
-                new System.Collections.Generic.List<Microsoft.Maui.Controls.View>() { this.GridBV, this.ALX }
+                new List<string>() { "Blüte & Hasch", "Liste" },
+                new List<Microsoft.Maui.Controls.View>() { this.GridBV, this.ALX }
                 );
 
             ModusWechsel(true);
@@ -62,10 +62,10 @@ namespace LANTATO
         public void DatenAnzeigen()
         {
             // The spinner is started on the main thread before the list is rebuilt.
-            Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(new Action(() =>
+            MainThread.BeginInvokeOnMainThread(() =>
             {
                 this.ActivityIndicator1.IsRunning = true;
-            }));
+            });
 
             new System.Threading.Thread(() =>
             {
@@ -76,12 +76,12 @@ namespace LANTATO
         private void DatenAnzeigenHelfer()
         {
             // BL.Liste feeds the stock view, so it is cleared and refilled on the main thread.
-            Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(new Action(() =>
+            MainThread.BeginInvokeOnMainThread(() =>
             {
                 BL.Liste.Clear();
                 // Only hash and flower batches with a THC or CBD value are offered, sorted by
                 // title.
-                foreach (LANTATO.Bestand b in
+                foreach (Bestand b in
                     from x in this.MainInstance.BL.Liste
                     where (x.Art == AppShell.BestandArt.Hasch || x.Art == AppShell.BestandArt.Blüte) &&
                         (x.THC > 0 || x.CBD > 0)
@@ -92,7 +92,7 @@ namespace LANTATO
                 }
 
                 this.ActivityIndicator1.IsRunning = false;
-            }));
+            });
         }
 
         private void ModusWechsel(bool modusMitglied)
@@ -111,7 +111,7 @@ namespace LANTATO
             this.AL.Liste.Clear();
         }
 
-        private void ScannAbgeschlossen(LANTATO.ScannerPopup sp)
+        private void ScannAbgeschlossen(ScannerPopup sp)
         {
             if (sp != null)
                 this.ScannHinzu(sp.SL.Liste);
@@ -124,11 +124,11 @@ namespace LANTATO
             {
                 if (this.CheckBoxMitglied.IsChecked)
                 {
-                    LANTATO.Scann sc = MainInstance.VerarbeitungCode(code, true, false, false, true, false, true, 0, "");
+                    Scann sc = MainInstance.VerarbeitungCode(code, true, false, false, true, false, true, 0, "");
 
                     if (sc != null)
                     {
-                        this.ScannHinzu(new ObservableCollection<LANTATO.Scann>() { sc });
+                        this.ScannHinzu(new ObservableCollection<Scann>() { sc });
                     }
                 }
                 else
@@ -138,30 +138,30 @@ namespace LANTATO
             }
         }
 
-        private void ScannHinzu(ObservableCollection<LANTATO.Scann> scannListe)
+        private void ScannHinzu(ObservableCollection<Scann> scannListe)
         {
-            System.Collections.Generic.List<string> codes = new System.Collections.Generic.List<string>();
-            System.Collections.Generic.List<string> artIDs = new System.Collections.Generic.List<string>();
-            System.Collections.Generic.List<string> labelArtikel = new System.Collections.Generic.List<string>();
-            System.Collections.Generic.List<string> artForm = new System.Collections.Generic.List<string>();
-            System.Collections.Generic.List<string> artZüchter = new System.Collections.Generic.List<string>();
-            System.Collections.Generic.List<double> bestand = new System.Collections.Generic.List<double>();
-            System.Collections.Generic.List<double> thc = new System.Collections.Generic.List<double>();
-            System.Collections.Generic.List<double> cbd = new System.Collections.Generic.List<double>();
-            System.Collections.Generic.List<string> ernte = new System.Collections.Generic.List<string>();
-            System.Collections.Generic.List<string> mhd = new System.Collections.Generic.List<string>();
+            List<string> codes = new List<string>();
+            List<string> artIDs = new List<string>();
+            List<string> labelArtikel = new List<string>();
+            List<string> artForm = new List<string>();
+            List<string> artZüchter = new List<string>();
+            List<double> bestand = new List<double>();
+            List<double> thc = new List<double>();
+            List<double> cbd = new List<double>();
+            List<string> ernte = new List<string>();
+            List<string> mhd = new List<string>();
 
             if (scannListe != null)
             {
-                foreach (LANTATO.Scann s in scannListe)
+                foreach (Scann s in scannListe)
                 {
                     codes.Add(s.Code);
                     artIDs.Add(s.ArtikelID);
                     // The first character of the code decides the form: "H" is hash, anything else
                     // is shown as flower. Codes must be at least one character long.
-                    string artForm2 = s.Code.Substring(0, 1);
-                    labelArtikel.Add(artForm2 == "H" ? "Titel:" : "Sorte:");
-                    artForm.Add(s.ArtikelName + " " + (artForm2 == "H" ? "(Hasch)" : "(Blüte)"));
+                    string codeArt = s.Code.Substring(0, 1);
+                    labelArtikel.Add(codeArt == Datenbank.ArtikelArtHasch ? "Titel:" : "Sorte:");
+                    artForm.Add(s.ArtikelName + " " + (codeArt == Datenbank.ArtikelArtHasch ? "(Hasch)" : "(Blüte)"));
                     artZüchter.Add(s.ZüchterName);
                     bestand.Add(s.Bestand);
                     thc.Add(s.THC);
@@ -174,13 +174,13 @@ namespace LANTATO
             {
                 // With no scan list, the rows come from the stock view selection. These rows carry
                 // no article ID.
-                foreach (LANTATO.Bestand b in this.SelectedItemsBL)
+                foreach (Bestand b in this.SelectedItemsBL)
                 {
                     codes.Add(b.Code);
                     artIDs.Add("");
-                    string artForm2 = b.Code.Substring(0, 1);
-                    labelArtikel.Add(artForm2 == "H" ? "Titel:" : "Sorte:");
-                    artForm.Add(b.Titel + " " + (artForm2 == "H" ? "(Hasch)" : "(Blüte)"));
+                    string codeArt = b.Code.Substring(0, 1);
+                    labelArtikel.Add(codeArt == Datenbank.ArtikelArtHasch ? "Titel:" : "Sorte:");
+                    artForm.Add(b.Titel + " " + (codeArt == Datenbank.ArtikelArtHasch ? "(Hasch)" : "(Blüte)"));
                     artZüchter.Add(b.Züchter);
                     bestand.Add(b.Menge);
                     thc.Add(b.THC);
@@ -198,11 +198,11 @@ namespace LANTATO
 
                 for (int i = 0; i < codes.Count; i++)
                 {
-                    string code2 = codes[i];
+                    string code = codes[i];
 
                     // GewählteCodes mirrors the codes in AL.Liste and is the only duplicate check
                     // for scanned or picked batches.
-                    if (this.GewählteCodes.IndexOf(code2) < 0)
+                    if (this.GewählteCodes.IndexOf(code) < 0)
                     {
                         // Batches with neither THC nor CBD are never added.
                         if (thc[i] <= 0 && cbd[i] <= 0)
@@ -215,14 +215,14 @@ namespace LANTATO
                         }
                         else
                         {
-                            this.GewählteCodes.Add(code2);
-                            this.AL.Liste.Add(new LANTATO.AktionDetails()
+                            this.GewählteCodes.Add(code);
+                            this.AL.Liste.Add(new AktionDetails()
                             {
                                 ArtikelID = artIDs[i],
                                 LabelArtikel = labelArtikel[i],
                                 ArtikelName = artForm[i],
                                 ArtikelZüchter = artZüchter[i],
-                                Code = code2,
+                                Code = code,
                                 CodeAnzeige = true,
                                 THC = thc[i],
                                 CBD = cbd[i],
@@ -239,8 +239,7 @@ namespace LANTATO
                     }
                     else
                     {
-                        if (!warExistent)
-                            warExistent = true;
+                        warExistent = true;
                     }
                 }
 
@@ -272,13 +271,13 @@ namespace LANTATO
             }
         }
 
-        private void AnzeigeStatus(System.Collections.Generic.List<string> daten)
+        private void AnzeigeStatus(List<string> daten)
         {
             this.Chart1.IsVisible = true;
-            GaugeDiagramm gd2;
+            GaugeDiagramm diagramm;
             this.MainInstance.HolePersonEinkaufDiagramm(
                 this.KäuferID,
-                this.DB.DBC.DBDateToDate(daten[DB.IndexPersonGeburtsdatum], out bool over18),
+                this.DB.DBC.DBDateToDate(daten[DB.IndexPersonGeburtsdatum], out _),
                 this.CheckBoxMitglied.IsChecked,
                 out this.Über21,
                 out this.MaxCannabisMonat,
@@ -286,45 +285,45 @@ namespace LANTATO
                 out this.CannabisMonat,
                 out this.SamenMonat,
                 out this.StecklingMonat,
-                out gd2);
+                out diagramm);
 
             // The THC cap notice is shown only for buyers under 21.
             LabelTHC18.IsVisible = !this.Über21;
-            this.Chart1.SetzeWerte(gd2);
+            this.Chart1.SetzeWerte(diagramm);
         }
 
         private void HinzuSorte()
         {
-            int i1 = PickerSorten.SelectedIndex;
+            int index = PickerSorten.SelectedIndex;
 
-            if (i1 >= 0)
+            if (index >= 0)
             {
                 // Picker entries come in pairs per article: even index means seeds, odd means
                 // cuttings. For example, index 5 is article 5 / 2 = 2 with cuttings, and index 4
                 // is the same article with seeds.
-                bool samen = i1 % 2 == 0;
-                var s1 = MainInstance.ArtikelDaten[i1 / 2];
-                string id = s1[DB.IndexArtikelID];
+                bool samen = index % 2 == 0;
+                var daten = MainInstance.ArtikelDaten[index / 2];
+                string id = daten[DB.IndexArtikelID];
 
                 // Stock is read as a whole number and stored as a double to fit the Bestand
                 // fields.
-                double samenS = System.Convert.ToInt32(s1[DB.IndexArtikelBestandSamenF]);
-                double samenR = System.Convert.ToInt32(s1[DB.IndexArtikelBestandSamenR]);
-                double samenA = System.Convert.ToInt32(s1[DB.IndexArtikelBestandSamenA]);
-                double steckling = System.Convert.ToInt32(s1[DB.IndexArtikelBestandSteckling]);
+                double samenF = Convert.ToInt32(daten[DB.IndexArtikelBestandSamenF]);
+                double samenR = Convert.ToInt32(daten[DB.IndexArtikelBestandSamenR]);
+                double samenA = Convert.ToInt32(daten[DB.IndexArtikelBestandSamenA]);
+                double steckling = Convert.ToInt32(daten[DB.IndexArtikelBestandSteckling]);
 
                 // A seed or cutting row counts as a duplicate only for the same article and the
                 // same kind. Menge4Verfügbar is true only on cutting rows, and !CodeAnzeige keeps
                 // scanned rows out of the match, so one article can have one seed row and one
                 // cutting row.
-                if (System.Linq.Enumerable.FirstOrDefault(AL.Liste, x => x.ArtikelID == id && x.Menge4Verfügbar == !samen && !x.CodeAnzeige) == null)
+                if (AL.Liste.FirstOrDefault(x => x.ArtikelID == id && x.Menge4Verfügbar == !samen && !x.CodeAnzeige) == null)
                 {
-                    AL.Liste.Add(new LANTATO.AktionDetails()
+                    AL.Liste.Add(new AktionDetails()
                     {
                         ArtikelID = id,
                         LabelArtikel = "Sorte:",
-                        ArtikelName = s1[DB.IndexArtikelSorte] + (samen ? " (Samen)" : " (Stecklinge)"),
-                        ArtikelZüchter = s1[DB.IndexArtikelZüchter],
+                        ArtikelName = daten[DB.IndexArtikelSorte] + (samen ? " (Samen)" : " (Stecklinge)"),
+                        ArtikelZüchter = daten[DB.IndexArtikelZüchter],
                         Code = "",
                         CodeAnzeige = false,
                         IstSteckling = !samen,
@@ -332,15 +331,15 @@ namespace LANTATO
                         LabelMenge2 = "Samen (Regulär)",
                         LabelMenge3 = "Samen (Auto)",
                         LabelMenge4 = "Stecklinge",
-                        EinheitMenge1 = "von " + samenS.ToString() + " Stk",
+                        EinheitMenge1 = "von " + samenF.ToString() + " Stk",
                         EinheitMenge2 = "von " + samenR.ToString() + " Stk",
                         EinheitMenge3 = "von " + samenA.ToString() + " Stk",
                         EinheitMenge4 = "von " + steckling.ToString() + " Stk",
-                        Menge1Verfügbar = samen ? true : false,
-                        Menge2Verfügbar = samen ? true : false,
-                        Menge3Verfügbar = samen ? true : false,
+                        Menge1Verfügbar = samen,
+                        Menge2Verfügbar = samen,
+                        Menge3Verfügbar = samen,
                         Menge4Verfügbar = !samen,
-                        Bestand1 = samenS,
+                        Bestand1 = samenF,
                         Bestand2 = samenR,
                         Bestand3 = samenA,
                         Bestand4 = steckling,
@@ -364,17 +363,17 @@ namespace LANTATO
 
         private void PickerMitglied_SelectedIndexChanged(object sender, EventArgs e)
         {
-            int i1 = PickerMitglied.SelectedIndex;
-            if (i1 >= 0)
+            int index = PickerMitglied.SelectedIndex;
+            if (index >= 0)
             {
-                KäuferID = MainInstance.MitgliederIDs[i1];
-                this.AnzeigeStatus(MainInstance.MitgliederDaten[i1]);
+                KäuferID = MainInstance.MitgliederIDs[index];
+                this.AnzeigeStatus(MainInstance.MitgliederDaten[index]);
 
                 // Über21 is written by AnzeigeStatus through an out parameter, so this check must
                 // come after that call.
                 if (!this.Über21)
                 {
-                    int j1 = 0;
+                    int anzahlEntfernt = 0;
                     // Runs backwards so RemoveAt doesn't shift rows that haven't been checked yet.
                     // Each code is also dropped from GewählteCodes so both lists stay in step.
                     for (int i = this.AL.Liste.Count - 1; i >= 0; i--)
@@ -383,13 +382,13 @@ namespace LANTATO
                         {
                             this.GewählteCodes.Remove(this.AL.Liste[i].Code);
                             this.AL.Liste.RemoveAt(i);
-                            j1++;
+                            anzahlEntfernt++;
                         }
                     }
 
-                    if (j1 > 0)
+                    if (anzahlEntfernt > 0)
                     {
-                        this.MainInstance.AnzeigeNachrichtLang("Es wurden " + j1 + " Codes entfernt, da diese den maximal zulässige THC-Wert für Person unter 21 Jahren überschreiten", false);
+                        this.MainInstance.AnzeigeNachrichtLang("Es wurden " + anzahlEntfernt + " Codes entfernt, da diese den maximal zulässige THC-Wert für Person unter 21 Jahren überschreiten", false);
                     }
                 }
             }
@@ -411,9 +410,9 @@ namespace LANTATO
                 // The picker shows PersonenNamenFrei, a different list from PersonenNamen. Its own
                 // index can't address PersonenIDs, so the index is found by name in PersonenNamen
                 // and shifted by one.
-                int i1 = MainInstance.PersonenNamen.IndexOf(PickerPerson.Text()) - 1;
-                KäuferID = MainInstance.PersonenIDs[i1];
-                this.AnzeigeStatus(MainInstance.PersonenDaten[i1]);
+                int index = MainInstance.PersonenNamen.IndexOf(PickerPerson.Text()) - 1;
+                KäuferID = MainInstance.PersonenIDs[index];
+                this.AnzeigeStatus(MainInstance.PersonenDaten[index]);
             }
             else
             {
@@ -466,7 +465,7 @@ namespace LANTATO
                 bool überBestand = false;
                 bool mengenNull = false;
 
-                foreach (LANTATO.AktionDetails ad in AL.Liste)
+                foreach (AktionDetails ad in AL.Liste)
                 {
                     // Seed and cutting rows have an empty code and fall through to the default
                     // branch.
@@ -476,10 +475,10 @@ namespace LANTATO
                     bool istSamen = !ad.Menge4Verfügbar;
                     switch (codeArt)
                     {
-                        case "H":
+                        case Datenbank.ArtikelArtHasch:
                             ignMenge += ad.Menge1;
                             break;
-                        case "B":
+                        case Datenbank.ArtikelArtBlüte:
                             ignMenge += ad.Menge1;
                             break;
                         default:
@@ -493,7 +492,7 @@ namespace LANTATO
                     // Once one row with nothing entered is found, the flag stays set.
                     if (!mengenNull)
                     {
-                        if (codeArt == "H" || codeArt == "B")
+                        if (codeArt == Datenbank.ArtikelArtHasch || codeArt == Datenbank.ArtikelArtBlüte)
                             mengenNull = ad.Menge1 <= 0;
                         else if (istSamen)
                             mengenNull = ad.Menge1 + ad.Menge2 + ad.Menge3 <= 0;
@@ -585,10 +584,10 @@ namespace LANTATO
 
                 // Setting "2" or "3" lets staff change the choice. "2" or "1" pre-ticks it, so "1"
                 // always prints and staff cannot untick it.
-                bool b1 = Einst.DruckBeipack == "2" || Einst.DruckBeipack == "3";
-                this.CheckBoxDruckBeipack.IsEnabled = b1;
-                this.CheckBoxDruckBeipack.IsDisabled = !b1;
-                this.CheckBoxDruckBeipack.IsChecked = Einst.DruckBeipack == "2" || Einst.DruckBeipack == "1";
+                bool änderbar = Einst.DruckBeipack == Datenbank.DruckBeipackJa || Einst.DruckBeipack == Datenbank.DruckBeipackNein;
+                this.CheckBoxDruckBeipack.IsEnabled = änderbar;
+                this.CheckBoxDruckBeipack.IsDisabled = !änderbar;
+                this.CheckBoxDruckBeipack.IsChecked = Einst.DruckBeipack == Datenbank.DruckBeipackJa || Einst.DruckBeipack == Datenbank.DruckBeipackImmer;
 
                 this.PickerMitglied.Zurücksetzen(true);
                 this.PickerPerson.Zurücksetzen(true);

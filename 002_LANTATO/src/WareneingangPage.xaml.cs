@@ -69,9 +69,9 @@ public partial class WareneingangPage : ContentView
                     EinheitMenge2 = "Stück",
                     EinheitMenge3 = "Stück",
                     EinheitMenge4 = "Stück",
-                    Menge1Verfügbar=samen ? true : false,
-                    Menge2Verfügbar=samen ? true : false,
-                    Menge3Verfügbar=samen ? true : false,
+                    Menge1Verfügbar=samen,
+                    Menge2Verfügbar=samen,
+                    Menge3Verfügbar=samen,
                     Menge4Verfügbar=!samen
                 });
             else

@@ -62,13 +62,13 @@ public partial class ÜbersichtHistorieView : ContentView
 
     void HistorieAnzeigenHelfer(string code)
     {
-        var l2 = DB.HoleHistorieCannabis(code);
+        var daten = DB.HoleHistorieCannabis(code);
 
-        List<Historie> h = MainInstance.ErstelleHistorie(l2, false);
+        List<Historie> historien = MainInstance.ErstelleHistorie(daten, false);
 
-        foreach (Historie history in h)
+        foreach (Historie historie in historien)
         {
-            HL.Liste.Add(history);
+            HL.Liste.Add(historie);
         }
 
         CollectionViewListe.SetBinding(ItemsView.ItemsSourceProperty, new Binding() { Source = HL.Liste });
@@ -87,7 +87,7 @@ public partial class ÜbersichtHistorieView : ContentView
             LabelSorte.Text = sp.SL.Liste[0].ArtikelName;
             LabelZüchter.Text = sp.SL.Liste[0].ZüchterName;
 
-            if (code.Substring(0, 1) == "C")
+            if (code.Substring(0, 1) == Datenbank.ArtikelArtCannabis)
             {
                 HistorieAnzeigen(code);
             }
@@ -98,13 +98,13 @@ public partial class ÜbersichtHistorieView : ContentView
     {
         if (code.Length > 0)
         {
-            Scann sp = null;
+            Scann scann = null;
 
-            // Only codes starting with "C" (cuttings) are looked up; any other prefix only shows
-            // the refusal message.
-            if (code.Substring(0, 1) == "C")
+            // Only codes starting with "C" (plants and cuttings) are looked up; any other prefix
+            // only shows the refusal message.
+            if (code.Substring(0, 1) == Datenbank.ArtikelArtCannabis)
             {
-                sp = MainInstance.VerarbeitungCode(code, false, true, true, false, false, false, 0, "");
+                scann = MainInstance.VerarbeitungCode(code, false, true, true, false, false, false, 0, "");
             }
             else
             {
@@ -113,15 +113,15 @@ public partial class ÜbersichtHistorieView : ContentView
 
 
             // A null result leaves the labels and the current list unchanged.
-            if (sp != null)
+            if (scann != null)
             {
                 HL.Liste.Clear();
 
                 LabelCode.Text = code;
-                LabelSorte.Text = sp.ArtikelName;
-                LabelZüchter.Text = sp.ZüchterName;
+                LabelSorte.Text = scann.ArtikelName;
+                LabelZüchter.Text = scann.ZüchterName;
 
-                if (code.Substring(0, 1) == "C")
+                if (code.Substring(0, 1) == Datenbank.ArtikelArtCannabis)
                 {
                     HistorieAnzeigen(code);
                 }

@@ -110,7 +110,7 @@ namespace LANTATO
                     break;
 
                 case 1:
-                    raumName = "-"; // Kein Raum zugewiesen
+                    raumName = Datenbank.KEIN_RAUM; // Kein Raum zugewiesen
                     break;
 
                 default:

@@ -55,9 +55,9 @@ public partial class ÜbersichtRestPage : ContentView
 
     private void ButtonErneutDrucken_Clicked(object sender, EventArgs e)
     {
-        List<Bestand> Temp = BV.HoleAuswahl();
+        List<Bestand> auswahl = BV.HoleAuswahl();
 
-        if (Temp.Count == 0)
+        if (auswahl.Count == 0)
         {
             MainInstance.AnzeigeNachrichtLang("Es wurde kein Eintrag aus der Liste ausgewählt", false);
             return;
@@ -65,7 +65,7 @@ public partial class ÜbersichtRestPage : ContentView
         else
         {
             // The view allows single selection only, so the first entry is the one printed.
-            Bestand b = Temp[0];
+            Bestand b = auswahl[0];
             MainInstance.DruckenHinzuQR(new DruckInhalt() { Barcode = b.Code, ArtikelName = b.Name, Datum = b.Datumstext, BarcodeVorgänger = b.VorgängerCode }, false);
             MainInstance.DruckAbschluss();
         }

@@ -61,14 +61,14 @@ public partial class ÜbersichtRäumePage : ContentView
 
     private void ButtonErneutDrucken_Clicked(object sender, EventArgs e)
     {
-        List<CannabisStatus> l = PAV.HoleAuswahl();
-        if (l.Count == 0)
+        List<CannabisStatus> auswahl = PAV.HoleAuswahl();
+        if (auswahl.Count == 0)
         {
             MainInstance.AnzeigeNachrichtLang("Es wurde keine Pflanze aus der unteren Liste ausgewählt", false);
             return;
         }
         // PAV was set up with single selection, so only this one plant is printed.
-        var Erste = l[0];
+        var Erste = auswahl[0];
         MainInstance.DruckenHinzuQR(new DruckInhalt() {Barcode = Erste.Code, ArtikelName = Erste.ArtikelName, Züchter = Erste.ZüchterName,Datum = Erste.AnbauDatum}, false);        
         MainInstance.DruckAbschluss();
     }
