@@ -160,10 +160,10 @@ public class AnbauAktionPageTests : IClassFixture<Programm>
         Anbau.Seite(P, 3, 2);
         Anbau.Wähle(P, "PAVX", codes);
         string bildschirm = P.Send("tap ButtonHinzuCode");
-        int a = Anbau.Zeile(bildschirm, "MVXScan", codes[0]), b = Anbau.Zeile(bildschirm, "MVXScan", codes[1]);
-        P.Send($"type Entry1 {a} 10");
-        P.Send($"type Entry1#2 {a} 1");
-        P.Send($"type Entry1 {b} 20");
+        int zeile0 = Anbau.Zeile(bildschirm, "MVXScan", codes[0]), zeile1 = Anbau.Zeile(bildschirm, "MVXScan", codes[1]);
+        P.Send($"type Entry1 {zeile0} 10");
+        P.Send($"type Entry1#2 {zeile0} 1");
+        P.Send($"type Entry1 {zeile1} 20");
         P.Send("check CheckBoxBlüteZusammen");
         P.Send("type EntryGesamt 30");
         Assert.Contains("Toast: Erfolgreich", P.Send("tap ButtonAktion"));

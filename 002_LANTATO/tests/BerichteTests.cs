@@ -14,7 +14,7 @@ public class BerichteTests : IClassFixture<ProgrammMitBetriebsdaten>
     string Aufklappen(string knoten)
     {
         var zeilen = P.Send("show").Split('\n');
-        int i = Enumerable.Range(1, zeilen.Length - 1).First(i => zeilen[i] == "Label: " + knoten && zeilen[i - 1].StartsWith("Button expander#") && zeilen[i - 1].EndsWith("▸"));
+        int i = Enumerable.Range(1, zeilen.Length - 1).First(k => zeilen[k] == "Label: " + knoten && zeilen[k - 1].StartsWith("Button expander#") && zeilen[k - 1].EndsWith("▸"));
         return P.Send("tap " + zeilen[i - 1].Split(' ', ':')[1]);
     }
 

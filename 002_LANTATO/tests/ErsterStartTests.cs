@@ -13,7 +13,7 @@ public class ErsterStartTests : IClassFixture<Programm>
 
         var db = new Datenbank();
         Assert.Equal("Grüner Daumen e.V.", db.DBC.AbfrageListe("SELECT name FROM club")[0][0]);
-        Assert.Equal(["Anna", "Admin", "1990-01-02", "anna", "E8636EA013E682FAF61F56CE1CB1AB5C", "1"],
+        Assert.Equal(["Anna", "Admin", "1990-01-02", "anna", Menü.Md5Geheim, "1"],
             db.DBC.AbfrageListe("SELECT vorname, nachname, DATE_FORMAT(geburtsdatum, '%Y-%m-%d'), anmeldung, passwort, gruppe_id FROM person, gruppe_has_person WHERE person_id = id")[0]);
         Assert.Equal(["Züchter Eins", "Sorte Eins"], db.DBC.AbfrageListe("SELECT name, sorte FROM zuechter, artikel WHERE zuechter_id = zuechter.id")[0]);
     }

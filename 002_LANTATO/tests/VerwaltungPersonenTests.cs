@@ -166,8 +166,8 @@ public class VerwaltungPersonenGrenzenTests : IClassFixture<AngemeldetesProgramm
         Assert.Contains("Alert: Hinweis | Es muss sich mindestens ein aktives Mitglied in der \"Admin\"-Gruppe befinden", P.Send("tap ButtonNeu"));
         P.Send("answer Okay");
 
-        var DB = new Datenbank();
-        Assert.True(DB.DBC.Abfrage("INSERT INTO person (art_id, vorname, nachname, geburtsdatum, anmeldung) VALUES "
+        var db = new Datenbank();
+        Assert.True(db.DBC.Abfrage("INSERT INTO person (art_id, vorname, nachname, geburtsdatum, anmeldung) VALUES "
             + string.Join(", ", Enumerable.Range(1, 500).Select(i => "(1, 'M', 'M" + i + "', '1990-01-01', 'm" + i + "')"))));
         // "Aktualisieren" on the start page loads the new members.
         P.Send("tap NDV.ButtonHamburger");
@@ -178,6 +178,6 @@ public class VerwaltungPersonenGrenzenTests : IClassFixture<AngemeldetesProgramm
         NeuesMitglied();
         Assert.Contains("Alert: Hinweis | Die Anzahl der aktiven Mitglieder übersteigt 500", P.Send("tap ButtonNeu"));
         P.Send("answer Okay");
-        Assert.Empty(DB.DBC.AbfrageListe("SELECT id FROM person WHERE vorname = 'Bernd'"));
+        Assert.Empty(db.DBC.AbfrageListe("SELECT id FROM person WHERE vorname = 'Bernd'"));
     }
 }

@@ -139,7 +139,7 @@ internal static class Commands
         return Find(screen, name, null);
     }
 
-    static void Enabled(Element element, string name)
+    static void EnsureEnabled(Element element, string name)
     {
         if (element is VisualElement visual && !visual.IsEnabled)
             throw new CommandException($"{name} is disabled");
@@ -147,7 +147,7 @@ internal static class Commands
 
     static void Type(Element element, string name, string text)
     {
-        Enabled(element, name);
+        EnsureEnabled(element, name);
         switch (element)
         {
             case Entry entry:
@@ -169,7 +169,7 @@ internal static class Commands
 
     static void Tap(Element element, string name)
     {
-        Enabled(element, name);
+        EnsureEnabled(element, name);
         switch (element)
         {
             case Button:
@@ -206,7 +206,7 @@ internal static class Commands
 
     static void Check(Element element, string name)
     {
-        Enabled(element, name);
+        EnsureEnabled(element, name);
         switch (element)
         {
             case CheckBox check:
@@ -229,7 +229,7 @@ internal static class Commands
 
     static void Pick(Element element, string name, int index)
     {
-        Enabled(element, name);
+        EnsureEnabled(element, name);
         if (element is not Picker picker)
             throw new CommandException($"{name} is no Picker");
         int count = ((IPicker)picker).GetCount();
@@ -240,7 +240,7 @@ internal static class Commands
 
     static void SetDate(Element element, string name, string text)
     {
-        Enabled(element, name);
+        EnsureEnabled(element, name);
         if (element is not DatePicker picker)
             throw new CommandException($"{name} is no DatePicker");
         if (!DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
@@ -250,7 +250,7 @@ internal static class Commands
 
     static void Select(Screen screen, Element element, string name, int index)
     {
-        Enabled(element, name);
+        EnsureEnabled(element, name);
         if (element is not SelectableItemsView view)
             throw new CommandException($"{name} is no CollectionView");
         var rows = screen.Items.First(s => s.Element == element).Rows;
