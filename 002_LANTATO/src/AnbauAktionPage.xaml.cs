@@ -514,10 +514,10 @@ public partial class AnbauAktionPage : ContentView
                         // it empty.
                         switch (ad.Code.Substring(0, 1))
                         {
-                            case "T":
+                            case Datenbank.ArtikelArtTrim:
                                 labelMenge = "Trim:";
                                 break;
-                            case "B":
+                            case Datenbank.ArtikelArtBlüte:
                                 labelMenge = "Blüten:";
                                 break;
                         }
@@ -535,16 +535,16 @@ public partial class AnbauAktionPage : ContentView
 
                         switch (code.Substring(0, 1))
                         {
-                            case "C":
+                            case Datenbank.ArtikelArtCannabis:
                                 labelMenge = "Abfall:";
                                 break;
-                            case "T":
+                            case Datenbank.ArtikelArtTrim:
                                 labelMenge = "Trim:";
                                 break;
-                            case "H":
+                            case Datenbank.ArtikelArtHasch:
                                 labelMenge = "Hasch:";
                                 break;
-                            case "B":
+                            case Datenbank.ArtikelArtBlüte:
                                 labelMenge = "Blüten:";
                                 break;
                         }

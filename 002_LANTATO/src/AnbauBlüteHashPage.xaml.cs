@@ -153,20 +153,20 @@ public partial class AnbauBlüteHashPage : ContentView
                     {
                         // The first letter of the code selects the label: T is trim, B is flowers,
                         // and anything else gets an empty label.
-                        string labelMenge = ad.Code.Substring(0, 1) == "T" ? "Trim:" : ad.Code.Substring(0, 1) == "B" ? "Blüten:" : "";
+                        string labelMenge = ad.Code.Substring(0, 1) == Datenbank.ArtikelArtTrim ? "Trim:" : ad.Code.Substring(0, 1) == Datenbank.ArtikelArtBlüte ? "Blüten:" : "";
                         ad.CodeAnzeige = true;
                         ad.LabelArtikel = "Sorte:"; ad.LabelMenge1 = labelMenge; ad.EinheitMenge1 = "von " + ad.Bestand1.ToString() + " g"; ad.Menge1Verfügbar = true;
                     }
                     else if (aa.AktionArt == AppShell.AktionArt.THC_CBD)
                     {
-                        string labelArtikel = ad.Code.Substring(0, 1) == "B" ? "Sorte:" : ad.Code.Substring(0, 1) == "H" ? "Titel:" : "";
+                        string labelArtikel = ad.Code.Substring(0, 1) == Datenbank.ArtikelArtBlüte ? "Sorte:" : ad.Code.Substring(0, 1) == Datenbank.ArtikelArtHasch ? "Titel:" : "";
                         ad.CodeAnzeige = true;
                         ad.LabelArtikel = labelArtikel; ad.LabelMenge1 = "THC"; ad.EinheitMenge1 = "%"; ad.Menge1Verfügbar = true;
                         ad.LabelMenge2 = "CBD"; ad.EinheitMenge2 = "%"; ad.Menge2Verfügbar = true;
                     }
                     else if (aa.AktionArt == AppShell.AktionArt.Vernichtung)
                     {
-                        string labelMenge = code.Substring(0, 1) == "C" ? "Abfall:" : code.Substring(0, 1) == "T" ? "Trim:" : code.Substring(0, 1) == "H" ? "Hasch:" : code.Substring(0, 1) == "B" ? "Blüten:" : "";
+                        string labelMenge = code.Substring(0, 1) == Datenbank.ArtikelArtCannabis ? "Abfall:" : code.Substring(0, 1) == Datenbank.ArtikelArtTrim ? "Trim:" : code.Substring(0, 1) == Datenbank.ArtikelArtHasch ? "Hasch:" : code.Substring(0, 1) == Datenbank.ArtikelArtBlüte ? "Blüten:" : "";
                         ad.CodeAnzeige = true;
                         ad.LabelArtikel = "Sorte:"; ad.LabelMenge1 = labelMenge; ad.EinheitMenge1 = "von " + ad.Bestand1.ToString() + " g"; ad.Menge1Verfügbar = true;
                     }
@@ -227,9 +227,9 @@ public partial class AnbauBlüteHashPage : ContentView
                 // Only B and H codes are written. Codes with other prefixes are left unchanged,
                 // and the result is still 1.
                 string präfix = ad.Code.Substring(0, 1);
-                if (präfix == "B")
+                if (präfix == Datenbank.ArtikelArtBlüte)
                     DB.ÄndernBlüte(ad.Code, ad.Menge1, ad.Menge2);
-                else if (präfix == "H")
+                else if (präfix == Datenbank.ArtikelArtHasch)
                     DB.ÄndernHasch(ad.Code, ad.Menge1, ad.Menge2);
             }
             return 1;

@@ -1014,7 +1014,7 @@ namespace LANTATO
             Scann? scann = null;
             switch (code.Substring(0, 1))
             {
-                case "C":
+                case Datenbank.ArtikelArtCannabis:
                     if (erlaubtCannabis || erlaubtSteckling)
                     {
                         scann = VerarbeitungCannabis(code, nurVerfügbare, erlaubtSteckling, erlaubtCannabis, raumID);
@@ -1024,7 +1024,7 @@ namespace LANTATO
                         AnzeigeNachrichtLang("Cannabis kann hier nicht verwendet werden");
                     }
                     break;
-                case "B":
+                case Datenbank.ArtikelArtBlüte:
                     if (erlaubtBlüte)
                     {
                         scann = VerarbeitungBlüteTrim(code, true, nurVerfügbare);
@@ -1034,7 +1034,7 @@ namespace LANTATO
                         AnzeigeNachrichtLang("Blüten können hier nicht verwendet werden");
                     }
                     break;
-                case "T":
+                case Datenbank.ArtikelArtTrim:
                     if (erlaubtTrim)
                     {
                         scann = VerarbeitungBlüteTrim(code, false, nurVerfügbare);
@@ -1044,7 +1044,7 @@ namespace LANTATO
                         AnzeigeNachrichtLang("Trim kann hier nicht verwendet werden");
                     }
                     break;
-                case "H":
+                case Datenbank.ArtikelArtHasch:
                     if (erlaubtHasch)
                     {
                         scann = VerarbeitungHasch(code, nurVerfügbare);
@@ -2156,19 +2156,19 @@ namespace LANTATO
             string datum = "";
             switch (d.Barcode.Substring(0, 1))
             {
-                case "C":
+                case Datenbank.ArtikelArtCannabis:
                     art = istSteckling ? "(Steckling)" : "(Samen)";
                     datum = "Anbau:";
                     break;
-                case "B":
+                case Datenbank.ArtikelArtBlüte:
                     art = "(Blüte)";
                     datum = "Ernte:";
                     break;
-                case "T":
+                case Datenbank.ArtikelArtTrim:
                     art = "(Trim)";
                     datum = "Ernte:";
                     break;
-                case "H":
+                case Datenbank.ArtikelArtHasch:
                     art = "(Hasch)";
                     datum = "Prod.:";
                     break;
@@ -2185,16 +2185,16 @@ namespace LANTATO
                 DruckCode.Design d = DruckCode.Design.KeinDruck;
                 switch (InhalteDrucken[0].Barcode.Substring(0, 1))
                 {
-                    case "C":
+                    case Datenbank.ArtikelArtCannabis:
                         d = Einst.DruckCannabis;
                         break;
-                    case "B":
+                    case Datenbank.ArtikelArtBlüte:
                         d = Einst.DruckBlüte;
                         break;
-                    case "T":
+                    case Datenbank.ArtikelArtTrim:
                         d = Einst.DruckTrim;
                         break;
-                    case "H":
+                    case Datenbank.ArtikelArtHasch:
                         d = Einst.DruckHasch;
                         break;
                 }

@@ -585,8 +585,8 @@ public class DruckBeipack
         HinzuZeile(gfxV, "Ernte/Prod.:", ad?.Ernte, "", false, Zeilen[6], i, j, true);
         HinzuZeile(gfxV, "MHD:", ad?.MHD.Length > 1 ? ad.MHD : "", "", false, Zeilen[7], i, j, true);
 
-        HinzuCheckBox(gfxV, XPens.Black, new(Spalte1 + BreitePX * i, ZeileCheckBox1 + j * HöhePX, CheckBox.Width, CheckBox.Height), "Hasch", typ == "H");
-        HinzuCheckBox(gfxV, XPens.Black, new(Spalte2 + BreitePX * i, ZeileCheckBox1 + j * HöhePX, CheckBox.Width, CheckBox.Height), "Blüte", typ == "B");
+        HinzuCheckBox(gfxV, XPens.Black, new(Spalte1 + BreitePX * i, ZeileCheckBox1 + j * HöhePX, CheckBox.Width, CheckBox.Height), "Hasch", typ == Datenbank.ArtikelArtHasch);
+        HinzuCheckBox(gfxV, XPens.Black, new(Spalte2 + BreitePX * i, ZeileCheckBox1 + j * HöhePX, CheckBox.Width, CheckBox.Height), "Blüte", typ == Datenbank.ArtikelArtBlüte);
         HinzuCheckBox(gfxV, XPens.Black, new(Spalte1 + BreitePX * i, ZeileCheckBox2 + j * HöhePX, CheckBox.Width, CheckBox.Height), "Samen", typ == "Sa");
         HinzuCheckBox(gfxV, XPens.Black, new(Spalte2 + BreitePX * i, ZeileCheckBox2 + j * HöhePX, CheckBox.Width, CheckBox.Height), "Stecklinge", typ == "St");
 
