@@ -244,11 +244,11 @@ namespace LANTATO
                 // DiagrammWerte is not touched here.
                 DiagL?.LabelX.Clear();
                 var filteredItems = SLL.OriginalListe.Where(x =>
-                    (id.Length > 0 ? x.ID == id : true) &&
-                    (!AnzeigenCheckBoxPflanzen ? true :
-                        (!(abg && x.Abgeschlossen) &&
-                        !(geerntet && x.Ernte.Length > 3) &&
-                        !(nichtGeerntet && x.Ernte.Length < 3) ? false : true)));
+                    (id.Length == 0 || x.ID == id) &&
+                    (!AnzeigenCheckBoxPflanzen ||
+                        (abg && x.Abgeschlossen) ||
+                        (geerntet && x.Ernte.Length > 3) ||
+                        (nichtGeerntet && x.Ernte.Length < 3)));
 
 
                 foreach (Statistik s in filteredItems)
